@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "PercentDamage_1", menuName = "Mode/OnHit/PercentDamage", order = 2)]
+public class PercentDamage : OnHitModule
+{
+    [Tooltip("Процент от Хп каторый нанесется доп уроном за каждую единицу базового урона")]
+    // DPS в процентах
+    public float BasePercent;
+    
+    [Tooltip("Бонус к BasePercent от DamageUp в процентах")]
+    //увелечение урона в процентах от текущей  доли DPS (с учетом нескольких модов DamageUp). 
+    public float[] DamageUpBonus;
+
+    [Tooltip("модификатор эффекта EnergyOnHit")]
+    // абстрактный множитель к доходу енергии за єтот эффект
+    public float EnergyOnHitModifier;
+
+    public PercentDamage()
+    {
+    }
+
+    internal override Action<TowerBase, ITarget, float, float> CalculateEffects(ModulePrototype[] modules, out List<string> desc, out List<MTrine<Type, Type, bool>> modRelationships)
+    {
+        bool firstOccurrence = false;
+
+        desc = new List<string>() { "PercentDamage\n" };
+        desc[0] += GetBasicStatsString(modules);
+        string percentDesc = "BasePercent:" + BasePercent;
+        string mel = null;
+        string s = string.Empty;
+        int levelsMax = 0;
+        modRelationships = new List<MTrine<Type, Type, bool>>();
+
+        float actualPercent = BasePercent;
+        bool FromMaxHp = false;
+        Action<TowerBase, ITarget, float, float> EnAction = null;
+        // ending counts the extra PercentDamage copies; only the first switches damage to max HP.
+        for (int i = 0, ending = 0; i < modules.Length; i++)
+        {
+            if (firstOccurrence == false && modules[i].GetType() == GetType())
+            {
+                firstOccurrence = true;
+                continue;
+            }
+
+            var t = modules[i];
+            if (modules[i] is Mirror)
+            {
+                int index = (modules[i] as Mirror).GetMirrorValue(modules, i);
+                if (index != -1)
+                {
+                    t = modules[index];
+                }
+            }
+
+            if (t.GetType() == typeof(DamageUp))
+            {
+                percentDesc += SEP + DamageUpBonus[t.level - 1] + MOD + modules[i].GetType();
+                actualPercent += DamageUpBonus[t.level - 1];
+                // The relationship uses t's own type as the source, unlike AOEBurn, which uses
+                // GetType().
+                modRelationships.Add(new MTrine<Type, Type, bool>(t.GetType(), typeof(DamageUp), true));
+            }
+            if (t.GetType() == typeof(PercentDamage))
+            {
+                if(ending < 1)
+                {
+                    mel += (!string.IsNullOrEmpty(mel) ? NL : string.Empty) + MOD + nameof(PercentDamage) + MOD + nameof(PercentDamage);
+                    FromMaxHp = true;
+                    modRelationships.Add(new MTrine<Type, Type, bool>(t.GetType(), typeof(PercentDamage), true));
+                }
+                else
+                {
+                    modRelationships.Add(new MTrine<Type, Type, bool>(t.GetType(), typeof(PercentDamage), false));
+                }
+                ending++;
+            }
+            if (t.GetType() == typeof(EnergyOnHit))
+            {
+                if(EnAction == null)
+                {
+                    mel += (!string.IsNullOrEmpty(mel) ? NL : string.Empty) + MOD + nameof(PercentDamage) + MOD + nameof(EnergyOnHit);
+                    EnAction = (t as EnergyOnHit).CalculateEffects(modules, out List<string> desc1, out List<MTrine<Type, Type, bool>> modRels);
+                }
+            }
+            LevelUp.MakeDescStringForMe(t, ref levelsMax, ref s);
+        }
+        if (levelsMax > 1) s += SEP + "x" + levelsMax;
+        desc[0] += percentDesc + NL + s + NL + mel + NL + GetCostString(modules);
+
+        return (TowerBase tB, ITarget t, float dmg, float modifier) =>
+        {
+            // Added with float.MaxValue duration, so if AddBuff returns null while the buff
+            // already exists, the damage below runs only once per target.
+            Buff mBuff = Buff.AddBuff(t, tB, GetType(), float.MaxValue, 1);
+            if (mBuff != null)
+            {
+                float _dmg;
+                if (FromMaxHp)
+                {
+                    // With a duplicate PercentDamage, damage uses max HP, so 0.05 on a 200 HP unit
+                    // gives 10 at modifier 1.
+                    _dmg = t.MaxHP * actualPercent * modifier;
+                }
+                else
+                {
+                    _dmg = t.HP * actualPercent * modifier;
+                }
+                (t as UnitTarget).TakeDamage(_dmg, DamageType.NORMAL, tB.MyElement);
+                // Energy from this damage uses EnergyOnHitModifier in place of the hit modifier.
+                EnAction?.Invoke(tB, t, _dmg, EnergyOnHitModifier);
+            }
+        };
+    }
+}

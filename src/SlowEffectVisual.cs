@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class SlowEffectVisual : MonoBehaviour
+{
+	public ParticleSystem[] mPs;
+
+	public void SetTarget()
+	{
+		// Requires a UnitVisual on the parent with at least one mesh renderer.
+		MeshRenderer meshRenderer = base.transform.parent.GetComponent<UnitVisual>().MeshRendererList[0];
+		ParticleSystem[] array = mPs;
+		foreach (ParticleSystem particleSystem in array)
+		{
+			ParticleSystem.ShapeModule shape = particleSystem.shape;
+			shape.meshRenderer = meshRenderer;
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Base type for split-shot extra-attack modules.
+/// </summary>
+public abstract class SplitShot : AddAttacksModule
+{
+}
