@@ -232,7 +232,7 @@ public class Base : MonoBehaviour, IBaseControl, IBaseInfo {
     //will be called in animation
     public virtual void DieEnd() {
         try {
-            Messenger<IBaseInfo>.Broadcast("Object_Die_End", this);
+            Messenger<UnitBase>.Broadcast("Object_Die_End", this as UnitBase);
             Messenger<GameResultEnum, int>.RemoveListener("Game_Result", OnGameResult);
             Messenger<int>.RemoveListener("Game_End", OnGameEnd);
         } catch { }

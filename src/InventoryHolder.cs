@@ -200,7 +200,7 @@ public class InventoryHolder : MonoBehaviour
     }
     private void AddElementToInventory(Element element)
     {
-        if (element != null && element.EType != ElementType.NONE) {
+        if (element != null && element.EType != ElementType.None) {
             inventoryElements.Add(element);
             SaveData();
         }

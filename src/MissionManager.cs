@@ -401,13 +401,13 @@ public class MissionManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Challenge state is NONE when the mission has no challenge, ACTIVE once it was completed,
-    /// otherwise NO_ACTIVE.
+    /// Challenge state is None when the mission has no challenge, Complite once it was completed,
+    /// otherwise NonComplite.
     /// </summary>
     public void SetMission(MissionItem item, MissionType type)
     {
         MissionT = type;
-        ChaliangeState cs = (item.mission.HaveChalange) ? ((item.CompliteChallenge) ? ChaliangeState.ACTIVE : ChaliangeState.NO_ACTIVE) : ChaliangeState.NONE;
+        ChaliangeState cs = (item.mission.HaveChalange) ? ((item.CompliteChallenge) ? ChaliangeState.Complite : ChaliangeState.NonComplite) : ChaliangeState.None;
         selectMission = item;
         UnitStatsPool pull = MyAssetStaticManager.Link.GetUnitStatsPoolByLevel(item.mission.Level);
 

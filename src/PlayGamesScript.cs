@@ -127,7 +127,7 @@ public class PlayGamesScript : MonoBehaviour
 
     private void ElementUpdated(Prototype prototype, Element element)
     {
-        if (element.EType != ElementType.none)
+        if (element.EType != ElementType.None)
         {
             UnlockAchievement(putFirstElement,"putFirstElement");
             
@@ -194,7 +194,7 @@ public class PlayGamesScript : MonoBehaviour
 
                 // FullUpgrade needs all five modules, more than nine upgrades (so ten or more) and
                 // an element set.
-                if (prototype.MyUpgrades.Count > 9 && prototype.MyElement.EType != ElementType.none)
+                if (prototype.MyUpgrades.Count > 9 && prototype.MyElement.EType != ElementType.None)
                 {
                     UnlockAchievement(FullUpgrade, "FullUpgrade");
                 }

@@ -1,0 +1,11 @@
+/// <summary>
+/// State of FSMAI; None means no state change.
+/// </summary>
+public enum AIStatesEnum
+{
+    None,
+    PathMoveState,
+    AttackState,
+    HomeTargetState,
+    TurnedOffState
+}

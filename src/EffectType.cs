@@ -1,0 +1,9 @@
+/// <summary>
+/// Visual effect shown by EffectsVisualManager.
+/// </summary>
+public enum EffectType
+{
+    AOEOnKill,
+    OnDie,
+    OnHit
+}

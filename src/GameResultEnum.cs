@@ -1,0 +1,7 @@
+/// <summary>
+/// Result sent with "Game_Result".
+/// </summary>
+public enum GameResultEnum
+{
+    WIN
+}

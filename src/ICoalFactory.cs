@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a coal source; nothing is called through it.
+/// </summary>
+public interface ICoalFactory
+{
+}

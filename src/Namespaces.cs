@@ -1,0 +1,16 @@
+// Namespaces that game files import with nothing used from them.
+namespace MeshExtension
+{
+}
+
+namespace MyAssetTad
+{
+}
+
+namespace RewardLogics
+{
+}
+
+namespace Extensions
+{
+}

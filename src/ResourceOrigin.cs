@@ -1,0 +1,9 @@
+/// <summary>
+/// Where gold or crystals came from.
+/// </summary>
+public enum ResourceOrigin
+{
+    Earned,
+    Advertised,
+    Bought
+}

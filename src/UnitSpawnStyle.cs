@@ -1,0 +1,9 @@
+/// <summary>
+/// How many units a spawner puts out at once.
+/// </summary>
+public enum UnitSpawnStyle
+{
+    DEFAULT,
+    PAIR,
+    FIVE
+}

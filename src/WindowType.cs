@@ -1,0 +1,10 @@
+/// <summary>
+/// Main menu window, sent with "window_open".
+/// </summary>
+public enum WindowType
+{
+    NONE,
+    ELEMENT,
+    MODULE_PICK,
+    UPGRADE
+}

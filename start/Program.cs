@@ -1,0 +1,129 @@
+// The host: plays Unity's part. It builds the scenes, runs the frames and passes on the player's taps,
+// read as commands from standard input (see README.md).
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using StandIn;
+using UnityEngine;
+
+public static class Program
+{
+    public const string FirstScene = "MainMenuScene";
+
+    public static int Main(string[] args)
+    {
+        Engine.PlayerPrefsPath = System.IO.Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.json");
+        Scenes.RegisterAll();
+        LoadFirstScene();
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            if (!Run(line.Trim()))
+                break;
+        }
+        Quit();
+        return 0;
+    }
+
+    /// <summary>Quits as a phone does: OnApplicationQuit to every object, every object destroyed, PlayerPrefs saved.</summary>
+    public static void Quit()
+    {
+        foreach (GameObject go in Engine.AllObjects().Where(o => o.activeInHierarchy))
+            go.SendMessage("OnApplicationQuit");
+        Engine.Reset();
+        PlayerPrefs.Save();
+    }
+
+    public static void LoadFirstScene()
+    {
+        if (!Scenes.Has(FirstScene))
+            Console.WriteLine("no builder is registered for " + FirstScene + ": running an empty scene");
+        UnityEngine.SceneManagement.SceneManager.LoadScene(FirstScene);
+        Engine.RunFrame();
+    }
+
+    /// <summary>Runs one command; false on quit.</summary>
+    public static bool Run(string line)
+    {
+        string[] parts = line.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length == 0)
+            return true;
+        string arg = parts.Length > 1 ? parts[1].Trim() : "";
+        switch (parts[0])
+        {
+            case "click":
+                if (!Click(arg))
+                    Console.WriteLine("no active object named " + arg);
+                break;
+            case "wait":
+                Engine.RunSeconds(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture));
+                break;
+            case "show":
+                Console.Write(Screen());
+                break;
+            case "scene":
+                UnityEngine.SceneManagement.SceneManager.LoadScene(arg);
+                Engine.RunFrame();
+                break;
+            case "quit":
+                return false;
+            default:
+                Console.WriteLine("commands: click NAME, wait SECONDS, show, scene NAME, quit");
+                break;
+        }
+        return true;
+    }
+
+    /// <summary>Taps the active object of that name as NGUI does: OnClick, then its UIButton's onClick handlers.
+    /// With no object of that name, the first active one that shows NAME (its label's text or its sprite)
+    /// and takes taps: the cells that lists clone from one prefab, which share a name.</summary>
+    public static bool Click(string name)
+    {
+        GameObject target = GameObject.Find(name) ?? Engine.AllObjects().FirstOrDefault(o => o.activeInHierarchy && Shows(o, name) && TakesTaps(o));
+        if (target == null)
+            return false;
+        target.SendMessage("OnClick");
+        UIButton button = target.GetComponent<UIButton>();
+        if (button != null)
+            EventDelegate.Execute(button.onClick);
+        Engine.RunFrame();
+        return true;
+    }
+
+    static bool Shows(GameObject go, string text)
+    {
+        UILabel label = go.GetComponent<UILabel>();
+        UISprite sprite = go.GetComponent<UISprite>();
+        return (label != null && label.text == text) || (sprite != null && sprite.spriteName == text);
+    }
+
+    static bool TakesTaps(GameObject go)
+    {
+        return go.GetComponent<UIButton>() != null || go.GetComponents<MonoBehaviour>().Any(c => c.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null);
+    }
+
+    /// <summary>The screen: the active objects with their labels' texts and sprites.</summary>
+    public static string Screen()
+    {
+        var text = new System.Text.StringBuilder();
+        foreach (GameObject go in Engine.AllObjects().Where(o => o.activeInHierarchy))
+        {
+            string shown = "";
+            UILabel label = go.GetComponent<UILabel>();
+            if (label != null && !string.IsNullOrEmpty(label.text))
+                shown += " \"" + label.text + "\"";
+            UISprite sprite = go.GetComponent<UISprite>();
+            if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
+                shown += " [" + sprite.spriteName + "]";
+            if (shown.Length > 0 || go.GetComponent<UIButton>() != null)
+                text.AppendLine(Path(go.transform) + shown);
+        }
+        return text.ToString();
+    }
+
+    static string Path(Transform t)
+    {
+        return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for DrawArrow (Unify Community Wiki script): draws arrow gizmos in the editor; nothing is drawn here.
+using UnityEngine;
+
+public static class DrawArrow
+{
+    public static void ForGizmo(Vector3 pos, Vector3 direction, Color color, float arrowHeadLength = 0.25f, float arrowHeadAngle = 20.0f)
+    {
+    }
+}

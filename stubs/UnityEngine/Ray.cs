@@ -1,0 +1,20 @@
+// Stand-in for UnityEngine.Ray and UnityEngine.RaycastHit (Unity engine): a half-line, and where a cast met something.
+namespace UnityEngine
+{
+    public struct Ray
+    {
+        Vector3 dir;
+
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
+
+        public Vector3 origin { get; set; }
+        public Vector3 direction { get => dir; set => dir = value.normalized; }
+
+        public Vector3 GetPoint(float distance) => origin + dir * distance;
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; set; }
+    }
+}
