@@ -47,6 +47,7 @@ public class DataHolder : MonoBehaviour
 			 
 			
 			Debug.LogError("Awake data holder");
+            gameObject.name = "delete" + gameObject.name;
             DataHolder tmp = GameObject.Find("DataHolder").GetComponent<DataHolder>();
 
             // Indexes both lists by the surviving holder's count, so this scene's list must hold

@@ -202,7 +202,7 @@ public class InfinitySpawnManager : SpawnManager
                 }
             }
 
-            Messenger<float>.Broadcast("AddNewWave", maxHp);
+            Messenger<float>.Broadcast("AddNewWave", maxHp, MessengerMode.DONT_REQUIRE_LISTENER);
 
             foreach (var unitStat in statsTemp)
             {

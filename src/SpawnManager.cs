@@ -209,7 +209,7 @@ public class SpawnManager : MonoBehaviour
                 }
             }
 
-            Messenger<float>.Broadcast("AddNewWave", maxHp);
+            Messenger<float>.Broadcast("AddNewWave", maxHp, MessengerMode.DONT_REQUIRE_LISTENER);
 
             foreach (var unitStat in statsTemp)
             {

@@ -29,7 +29,7 @@ public static class Program
     /// <summary>Quits as a phone does: OnApplicationQuit to every object, every object destroyed, PlayerPrefs saved.</summary>
     public static void Quit()
     {
-        foreach (GameObject go in Engine.AllObjects().Where(o => o.activeInHierarchy))
+        foreach (GameObject go in Engine.AllObjects().Where(o => o.transform.parent == null).SelectMany(Tree).Where(o => o.activeInHierarchy))
             go.SendMessage("OnApplicationQuit");
         Engine.Reset();
         PlayerPrefs.Save();
@@ -107,7 +107,7 @@ public static class Program
     public static string Screen()
     {
         var text = new System.Text.StringBuilder();
-        foreach (GameObject go in Engine.AllObjects().Where(o => o.activeInHierarchy))
+        foreach (GameObject go in Engine.AllObjects().Where(o => o.transform.parent == null).SelectMany(Tree).Where(o => o.activeInHierarchy))
         {
             string shown = "";
             UILabel label = go.GetComponent<UILabel>();
@@ -120,6 +120,15 @@ public static class Program
                 text.AppendLine(Path(go.transform) + shown);
         }
         return text.ToString();
+    }
+
+    /// <summary>The object and all below it, depth first.</summary>
+    static System.Collections.Generic.IEnumerable<GameObject> Tree(GameObject go)
+    {
+        yield return go;
+        for (int i = 0; i < go.transform.childCount; i++)
+            foreach (GameObject child in Tree(go.transform.GetChild(i).gameObject))
+                yield return child;
     }
 
     static string Path(Transform t)

@@ -4,7 +4,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material shared = new Material();
-        bool own;
+        [System.NonSerialized] bool own;
 
         public bool enabled { get; set; } = true;
 

@@ -64,8 +64,10 @@ namespace UnityEngine.AI
         public bool CalculatePath(Vector3 targetPosition, NavMeshPath path) =>
             NavMesh.CalculatePath(transform.position, targetPosition, areaMask, path);
 
+        // A new path sets the agent going again, which is what the game's Movement relies on after StopMovement.
         public bool SetPath(NavMeshPath path)
         {
+            isStopped = false;
             corners = (Vector3[])path.corners.Clone();
             next = corners.Length > 1 ? 1 : 0;
             pathStatus = path.status;
