@@ -142,7 +142,9 @@ namespace StandIn
                     else made.Add(items[i]);
                 return made;
             }
-            object obj = Activator.CreateInstance(t, true);
+            // A class with no parameterless constructor is made without one, as Unity's serializer does.
+            object obj = t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
             FromJson(obj, e, where, depth + 1);
             return obj;
         }
