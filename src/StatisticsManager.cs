@@ -90,13 +90,10 @@ public class StatisticsManager : MonoBehaviour
     public int GAMES_WON { get { return Get(AllPlayerPreffKeys.GAMES_WON); } private set { Set(AllPlayerPreffKeys.GAMES_WON, value); } }
     public int SOULS_LOST { get { return Get(AllPlayerPreffKeys.SOULS_LOST); } private set { Set(AllPlayerPreffKeys.SOULS_LOST, value); } }
     public int GOLD_EARNED { get { return Get(AllPlayerPreffKeys.GOLD_EARNED); } private set { Set(AllPlayerPreffKeys.GOLD_EARNED, value); } }
-    /// <summary>
-    /// No purchase pays in gold or crystals by message, so the two BOUGHT counters are only read.
-    /// </summary>
-    public int GOLD_BOUGHT { get { return Get(AllPlayerPreffKeys.GOLD_BOUGHT); } }
+    public int GOLD_BOUGHT { get { return Get(AllPlayerPreffKeys.GOLD_BOUGHT); } private set { Set(AllPlayerPreffKeys.GOLD_BOUGHT, value); } }
     public int GOLD_ADVETISED { get { return Get(AllPlayerPreffKeys.GOLD_ADVETISED); } private set { Set(AllPlayerPreffKeys.GOLD_ADVETISED, value); } }
     public int CRYSTAL_EARNED { get { return Get(AllPlayerPreffKeys.CRYSTAL_EARNED); } private set { Set(AllPlayerPreffKeys.CRYSTAL_EARNED, value); } }
-    public int CRYSTAL_BOUGHT { get { return Get(AllPlayerPreffKeys.CRYSTAL_BOUGHT); } }
+    public int CRYSTAL_BOUGHT { get { return Get(AllPlayerPreffKeys.CRYSTAL_BOUGHT); } private set { Set(AllPlayerPreffKeys.CRYSTAL_BOUGHT, value); } }
     public int GOLD_SPENT { get { return Get(AllPlayerPreffKeys.GOLD_SPENT); } private set { Set(AllPlayerPreffKeys.GOLD_SPENT, value); } }
     public int WAVES_ELEMINATED { get { return Get(AllPlayerPreffKeys.WAVES_ELEMINATED); } private set { Set(AllPlayerPreffKeys.WAVES_ELEMINATED, value); } }
     public int LEVELS_COMPLETED { get { return Get(AllPlayerPreffKeys.LEVELS_COMPLETED); } set { Set(AllPlayerPreffKeys.LEVELS_COMPLETED, value); } }
@@ -201,6 +198,10 @@ public class StatisticsManager : MonoBehaviour
         {
             GOLD_ADVETISED += gold;
         }
+        else if (origin == ResourceOrigin.Bought)
+        {
+            GOLD_BOUGHT += gold;
+        }
         else
         {
             GOLD_EARNED += gold;
@@ -212,6 +213,10 @@ public class StatisticsManager : MonoBehaviour
         if (origin == ResourceOrigin.Earned)
         {
             CRYSTAL_EARNED += crystal;
+        }
+        else if (origin == ResourceOrigin.Bought)
+        {
+            CRYSTAL_BOUGHT += crystal;
         }
     }
 
