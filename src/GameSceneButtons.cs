@@ -31,6 +31,7 @@ public class GameSceneButtons : MonoBehaviour
     [SerializeField]
     UILabel nextWaveLabel;
 	int wavesCount = 0;
+	float timeScale = 1;
 	[SerializeField]
 	EndGamePresenter EndGameView;
     float timeToAnimate = 0.3f;
@@ -55,6 +56,7 @@ public class GameSceneButtons : MonoBehaviour
         Messenger<bool,int,int>.AddListener("force_avaleble_change_r", ForceAvalebleStateChangeR);
 		Messenger<int,int,int>.AddListener ("level_complite", ShowEndGameWindow);
 		Messenger<int>.AddListener ("number_of_waves", SetNumbersOfWave);
+		Messenger<float>.AddListener ("time_scale_update", SetTimeScale);
 
         nextWaveLabel.text = I2.Loc.ScriptLocalization.Get("GameScene/gs_next").ToUpper() + "\n" + I2.Loc.ScriptLocalization.Get("GameScene/gs_wave").ToUpper();
 	}
@@ -65,6 +67,19 @@ public class GameSceneButtons : MonoBehaviour
 		Messenger<int, int, int>.RemoveListener ("level_complite", ShowEndGameWindow);
         Messenger<bool, int, int>.RemoveListener("force_avaleble_change_r", ForceAvalebleStateChangeR);
 		Messenger<int>.RemoveListener ("number_of_waves", SetNumbersOfWave);
+		Messenger<float>.RemoveListener ("time_scale_update", SetTimeScale);
+		// The battle's speed ends with the battle.
+		Time.timeScale = 1;
+	}
+
+	/// <summary>
+	/// Sets the game speed: 0 stops it, negative infinity resumes the speed it had before.
+	/// </summary>
+	void SetTimeScale(float scale)
+	{
+		if (scale > 0)
+			timeScale = scale;
+		Time.timeScale = float.IsNegativeInfinity(scale) ? timeScale : scale;
 	}
 
 	void SetNumbersOfWave(int num)

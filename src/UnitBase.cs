@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.AI;
 
@@ -60,8 +61,18 @@ public class UnitBase : Base
     /// </summary>
     public void SpawnItselfStart(int side, Vector3 v3, Path path, ModelEnum model, bool autoActivation)
     {
-        SpawnItselfStart(side, v3, path);
         GetComponent<UnitTarget>().EnabledToAttack = autoActivation;
+        StartCoroutine(SpawnOnceStarted(side, v3, path));
+    }
+
+    /// <summary>
+    /// A unit fresh from the prefab runs Start, where it and its visual hook up their events, only
+    /// on the next frame, so its spawn waits for that.
+    /// </summary>
+    private IEnumerator SpawnOnceStarted(int side, Vector3 v3, Path path)
+    {
+        yield return null;
+        SpawnItselfStart(side, v3, path);
     }
 
     public void MoveToExit()

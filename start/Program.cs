@@ -103,7 +103,7 @@ public static class Program
         return go.GetComponent<UIButton>() != null || go.GetComponents<MonoBehaviour>().Any(c => c.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null);
     }
 
-    /// <summary>The screen: the active objects with their labels' texts and sprites.</summary>
+    /// <summary>The screen: the active objects with their labels' and text meshes' texts and sprites.</summary>
     public static string Screen()
     {
         var text = new System.Text.StringBuilder();
@@ -116,6 +116,9 @@ public static class Program
             UISprite sprite = go.GetComponent<UISprite>();
             if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
                 shown += " [" + sprite.spriteName + "]";
+            TextMesh mesh = go.GetComponent<TextMesh>();
+            if (mesh != null && !string.IsNullOrEmpty(mesh.text))
+                shown += " \"" + mesh.text + "\"";
             if (shown.Length > 0 || go.GetComponent<UIButton>() != null)
                 text.AppendLine(Path(go.transform) + shown);
         }

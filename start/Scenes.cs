@@ -11,6 +11,7 @@ public static class Scenes
     {
         // Each scene builder adds its registration here.
         Register(MenuScene.Name, 0, MenuScene.Build);
+        foreach (Mission mission in SceneTools.LoadAll<Mission>("Missions")) Register(mission.LevelName, mission.Level, () => BattleScene.Build(mission));
     }
 
     public static void Register(string name, int buildIndex, Action build)

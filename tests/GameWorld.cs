@@ -18,11 +18,6 @@ public sealed class GameWorld : IDisposable
         if (!registered)
         {
             Scenes.RegisterAll();
-            // The battle scenes are another builder's: until it registers them, an empty scene stands
-            // for each level the menu starts here.
-            foreach (string level in new[] { "Level1", "Level2", "LevelInfinity" })
-                if (!Scenes.Has(level))
-                    Scenes.Register(level, -1, () => { });
             registered = true;
         }
         Engine.Reset();
