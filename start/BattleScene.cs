@@ -34,6 +34,10 @@ public static class BattleScene
         Obj("GlassCase", field);
         TouchCamera camera = Add<TouchCamera>("Camera", field);
         camera.camera1 = camera.gameObject.AddComponent<Camera>();
+        // Above the field, looking down at it; the player pans it within these bounds.
+        camera.transform.position = new Vector3(0, 25, -5);
+        camera.transform.rotation = Quaternion.Euler(60, 0, 0);
+        camera.LeftPoint = -60; camera.RightPoint = 60; camera.TopPoint = 80; camera.BotPoint = -30;
         Add<BattlePresenter>("BattlePresenter", field);
         Add<PriorityGenerator>("PriorityGenerator", field);
         EffectsVisualManager effects = Add<EffectsVisualManager>("EffectsVisualManager", field);
@@ -185,8 +189,10 @@ public static class BattleScene
         }).ToList();
     }
 
-    // Three waves of the enemy kinds, one more unit of each kind every third level.
-    static List<SpawnManager.SpawnWaveItem> Waves(int level)
+    // Three waves of the enemy kinds, one more unit of each kind every third level. The level's unit
+    // pool (UnitPools/NewUnitPool_N, the mission window's counts) holds the same numbers; the balance
+    // tool rates these waves.
+    public static List<SpawnManager.SpawnWaveItem> Waves(int level)
     {
         int more = level / 3;
         return new List<SpawnManager.SpawnWaveItem>

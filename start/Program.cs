@@ -1,6 +1,7 @@
 // The host: plays Unity's part. It builds the scenes, runs the frames and passes on the player's taps,
 // read as commands from standard input (see README.md).
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -62,6 +63,9 @@ public static class Program
             case "show":
                 Console.Write(Screen());
                 break;
+            case "drag":
+                Drag(arg);
+                break;
             case "scene":
                 UnityEngine.SceneManagement.SceneManager.LoadScene(arg);
                 Engine.RunFrame();
@@ -69,7 +73,7 @@ public static class Program
             case "quit":
                 return false;
             default:
-                Console.WriteLine("commands: click NAME, wait SECONDS, show, scene NAME, quit");
+                Console.WriteLine("commands: click NAME, wait SECONDS, show, drag DX DY, scene NAME, quit");
                 break;
         }
         return true;
@@ -101,6 +105,24 @@ public static class Program
     static bool TakesTaps(GameObject go)
     {
         return go.GetComponent<UIButton>() != null || go.GetComponents<MonoBehaviour>().Any(c => c.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null);
+    }
+
+    /// <summary>Drags a finger (the left mouse button) from the screen's centre by DX, DY pixels, then prints where the cameras stand.</summary>
+    public static void Drag(string arg)
+    {
+        string[] d = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        Input.mousePosition = new Vector3(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2);
+        Input.buttonHeld[0] = Input.buttonDown[0] = true;
+        Engine.RunFrame();
+        Input.buttonDown[0] = false;
+        Input.mousePosition += new Vector3(float.Parse(d[0], CultureInfo.InvariantCulture), float.Parse(d[1], CultureInfo.InvariantCulture));
+        Engine.RunFrame();
+        Input.buttonHeld[0] = false;
+        Input.buttonUp[0] = true;
+        Engine.RunFrame();
+        Input.buttonUp[0] = false;
+        foreach (Camera camera in Camera.allCameras)
+            Console.WriteLine(camera.name + " at " + camera.transform.position);
     }
 
     /// <summary>The screen: the active objects with their labels' and text meshes' texts and sprites.</summary>

@@ -8,7 +8,7 @@ public class BalanceToolTests
     public void StrongerTowersMakeTheSameWaveEasier()
     {
         WaveDiffcultyAppriser.LevelDiffcultyData level = BalanceTool.LevelData(1);
-        var wave = BalanceTool.Waves(1).Take(1).ToList();
+        var wave = BattleScene.Waves(1).Take(1).ToList();
         string[] towers = { "Arrows", "Laser", "Rocket" };
 
         float weak = BalanceTool.Estimate(level, wave, towers, 50)[0];

@@ -361,6 +361,17 @@ public sealed class BattleTests : IDisposable
     }
 
     [Fact]
+    public void B19_DraggingTheFieldPansTheCameraTheOtherWay()
+    {
+        Level1();
+        Transform camera = GameObject.Find("Camera").transform;
+        Vector3 before = camera.position;
+        Program.Drag("200 0");
+        Assert.True(camera.position.x < before.x - 1, "camera at " + camera.position);
+        Assert.Equal(before.y, camera.position.y);
+    }
+
+    [Fact]
     public void B20_AChallengeBattleUsesTheScenesPrototypes()
     {
         world.Launch();

@@ -100,7 +100,7 @@ public sealed class MenuTests : IDisposable
         Assert.DoesNotContain("MissionWindow", world.Screen);
         world.Click("Mission1");
         Assert.Contains("MissionWindow/levelLabel \"level 1\"", world.Screen);
-        Assert.Contains("MissionWindow/wavesLabel \"waves_count 5\"", world.Screen);
+        Assert.Contains("MissionWindow/wavesLabel \"waves_count 3\"", world.Screen);
         world.Click("OnStartButtonClick");
         Assert.Contains("LoadingPanelView/messageOfSpeaker \"loading/loading_message_data_", world.Screen);
         world.Wait(2);

@@ -1,6 +1,7 @@
 // The balance tool (job T1): what the game's missing editor script did. It gives BattleEmulation the
-// tower bases, a level's timing data (WaveDiffcultyAppriser, AppriserLevelData) and the level's waves,
-// all from Resources, and prints how hard each wave is for those towers.
+// tower bases and a level's timing data (WaveDiffcultyAppriser, AppriserLevelData), both from
+// Resources, and the waves the level's battle scene gives its SpawnManager (BattleScene.Waves), and
+// prints how hard each wave is for those towers.
 //   dotnet run --project examples/BalanceTool -- Mission_1
 using System;
 using System.Collections.Generic;
@@ -19,7 +20,7 @@ public static class BalanceTool
             return 1;
         }
         string[] towers = ScriptableObjectDatabase.Link.MyTowerBasis.Select(b => b.Name).ToArray();
-        List<SpawnManager.SpawnWaveItem> waves = Waves(mission.Level);
+        List<SpawnManager.SpawnWaveItem> waves = BattleScene.Waves(mission.Level);
         float[] estimates = Estimate(level, waves, towers, mission.StartEnergy);
         Console.WriteLine("{0} (level {1}), towers {2}, start energy {3}", mission.name, mission.Level, string.Join(", ", towers), mission.StartEnergy);
         Console.WriteLine("difficulty = the wave's health over the health the towers wear down (under 1: they hold it)");
@@ -40,35 +41,6 @@ public static class BalanceTool
         foreach (AppriserLevelData s in saved)
             appriser.Data[s.data.Level - 1] = s.data;
         return appriser.HasLevelTimes(level) ? appriser.Data[level - 1] : null;
-    }
-
-    /// <summary>
-    /// The level's waves from its unit pool (Resources/UnitPools, the counts the mission window
-    /// shows): pool.Count waves; each enemy kind of Resources/Units gets the pool's units of its
-    /// element (the kinds without one, the rest), spread evenly over the waves.
-    /// </summary>
-    public static List<SpawnManager.SpawnWaveItem> Waves(int level)
-    {
-        var pool = Resources.Load("UnitPools/NewUnitPool_" + level) as UnitStatsPool;
-        var waves = new List<SpawnManager.SpawnWaveItem>();
-        for (int i = 0; i < pool.Count; i++)
-            waves.Add(new SpawnManager.SpawnWaveItem { SpawnItems = new List<UnitStats>(), SpawnCount = new List<int>() });
-        foreach (UnitStats kind in Resources.LoadAll<UnitStats>("Units"))
-        {
-            ElementType e = kind.MyElement.EType;
-            int total = e == ElementType.Air ? pool.AirUnit : e == ElementType.Earth ? pool.EarthUnit : e == ElementType.Fire ? pool.FireUnit
-                : e == ElementType.Water ? pool.WaterUnit : pool.AllUnit - pool.AirUnit - pool.EarthUnit - pool.FireUnit - pool.WaterUnit;
-            for (int i = 0; i < pool.Count; i++)
-            {
-                int count = total * (i + 1) / pool.Count - total * i / pool.Count;
-                if (count > 0)
-                {
-                    waves[i].SpawnItems.Add(kind);
-                    waves[i].SpawnCount.Add(count);
-                }
-            }
-        }
-        return waves;
     }
 
     /// <summary>
