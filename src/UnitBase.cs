@@ -89,16 +89,17 @@ public class UnitBase : Base
         Messenger<GameResultEnum, int>.RemoveListener("Game_Result", OnGameResult);
         Messenger<int>.RemoveListener("Game_End", OnGameEnd);
         myTarget.EnabledToAttack = false;
+        // At once and before the unit stops, so the buffs' OnEnd has run before the unit can be
+        // handed out again; a stun's or fear's OnEnd adds a buff, and a fear's sends the unit on.
+        for (Buff buff = GetComponent<Buff>(); buff != null; buff = GetComponent<Buff>())
+        {
+            DestroyImmediate(buff);
+        }
         if (myAI != null)
         {
             myAI.SetTurnedOn(false);
         }
         myMovement.Die_Uninit();
-        // At once, so the buffs' OnEnd has run before the unit can be handed out again.
-        foreach (Buff buff in GetComponents<Buff>())
-        {
-            DestroyImmediate(buff);
-        }
         UnitPoolSpawner.Link.CollectUnit(this);
         Messenger<UnitBase>.Broadcast("UnspawnEnd", this, MessengerMode.DONT_REQUIRE_LISTENER);
     }
@@ -121,12 +122,13 @@ public class UnitBase : Base
     }
 
     /// <summary>
-    /// Puts the unit on the NavMesh before its agent is switched on.
+    /// Puts the unit on the NavMesh where the pool placed it (scattered or not) before its agent is
+    /// switched on.
     /// </summary>
     protected override void MoveToNavmeshHeight(Vector3 v3)
     {
         NavMeshHit hit;
-        if (NavMesh.SamplePosition(v3, out hit, 100, NavMesh.AllAreas))
+        if (NavMesh.SamplePosition(transform.position, out hit, 100, NavMesh.AllAreas))
         {
             transform.position = hit.position;
         }

@@ -177,7 +177,8 @@ public class UnitTarget : MonoBehaviour, ITarget
     }
 
     /// <summary>
-    /// Kills the unit at once, whatever its HP; a unit dies only once per life.
+    /// Kills the unit at once, whatever its HP; a unit dies only once per life. HP a killing hit
+    /// took below zero stays there: the overkill and the on-kill checks read it.
     /// </summary>
     public void DieMotherFuckerDie()
     {
@@ -186,7 +187,7 @@ public class UnitTarget : MonoBehaviour, ITarget
             return;
         }
         dying = true;
-        hp = 0;
+        hp = Mathf.Min(hp, 0);
         OnField.Remove(this);
         if (DieStartEvent != null)
         {

@@ -16,12 +16,4 @@ public class WindowStoryPanel : MonoBehaviour
         messageLabel.text = message;
         gameObject.SetActive(true);
     }
-
-    /// <summary>
-    /// The close button's handler.
-    /// </summary>
-    public void Hide()
-    {
-        gameObject.SetActive(false);
-    }
 }

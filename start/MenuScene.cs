@@ -380,7 +380,7 @@ public static class MenuScene
         EncyclopediaListItem entry = Prefab<EncyclopediaListItem>("EncyclopediaEntry");
         Set(entry, "title", entry.gameObject.AddComponent<UILabel>());
         Set(entry, "notice", Sprite("New", entry.transform, "enc_new").gameObject);
-        Set(entry, "selector", Sprite("Selected", entry.transform, "enc_selected").gameObject);
+        Set(entry, "selector", Off(Sprite("Selected", entry.transform, "enc_selected")));
         Set(book, "prefab", entry.gameObject);
         // Entries open once more missions are complete than their level.
         string[] keys = { "enc_core", "enc_souls", "enc_towers", "enc_elements" };

@@ -73,7 +73,7 @@ public static class Program
             case "quit":
                 return false;
             default:
-                Console.WriteLine("commands: click NAME, wait SECONDS, show, drag DX DY, scene NAME, quit");
+                Console.WriteLine("commands: click NAME, wait SECONDS, show, drag DX DY [NAME], scene NAME, quit");
                 break;
         }
         return true;
@@ -87,6 +87,13 @@ public static class Program
         GameObject target = GameObject.Find(name) ?? Engine.AllObjects().FirstOrDefault(o => o.activeInHierarchy && Shows(o, name) && TakesTaps(o));
         if (target == null)
             return false;
+        // The loading screen lies over everything while a scene loads: the tap lands on it.
+        if (Engine.AllObjects().Any(o => o.activeInHierarchy && o.GetComponent<LoadingPanelView>() != null))
+        {
+            Console.WriteLine("the loading screen covers " + name);
+            Engine.RunFrame();
+            return true;
+        }
         target.SendMessage("OnClick");
         UIButton button = target.GetComponent<UIButton>();
         if (button != null)
@@ -107,18 +114,26 @@ public static class Program
         return go.GetComponent<UIButton>() != null || go.GetComponents<MonoBehaviour>().Any(c => c.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null);
     }
 
-    /// <summary>Drags a finger (the left mouse button) from the screen's centre by DX, DY pixels, then prints where the cameras stand.</summary>
+    /// <summary>Drags a finger (the left mouse button) from the screen's centre by DX, DY pixels, then prints where the cameras stand.
+    /// With NAME, the finger starts on that active object, which NGUI sends OnPress and OnDrag (a swipe on the map).</summary>
     public static void Drag(string arg)
     {
         string[] d = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        var delta = new Vector2(float.Parse(d[0], CultureInfo.InvariantCulture), float.Parse(d[1], CultureInfo.InvariantCulture));
+        GameObject target = d.Length > 2 ? GameObject.Find(d[2]) : null;
+        if (d.Length > 2 && target == null)
+            Console.WriteLine("no active object named " + d[2]);
         Input.mousePosition = new Vector3(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2);
         Input.buttonHeld[0] = Input.buttonDown[0] = true;
+        target?.SendMessage("OnPress", true);
         Engine.RunFrame();
         Input.buttonDown[0] = false;
-        Input.mousePosition += new Vector3(float.Parse(d[0], CultureInfo.InvariantCulture), float.Parse(d[1], CultureInfo.InvariantCulture));
+        Input.mousePosition += (Vector3)delta;
+        target?.SendMessage("OnDrag", delta);
         Engine.RunFrame();
         Input.buttonHeld[0] = false;
         Input.buttonUp[0] = true;
+        target?.SendMessage("OnPress", false);
         Engine.RunFrame();
         Input.buttonUp[0] = false;
         foreach (Camera camera in Camera.allCameras)

@@ -52,6 +52,10 @@ public sealed class MenuTests : IDisposable
         Assert.True(InventoryHolder.Link.CheckModuleInShop("RangeUp"));
         Assert.Equal(new[] { "AttackSpeedUp", "DamageUp", "RangeUp" }, InventoryHolder.Link.inventoryModule.Select(m => m.SpriteName).OrderBy(n => n));
         Assert.Equal(new[] { "Arrows", "Laser", "Rocket", null }, DataHolder.Link.prototypes.Take(4).Select(p => p.MyBasis == null ? null : p.MyBasis.Name));
+        // The taps on the loading screen started no second load that would hold up the later ones.
+        world.Click("ShowMenuButtonClick", "MainMenuButtonClick");
+        world.Wait(2);
+        Assert.Equal("MainMenuScene", SceneManager.GetActiveScene().name);
     }
 
     [Fact]

@@ -77,11 +77,6 @@ public static class Messenger<T, U, V>
         MessengerInternal.RemoveListener(eventType, handler);
     }
 
-    public static void Broadcast(string eventType, T arg1, U arg2, V arg3)
-    {
-        Broadcast(eventType, arg1, arg2, arg3, MessengerInternal.DEFAULT_MODE);
-    }
-
     public static void Broadcast(string eventType, T arg1, U arg2, V arg3, MessengerMode mode)
     {
         MessengerInternal.OnBroadcasting(eventType, mode);

@@ -3,7 +3,6 @@ public static class NGUIText
 {
     public enum Alignment
     {
-        Left,
         Center,
         Right
     }

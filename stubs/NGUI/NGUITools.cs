@@ -6,11 +6,14 @@ using UnityEngine;
 
 public static class NGUITools
 {
-    // A copy of the prefab under parent, keeping the prefab's local position, rotation and scale,
-    // on the parent's layer.
+    // A copy of the prefab under parent, at the parent's origin with no rotation and scale 1, on the
+    // parent's layer.
     public static GameObject AddChild(GameObject parent, GameObject prefab)
     {
         GameObject go = UnityEngine.Object.Instantiate(prefab, parent.transform);
+        go.transform.localPosition = Vector3.zero;
+        go.transform.localRotation = Quaternion.identity;
+        go.transform.localScale = Vector3.one;
         go.layer = parent.layer;
         return go;
     }

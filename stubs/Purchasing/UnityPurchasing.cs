@@ -6,7 +6,6 @@ namespace UnityEngine.Purchasing
     public enum PurchaseProcessingResult
     {
         Complete,
-        Pending,
     }
 
     public enum PurchaseFailureReason

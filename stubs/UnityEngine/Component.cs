@@ -21,7 +21,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
 
-        public void SendMessage(string methodName, object value = null) => owner.SendMessage(methodName, value);
         public void BroadcastMessage(string methodName) => owner.BroadcastMessage(methodName);
     }
 }

@@ -28,7 +28,7 @@ namespace StandIn
         // ---- host API ----
 
         // One frame of 1/50 s: scene loads, Start, fixed steps, Update, coroutines, tweens, LateUpdate,
-        // end-of-frame coroutines, destroys.
+        // destroys (before rendering, as in Unity), end-of-frame coroutines, what they destroyed.
         public static void RunFrame()
         {
             Time.frameCount++;
@@ -56,8 +56,14 @@ namespace StandIn
             ResumeCoroutines(null);
             Guard(() => DG.Tweening.DOTween.ManualUpdate(Time.deltaTime, Time.unscaledDeltaTime));
             Send(m => m.lateUpdate);
+            DestroyDoomed();
             beforeEndOfFrame = false;
             ResumeCoroutines(typeof(WaitForEndOfFrame));
+            DestroyDoomed();
+        }
+
+        static void DestroyDoomed()
+        {
             while (doomed.Count > 0)
             {
                 UnityEngine.Object o = doomed[0];
@@ -220,8 +226,9 @@ namespace StandIn
             {
                 c.on = false;
                 Call(c, m.onDisable);
-                if (!active && c is MonoBehaviour mb) StopCoroutines(mb, null, true);
             }
+            // Deactivating the object stops its scripts' coroutines, disabled scripts' too.
+            if (!active && c is MonoBehaviour mb) StopCoroutines(mb, null, true);
         }
 
         static void EndDeferring()

@@ -27,5 +27,5 @@ namespace UnityEngine
         public TouchPhase phase { get; set; }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Material and UnityEngine.Texture (Unity engine): holders of a material's colours, floats, keywords and texture placement.
+// Stand-in for UnityEngine.Material and UnityEngine.Texture (Unity engine): holders of a material's colours, floats and texture placement; keywords are not kept (nothing reads them).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         Dictionary<string, Color> colors = new Dictionary<string, Color>();
         Dictionary<string, float> floats = new Dictionary<string, float>();
-        HashSet<string> keywords = new HashSet<string>();
 
         public Material() { }
 
@@ -16,7 +15,6 @@ namespace UnityEngine
             name = source.name;
             colors = new Dictionary<string, Color>(source.colors);
             floats = new Dictionary<string, float>(source.floats);
-            keywords = new HashSet<string>(source.keywords);
             mainTexture = source.mainTexture;
             mainTextureOffset = source.mainTextureOffset;
             mainTextureScale = source.mainTextureScale;
@@ -31,8 +29,7 @@ namespace UnityEngine
         public void SetColor(string name, Color value) { colors[name] = value; }
         public float GetFloat(string name) => floats.TryGetValue(name, out float f) ? f : 0f;
         public void SetFloat(string name, float value) { floats[name] = value; }
-        public void EnableKeyword(string keyword) { keywords.Add(keyword); }
-        public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
+        public void EnableKeyword(string keyword) { }
     }
 
     public class Texture : Object

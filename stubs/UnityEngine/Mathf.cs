@@ -6,7 +6,6 @@ namespace UnityEngine
     public struct Mathf
     {
         public const float Deg2Rad = (float)(Math.PI / 180.0);
-        public const float Rad2Deg = (float)(180.0 / Math.PI);
         public const float Infinity = float.PositiveInfinity;
 
         public static float Abs(float f) => Math.Abs(f);

@@ -1,15 +1,14 @@
-// Stand-in for UnityEngine.ParticleSystem (Unity engine): Play/Stop mark it playing; its shape module holds the renderer it emits from. Nothing is drawn.
+// Stand-in for UnityEngine.ParticleSystem (Unity engine): Play/Stop do nothing; its shape module holds the renderer it emits from. Nothing is drawn.
 namespace UnityEngine
 {
     public sealed class ParticleSystem : Component
     {
         MeshRenderer shapeRenderer;
 
-        public bool isPlaying { get; private set; }
         public ShapeModule shape => new ShapeModule(this);
 
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
 
         // Like Unity's modules, a handle whose setters write into its particle system.
         public struct ShapeModule

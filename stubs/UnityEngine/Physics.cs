@@ -51,7 +51,7 @@ namespace UnityEngine
         }
 
         // One fixed step: a pair counts when one side is a trigger and a Rigidbody moves one side (not the same body on both);
-        // pairs that stopped overlapping (disabled, deactivated or destroyed too) get OnTriggerExit, new ones OnTriggerEnter.
+        // pairs that stopped overlapping (disabled or deactivated too; not destroyed ones, as in Unity) get OnTriggerExit, new ones OnTriggerEnter.
         public static void Simulate(float step)
         {
             var live = Live();
@@ -68,7 +68,7 @@ namespace UnityEngine
             var before = touching;
             touching = now;
             foreach (var pair in before)
-                if (!now.Contains(pair)) Send("OnTriggerExit", pair.Item1, pair.Item2);
+                if (!now.Contains(pair) && pair.Item1 != null && pair.Item2 != null) Send("OnTriggerExit", pair.Item1, pair.Item2);
             foreach (var pair in now)
                 if (!before.Contains(pair)) Send("OnTriggerEnter", pair.Item1, pair.Item2);
         }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.QueryTriggerInteraction (Unity engine): whether a physics query sees trigger colliders.
 namespace UnityEngine
 {
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+    public enum QueryTriggerInteraction { UseGlobal, Ignore }
 }

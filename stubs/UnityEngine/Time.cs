@@ -15,7 +15,6 @@ namespace UnityEngine
         public static float smoothDeltaTime => frameDelta;
         public static float unscaledDeltaTime => step;
         public static float time => (float)scaledClock;
-        public static float unscaledTime => (float)unscaledClock;
         public static float realtimeSinceStartup => (float)unscaledClock;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }

@@ -6,8 +6,7 @@ namespace UnityEngine
 {
     public enum Space
     {
-        World,
-        Self
+        World
     }
 
     public class Transform : Component
@@ -94,7 +93,7 @@ namespace UnityEngine
 
         public void Translate(Vector3 translation, Space relativeTo)
         {
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
+            position += translation;
         }
     }
 }
