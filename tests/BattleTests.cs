@@ -1,5 +1,5 @@
 // The battle jobs (B1-B20 of jobs.md), each played through the host's battle scene: level 1, the
-// first launch goes straight into it.
+// first launch goes straight into it; then the rules those jobs rest on.
 using System;
 using System.Linq;
 using StandIn;
@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 
 public sealed class BattleTests : IDisposable
 {
-    readonly GameWorld world = new GameWorld();
+    GameWorld world = new GameWorld();
 
     public void Dispose()
     {
@@ -23,7 +23,7 @@ public sealed class BattleTests : IDisposable
     void Level1(string module = null)
     {
         if (module != null)
-            DataHolder.Link.prototypes[0].MyModes[0] = SceneTools.Load<ModulePrototype>("Modules/" + module + "_1");
+            DataHolder.Link.prototypes[0].MyModes[0] = Module(module);
         while (GameObject.Find("LoadingPanelView") == null)
             world.Click("HideClick");
         world.Wait(2);
@@ -33,6 +33,17 @@ public sealed class BattleTests : IDisposable
     {
         world.Click(area, "TowerCard1");
         return Object.FindObjectsOfType<TowerBase>().Last();
+    }
+
+    void Restart()
+    {
+        world.Dispose();
+        world = new GameWorld();
+    }
+
+    static ModulePrototype Module(string name)
+    {
+        return ScriptableObjectDatabase.GetModuleS(name, 1);
     }
 
     // The gatling with the module, raised to level 2, where its first slot opens.
@@ -142,56 +153,11 @@ public sealed class BattleTests : IDisposable
     }
 
     [Fact]
-    public void B6_AnOnHitModulePaysEnergyForTheHits()
-    {
-        ModuleTower("EnergyOnHit");
-        int energy = Energy;
-        world.Click("ForceButtonClick");
-        Assert.True(Until(() => Energy > energy, 10));
-        Assert.Equal(4, Units.Length);
-    }
-
-    [Fact]
     public void B6_ABuffModuleSlowsTheUnitsItHits()
     {
         ModuleTower("SlowOnHit");
         world.Click("ForceButtonClick");
         Assert.True(Until(() => Units.Any(u => u.GetComponent<NavMeshAgent>().speed < 3.5f), 10));
-    }
-
-    [Fact]
-    public void B6_AnOnKillModulePaysMoreEnergyForAKill()
-    {
-        ModuleTower("EnergyOnKill");
-        int energy = Energy;
-        world.Click("ForceButtonClick");
-        Assert.True(Until(() => Energy > energy, 10));
-        Assert.Equal(energy + 4 + 4, Energy);
-    }
-
-    [Fact]
-    public void B6_AnAreaOnKillModuleHurtsTheUnitsAroundAKill()
-    {
-        ModuleTower("AOEDamageOnKill");
-        world.Click("ForceButtonClick");
-        Assert.True(Until(HitByAModule, 10));
-    }
-
-    [Fact]
-    public void B6_ABonusModuleGivesEnergyOverTime()
-    {
-        ModuleTower("Income");
-        int energy = Energy;
-        world.Wait(2);
-        Assert.InRange(Energy, energy + 6, energy + 7);
-    }
-
-    [Fact]
-    public void B6_AnAddedAttackModuleHitsTheNextUnit()
-    {
-        ModuleTower("ChainAttack");
-        world.Click("ForceButtonClick");
-        Assert.True(Until(HitByAModule, 10));
     }
 
     [Fact]
@@ -384,5 +350,112 @@ public sealed class BattleTests : IDisposable
         Assert.Equal(ElementType.Fire, DataHolder.Link.prototypes[0].MyElement.EType);
         world.Click("DropArea1");
         Assert.Contains("TowerCard2/Cost \"50\"", world.Screen);
+    }
+
+    // The rules the battle's jobs rest on.
+
+    // The families of modules, each wired to its own hook of the tower's attacker (TowerBase.SetStats),
+    // each in a battle of its own: energy for each hit, more energy for a kill, damage around a kill,
+    // an added attack on the next unit, income over time.
+    [Fact]
+    public void EachFamilyOfModulesActsThroughItsOwnHook()
+    {
+        ModuleTower("EnergyOnHit");
+        int energy = Energy;
+        world.Click("ForceButtonClick");
+        Assert.True(Until(() => Energy > energy, 10));
+        Assert.Equal(4, Units.Length);
+        Restart();
+        ModuleTower("EnergyOnKill");
+        energy = Energy;
+        world.Click("ForceButtonClick");
+        Assert.True(Until(() => Energy > energy, 10));
+        Assert.Equal(energy + 4 + 4, Energy);
+        foreach (string module in new[] { "AOEDamageOnKill", "ChainAttack" })
+        {
+            Restart();
+            ModuleTower(module);
+            world.Click("ForceButtonClick");
+            Assert.True(Until(HitByAModule, 10), module);
+        }
+        Restart();
+        ModuleTower("Income");
+        energy = Energy;
+        world.Wait(2);
+        Assert.InRange(Energy, energy + 6, energy + 7);
+    }
+
+    // A tower's modules (Prototype.GetLevel, as TowerBase.SetLevel calls it; the gatling's damage is 8
+    // times 1.3 at level 3, 1.45 at 4, 2.05 at 8): a slot opens every two levels, and its cost counts
+    // from the level before; a Mirror copies the filled slot before it at SelfStackPercent (half) and
+    // costs what it copies, but copies no Mirror; LevelUp raises the other modules a level.
+    [Fact]
+    public void ModulesOpenEveryTwoLevelsAndAMirrorCopiesTheModuleBeforeIt()
+    {
+        Prototype gatling = DataHolder.Link.prototypes[0];
+        gatling.MyModes = new[] { null, Module("DamageUp"), Module("Mirror"), Module("Mirror"), null };
+        Assert.Equal(8 * 1.3f, gatling.GetLevel(3).Damage, 3);
+        Assert.Equal(8 * 1.45f * 1.1f, gatling.GetLevel(4).Damage, 3);
+        TowerStats top = gatling.GetLevel(8);
+        Assert.Equal(8 * 2.05f * 1.15f, top.Damage, 3);
+        Assert.Equal(80 + 80 * 2 / 10, top.Cost);
+        gatling.MyModes = new[] { Module("DamageUp"), Module("LevelUp"), null, null, null };
+        Assert.Equal(8 * 1.45f * 1.15f, gatling.GetLevel(4).Damage, 3);
+    }
+
+    // Damage (UnitTarget.TakeDamage): a shot is scaled by the unit's element against the tower's
+    // (Element.CalculateIncomingDamage: an earth shot does half again on an air scout of 35 HP);
+    // armour then takes its share of normal damage only.
+    [Fact]
+    public void DamageIsScaledByTheElementsAndNormalDamageByArmour()
+    {
+        DataHolder.Link.prototypes[0].MyElement = SceneTools.Load<Element>("Elements/Earth");
+        Level1();
+        Build();
+        world.Click("ForceButtonClick");
+        Assert.True(Until(() => Object.FindObjectsOfType<UnitTarget>().Any(u => u.HP < u.MaxHP), 10));
+        UnitTarget scout = Object.FindObjectsOfType<UnitTarget>().First(u => u.HP < u.MaxHP);
+        Assert.Equal(35 - 8 * 1.5f, scout.HP);
+        scout.Armor = 50;
+        scout.TakeDamage(10, DamageType.NORMAL, ElementType.None);
+        scout.TakeDamage(4, DamageType.FIX_DAMAGE, ElementType.None);
+        Assert.Equal(23 - 5 - 4, scout.HP);
+    }
+
+    // A buff at its stack limit (Buff.AddBuff; the double damage skill allows one) renews the one
+    // running instead of adding another, and its effect ends with its time (5 s).
+    [Fact]
+    public void ABuffAtItsLimitIsRenewedNotStackedAndEndsWithItsTime()
+    {
+        Level1();
+        TowerBase tower = Build();
+        world.Wait(0.1f);
+        world.Click("Activate");
+        world.Wait(1);
+        world.Click("Activate");
+        Assert.Equal(8 + 16, tower.MyAttackers[0].Damage);
+        world.Wait(4.5f);
+        Assert.Equal(8 + 16, tower.MyAttackers[0].Damage);
+        world.Wait(1);
+        Assert.Equal(8, tower.MyAttackers[0].Damage);
+    }
+
+    // Energy buys only what it covers: a level-up (30, then 35) or a tower (40) that costs more than
+    // is left is refused. A sale returns the Recycle module's share of what the tower cost, not 70%.
+    [Fact]
+    public void EnergyPaysOnlyWhatItCoversAndASaleReturnsRecyclesShare()
+    {
+        Recycle recycle = ScriptableObject.CreateInstance<Recycle>();
+        recycle.sellPersent = 0.9f;
+        DataHolder.Link.prototypes[0].MyModes[0] = recycle;
+        Level1();
+        TowerBase tower = Build();
+        world.Click("GatlingTower(Clone)", "LevelUpClick", "LevelUpClick");
+        Assert.Equal(2, tower.MyLevel);
+        world.Click("DropArea3", "TowerCard1");
+        Assert.Single(Object.FindObjectsOfType<TowerBase>());
+        Assert.Equal(100 - 40 - 30, Energy);
+        world.Click("GatlingTower(Clone)", "SellClick");
+        Assert.Equal(30 + (40 + 30) * 9 / 10, Energy);
     }
 }

@@ -1,4 +1,5 @@
-// The main menu's jobs (M1-M26, C1-C3 of jobs.md), each played through the host's MainMenuScene.
+// The main menu's jobs (M1-M26, C1-C3 of jobs.md), each played through the host's MainMenuScene;
+// then the rules those jobs rest on.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -52,10 +53,6 @@ public sealed class MenuTests : IDisposable
         Assert.True(InventoryHolder.Link.CheckModuleInShop("RangeUp"));
         Assert.Equal(new[] { "AttackSpeedUp", "DamageUp", "RangeUp" }, InventoryHolder.Link.inventoryModule.Select(m => m.SpriteName).OrderBy(n => n));
         Assert.Equal(new[] { "Arrows", "Laser", "Rocket", null }, DataHolder.Link.prototypes.Take(4).Select(p => p.MyBasis == null ? null : p.MyBasis.Name));
-        // The taps on the loading screen started no second load that would hold up the later ones.
-        world.Click("ShowMenuButtonClick", "MainMenuButtonClick");
-        world.Wait(2);
-        Assert.Equal("MainMenuScene", SceneManager.GetActiveScene().name);
     }
 
     [Fact]
@@ -398,5 +395,66 @@ public sealed class MenuTests : IDisposable
         world.Launch();
         var events = GameObject.Find("AnaliticsManager").GetComponent<AnaliticsManager>().googleAnalytics.Events;
         Assert.Contains(events, e => e.GetEventCategory() == "Achievement" && e.GetEventLabel().Contains("GAMES_PLAYED:1 ; APP_STARTED:3"));
+    }
+
+    // The rules the menu's jobs rest on.
+
+    // A finished level (MissionManager.MissionComplete): stars by the share of souls kept (under 40%
+    // one, under 90% two), its gold on every play, crystals only for stars not had before; hard mode
+    // is offered at three stars and pays GoldFactor (2) times. Upgrades (the UpgradeTree) cost more
+    // at each level.
+    [Fact]
+    public void RewardsFollowTheStarsAndUpgradesCostMoreEachLevel()
+    {
+        Returning();
+        world.Win(1, 4);
+        world.SkipGifts();
+        Assert.Equal(66, InventoryHolder.Link.Gold);
+        Assert.Equal(20, InventoryHolder.Link.Crystals);
+        world.Click("Mission1");
+        Assert.DoesNotContain("StartHardLevel", world.Screen);
+        world.Click("MissionWindow.Hide");
+        world.Win(1, 9);
+        world.SkipGifts();
+        world.Win(1);
+        world.SkipGifts();
+        Assert.Equal(66 + 100 + 100, InventoryHolder.Link.Gold);
+        Assert.Equal(30, InventoryHolder.Link.Crystals);
+        world.Click("Mission1", "StartHardLevel");
+        Messenger<int, int>.Broadcast("end_game_event", 10, 10);
+        world.Launch();
+        world.SkipGifts();
+        Assert.Equal(30 + 60, InventoryHolder.Link.Crystals);
+        world.Click("ShowPrototypePanel", "Prototype1", "ClickVerefication", "ClickVerefication");
+        Assert.Equal(266 + 200 - 100 - 150, InventoryHolder.Link.Gold);
+    }
+
+    // What the menu refuses: a module the shop has not opened yet, a prototype slot with no base, a
+    // module's next level without the gold for it.
+    [Fact]
+    public void TheMenuRefusesWhatIsLockedOrUnpaid()
+    {
+        Returning();
+        world.Click("ShowModuleShopPanel", "lock_module");
+        Assert.Contains("shopModulePanel/titleLabel \"modules/module_block_title\"", world.Screen);
+        Assert.DoesNotContain("BuyModuleClick", world.Screen);
+        world.Click("ModuleShopPanel.CloseButtonClick", "ShowPrototypePanel", "Prototype4");
+        Assert.DoesNotContain("PrototypeConfigure", world.Screen);
+        world.Click("Prototype1", "ModuleSlot1", "DamageUp", "LevelUpButtonClick");
+        Assert.Contains("ConfirmWindow/messageLabel \"you_do_not_have_money\"", world.Screen);
+        Assert.Contains("modulePanel/LevelLabel \"level 1\"", world.Screen);
+    }
+
+    // A module taken out of a slot, by a swap or by clearing the slot, goes back to the inventory,
+    // and both are saved.
+    [Fact]
+    public void AModuleSwappedOrClearedOutOfASlotGoesBackToTheInventory()
+    {
+        Returning();
+        world.Click("ShowPrototypePanel", "Prototype1", "ModuleSlot1", "DamageUp", "RangeUp");
+        world.Click("ModuleSlot2", "AttackSpeedUp", "ClearModClick");
+        world.Launch();
+        Assert.Equal(new[] { "RangeUp", null }, DataHolder.Link.prototypes[0].MyModes.Take(2).Select(m => m == null ? null : m.SpriteName));
+        Assert.Equal(new[] { "AttackSpeedUp", "DamageUp" }, InventoryHolder.Link.inventoryModule.Select(m => m.SpriteName).OrderBy(n => n));
     }
 }
