@@ -49,8 +49,9 @@ public class Buff : MonoBehaviour
     }
 
     /// <summary>
-    /// maxStacks caps the buffs of one type on one object (0: no cap); at the cap the stack that
-    /// ends first is renewed to the new duration and null is returned. replace first ends the buffs
+    /// maxStacks caps the buffs of one type on one object (0: one at a time, another is refused
+    /// while it lasts, so a desolation lowers the armour once); at the cap the stack that ends first
+    /// is renewed to the new duration and null is returned. replace first ends the buffs
     /// of the same type. A Control buff is refused while the object holds another Control buff,
     /// unless force is set: the buff that follows a stun or a fear is added that way, and keeps
     /// the target from being controlled again while it lasts.
@@ -83,6 +84,10 @@ public class Buff : MonoBehaviour
                     endsFirst = buff;
                 }
             }
+        }
+        if (maxStacks == 0 && stacks > 0)
+        {
+            return null;
         }
         if (maxStacks > 0 && stacks >= maxStacks)
         {

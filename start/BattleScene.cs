@@ -23,6 +23,8 @@ public static class BattleScene
     static UnitBase unitPrefab;
     static GameObject bulletPrefab;
     static AOEOnKillVisualEffect blastPrefab;
+    static AOEBurnVisual burnPrefab;
+    static GameObject disablePrefab;
 
     public static void Build(Mission mission)
     {
@@ -43,6 +45,8 @@ public static class BattleScene
         EffectsVisualManager effects = Add<EffectsVisualManager>("EffectsVisualManager", field);
         Set(effects, "BulletPrefabs", Enumerable.Repeat(bulletPrefab, 6));
         effects.AOEDamageOnKill = blastPrefab;
+        effects.AoeBurnPrefab = burnPrefab;
+        Set(effects, "TowerDisablePrefab", disablePrefab);
 
         // The route: the spawn, a waypoint, the core (its Watcher takes the souls) and the exit (its
         // Watcher counts the souls lost).
@@ -303,6 +307,13 @@ public static class BattleScene
         blastPrefab = Prefab<AOEOnKillVisualEffect>("Blast");
         blastPrefab.Duration = 0.5f;
         Fill(blastPrefab.gameObject);
+        // A burning pool (AOEBurn) catches the units (side 1) that walk into it; the arc of a tower
+        // switched off (SelfDestruct) is drawn through 11 points.
+        burnPrefab = Prefab<AOEBurnVisual>("AoeBurn");
+        burnPrefab.gameObject.AddComponent<SimpleWatcher>().Side = 1;
+        Trigger<CapsuleCollider>(burnPrefab);
+        disablePrefab = Engine.NewPrefab("TowerDisable");
+        disablePrefab.AddComponent<LineRenderer>().positionCount = 11;
         foreach (string name in TowerPrefabs)
         {
             TowerBase tower = Prefab<TowerBase>(name);

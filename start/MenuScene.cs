@@ -188,7 +188,14 @@ public static class MenuScene
             Wave(new[] { "DamageUp", "RangeUp", "AttackSpeedUp" }),
             Wave(new[] { "Burn", "SlowOnHit" }, new[] { "Fire", "Water" }),
             Wave(new[] { "AOEUp", "Mirror" }, new[] { "Air", "Earth" }, new[] { "Mortar" }),
-            Wave(new[] { "LevelUp", "CostDecrease" })
+            Wave(new[] { "LevelUp", "CostDecrease" }),
+            Wave(new[] { "StunOnHit", "Fear", "PercentDamage" }),
+            Wave(new[] { "Charge", "DamageHeatUp", "AttackSpeedHeatUp" }),
+            Wave(new[] { "RangeHeatUp", "DesolatorOnHit", "Overkill" }),
+            Wave(new[] { "AOEBurn", "AOESlowOnKill", "AOEStunOnKill", "AOEDamageOnKill" }),
+            Wave(new[] { "AOEKnockBackOnKill", "Infest", "LivesUpOnKill", "ChainAttack" }),
+            Wave(new[] { "EnergyOnHit", "EnergyOnKill", "Income", "DamageFromEnergy" }),
+            Wave(new[] { "SelfDestruct", "Recycle", "RaiseDead" })
         });
         Set(gifts, "plotByLevel", Enumerable.Range(0, 3).Select(i => Load<PlotItem>("Plots/Plot_" + i)));
         Set(gifts, "dopPlotByLevel", new[] { Load<PlotItem>("Plots/SideStory_0") });
