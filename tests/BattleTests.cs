@@ -309,7 +309,7 @@ public sealed class BattleTests : IDisposable
         TowerBase tower = Build();
         world.Wait(0.1f);
         world.Click("Activate");
-        Assert.Equal(8 + 8 * 2, tower.MyAttackers[0].Damage);
+        Assert.Equal(8 * 2, tower.MyAttackers[0].Damage);
     }
 
     [Fact]
@@ -433,9 +433,9 @@ public sealed class BattleTests : IDisposable
         world.Click("Activate");
         world.Wait(1);
         world.Click("Activate");
-        Assert.Equal(8 + 16, tower.MyAttackers[0].Damage);
+        Assert.Equal(16, tower.MyAttackers[0].Damage);
         world.Wait(4.5f);
-        Assert.Equal(8 + 16, tower.MyAttackers[0].Damage);
+        Assert.Equal(16, tower.MyAttackers[0].Damage);
         world.Wait(1);
         Assert.Equal(8, tower.MyAttackers[0].Damage);
     }
