@@ -21,6 +21,8 @@ public sealed class GameWorld : IDisposable
             registered = true;
         }
         Engine.Reset();
+        // The same dice every run: crits, evasion, scatter.
+        UnityEngine.Random.InitState(1);
         Engine.PlayerPrefsPath = prefs;
         Program.LoadFirstScene();
     }
