@@ -15,6 +15,18 @@ public class UnitBase : Base
 
     public bool HaveSoul { get; set; }
 
+    private System.Action<IBaseControl> soulsFollowing;
+
+    /// <summary>
+    /// Heard as on any Base; the souls that follow the unit (SoulAI) also hear it when the unit
+    /// leaves at the exit, where a lost soul goes with it.
+    /// </summary>
+    public override event System.Action<IBaseControl> DieStartEvent
+    {
+        add { base.DieStartEvent += value; if (value.Target is SoulAI) soulsFollowing += value; }
+        remove { base.DieStartEvent -= value; soulsFollowing -= value; }
+    }
+
     /// <summary>
     /// Energy the player gets for killing the unit.
     /// </summary>
@@ -100,6 +112,7 @@ public class UnitBase : Base
             myAI.SetTurnedOn(false);
         }
         myMovement.Die_Uninit();
+        soulsFollowing?.Invoke(this);
         UnitPoolSpawner.Link.CollectUnit(this);
         Messenger<UnitBase>.Broadcast("UnspawnEnd", this, MessengerMode.DONT_REQUIRE_LISTENER);
     }

@@ -127,6 +127,8 @@ public sealed class BattleTests : IDisposable
         Assert.True(Until(() => UnitPoolSpawner.Link.PoolUnits.Count == 1, 5));
         Assert.False(UnitPoolSpawner.Link.PoolUnits[0].HaveSoul);
         Assert.Equal(6, Souls);
+        // The soul lost at the exit goes with its carrier; the nine others are still about.
+        Assert.Equal(9, Object.FindObjectsOfType<SoulAI>().Length);
     }
 
     [Fact]
