@@ -290,18 +290,30 @@ public sealed class BattleTests : IDisposable
         Assert.Equal("MainMenuScene", SceneManager.GetActiveScene().name);
     }
 
+    // An infinity run (InfinitySpawnManager): level after level with more health and energy. Three
+    // towers kept upgraded clear the first levels; when the souls are gone the best level is kept and
+    // the levels beyond the last best pay gold.
     [Fact]
-    public void B16_AnInfinityBattleEndsWhenTheSoulsAreGoneAndKeepsTheBestLevel()
+    public void B16_AnInfinityRunClearsLevelsKeepsTheBestAndPaysGold()
     {
         world.Launch();
         world.SkipGifts();
         world.Click("StartInfinityWave", "OnStartButtonClick");
         world.Wait(2);
         Assert.Equal("LevelInfinity", SceneManager.GetActiveScene().name);
-        Time.timeScale = 4;
-        Assert.True(Until(() => Ended, 30));
+        world.Click("FastButtonClick", "DropArea1", "TowerCard1", "DropArea2", "TowerCard2");
+        world.Wait(8);
+        world.Click("DropArea3", "TowerCard3");
+        for (int n = 0; n < 150 && !Ended; n++)
+        {
+            foreach (TowerBase tower in Object.FindObjectsOfType<TowerBase>())
+                world.Click(tower.name, "LevelUpClick");
+            world.Wait(1);
+        }
         Assert.Contains("EndGameView/Result \"GameScene/gs_defeat\"", world.Screen);
-        Assert.Equal(1, PlayerPrefs.GetInt(PlayGamesScript.INFINITY_TAG));
+        Assert.True(PlayerPrefs.GetInt(PlayGamesScript.INFINITY_TAG) >= 5, "best level " + PlayerPrefs.GetInt(PlayGamesScript.INFINITY_TAG));
+        Assert.DoesNotContain("EndGameView/goldLabel \"0\"", world.Screen);
+        Assert.Contains("EndGameView/goldLabel", world.Screen);
     }
 
     [Fact]
@@ -311,7 +323,7 @@ public sealed class BattleTests : IDisposable
         TowerBase tower = Build();
         world.Wait(0.1f);
         world.Click("Activate");
-        Assert.Equal(8 * 2, tower.MyAttackers[0].Damage);
+        Assert.Equal(8000 * 2, tower.MyAttackers[0].Damage);
     }
 
     [Fact]
@@ -396,17 +408,17 @@ public sealed class BattleTests : IDisposable
     {
         Prototype gatling = DataHolder.Link.prototypes[0];
         gatling.MyModes = new[] { null, Module("DamageUp"), Module("Mirror"), Module("Mirror"), null };
-        Assert.Equal(8 * 1.3f, gatling.GetLevel(3).Damage, 3);
-        Assert.Equal(8 * 1.45f * 1.1f, gatling.GetLevel(4).Damage, 3);
+        Assert.Equal(8000 * 1.3f, gatling.GetLevel(3).Damage, 3);
+        Assert.Equal(8000 * 1.45f * 1.1f, gatling.GetLevel(4).Damage, 3);
         TowerStats top = gatling.GetLevel(8);
-        Assert.Equal(8 * 2.05f * 1.15f, top.Damage, 3);
+        Assert.Equal(8000 * 2.05f * 1.15f, top.Damage, 3);
         Assert.Equal(80 + 80 * 2 / 10, top.Cost);
         gatling.MyModes = new[] { Module("DamageUp"), Module("LevelUp"), null, null, null };
-        Assert.Equal(8 * 1.45f * 1.15f, gatling.GetLevel(4).Damage, 3);
+        Assert.Equal(8000 * 1.45f * 1.15f, gatling.GetLevel(4).Damage, 3);
     }
 
     // Damage (UnitTarget.TakeDamage): a shot is scaled by the unit's element against the tower's
-    // (Element.CalculateIncomingDamage: an earth shot does half again on an air scout of 35 HP);
+    // (Element.CalculateIncomingDamage: an earth shot does half again on an air scout of 35000 HP);
     // armour then takes its share of normal damage only.
     [Fact]
     public void DamageIsScaledByTheElementsAndNormalDamageByArmour()
@@ -417,11 +429,11 @@ public sealed class BattleTests : IDisposable
         world.Click("ForceButtonClick");
         Assert.True(Until(() => Object.FindObjectsOfType<UnitTarget>().Any(u => u.HP < u.MaxHP), 10));
         UnitTarget scout = Object.FindObjectsOfType<UnitTarget>().First(u => u.HP < u.MaxHP);
-        Assert.Equal(35 - 8 * 1.5f, scout.HP);
+        Assert.Equal(35000 - 8000 * 1.5f, scout.HP);
         scout.Armor = 50;
-        scout.TakeDamage(10, DamageType.NORMAL, ElementType.None);
-        scout.TakeDamage(4, DamageType.FIX_DAMAGE, ElementType.None);
-        Assert.Equal(23 - 5 - 4, scout.HP);
+        scout.TakeDamage(10000, DamageType.NORMAL, ElementType.None);
+        scout.TakeDamage(4000, DamageType.FIX_DAMAGE, ElementType.None);
+        Assert.Equal(23000 - 5000 - 4000, scout.HP);
     }
 
     // A buff at its stack limit (Buff.AddBuff; the double damage skill allows one) renews the one
@@ -435,11 +447,11 @@ public sealed class BattleTests : IDisposable
         world.Click("Activate");
         world.Wait(1);
         world.Click("Activate");
-        Assert.Equal(16, tower.MyAttackers[0].Damage);
+        Assert.Equal(16000, tower.MyAttackers[0].Damage);
         world.Wait(4.5f);
-        Assert.Equal(16, tower.MyAttackers[0].Damage);
+        Assert.Equal(16000, tower.MyAttackers[0].Damage);
         world.Wait(1);
-        Assert.Equal(8, tower.MyAttackers[0].Damage);
+        Assert.Equal(8000, tower.MyAttackers[0].Damage);
     }
 
     // Energy buys only what it covers: a level-up (30, then 35) or a tower (40) that costs more than

@@ -168,7 +168,7 @@ public sealed class MenuTests : IDisposable
         Returning();
         world.Click("ShowPrototypePanel", "Prototype2");
         Assert.Contains("PrototypeConfigure/basisNameLabel \"basis/basis_title_laser_tower\"", world.Screen);
-        Assert.Contains("upgradePanel/damageValue \"4\"", world.Screen);
+        Assert.Contains("upgradePanel/damageValue \"4000\"", world.Screen);
         world.Click("HideHelpPanel");
         world.Launch();
         world.Click("ShowPrototypePanel", "Prototype2");
