@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public sealed class BattleTests : IDisposable
+public sealed partial class BattleTests : IDisposable
 {
     GameWorld world = new GameWorld();
 

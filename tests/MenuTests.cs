@@ -7,7 +7,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-public sealed class MenuTests : IDisposable
+public sealed partial class MenuTests : IDisposable
 {
     readonly GameWorld world = new GameWorld();
 
