@@ -234,7 +234,7 @@ public class InfinitySpawnManager : SpawnManager
                 fullEnergy = GetGoldAtLevel(dopIndex);
                 unitEnergy = (int)(fullEnergy * 0.3f / statsTemp.Count);
                 damage = GetDamagePerLevel(dopIndex);
-                hp = GetStartHp(statsTemp.Count, GetKoffUnitSpeed(stat.MoveSpeed), damage);
+                hp = GetStartHp(statsTemp.Count, GetKoffUnitSpeed(unitStat.MoveSpeed), damage);
                 hp = GetFinallHp(dopIndex, hp);
 
                 // Elements cycle by level; the modulo handles levels beyond the list, and an empty
@@ -268,11 +268,15 @@ public class InfinitySpawnManager : SpawnManager
 
             yield return new WaitForSeconds(currentSpWaveItem.TimeToKillWave);
 
-            // Advances only if WaveIsClear has not already advanced it.
+            // Advances only if WaveIsClear has not already advanced it; past the last layout the
+            // level is raised by the wrap-around below, as in WaveIsClear.
             if (!Enable)
             {
                 waveIndex++;
-                dopIndex++;
+                if (WaveList.Count > waveIndex)
+                {
+                    dopIndex++;
+                }
             }
 
             Enable = true;

@@ -141,7 +141,7 @@ public class SpawnManager : MonoBehaviour
             {
                 if (proggressSprite != null)
                 {
-                    DOTween.To(() => proggressSprite.fillAmount, x => proggressSprite.fillAmount = x, 1, currentSpWaveItem.TimeBeforeTheWave);
+                    DOTween.To(() => proggressSprite.fillAmount, x => proggressSprite.fillAmount = x, 0, currentSpWaveItem.TimeBeforeTheWave);
                 }
                 yield return new WaitForSeconds(currentSpWaveItem.TimeBeforeTheWave);
             }
