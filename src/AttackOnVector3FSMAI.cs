@@ -35,13 +35,14 @@ public class AttackOnVector3FSMAI : FSMAI {
         get { return _currentState; }
         protected set {
             if (value != null && _currentState != value) {
+                AIStatesEnum fromState = GetAiState(_currentState);
                 if (_currentState != null) {
                     _currentState.OnExit(GetAiState(value), this);
                 }
                 _currentState = value;
                 // OnEnter may return another state, which is switched to at once, so a chain of
                 // entries can happen inside one assignment.
-                SwitchState(_currentState.OnEnter(GetAiState(value), this));
+                SwitchState(_currentState.OnEnter(fromState, this));
             }
         }
     }

@@ -315,7 +315,7 @@ public class Base : MonoBehaviour, IBaseControl, IBaseInfo {
         Messenger<int>.AddListener("Game_End", OnGameEnd);
         Messenger<GameResultEnum, int>.AddListener("Game_Result", OnGameResult);
         MoveToNavmeshHeight(v3);
-        UnityEngine.AI.NavMeshAgent agent = this.gameObject.GetComponent<UnityEngine.AI.NavMeshAgent>();
+        UnityEngine.AI.NavMeshAgent agent = myNavAgent = this.gameObject.GetComponent<UnityEngine.AI.NavMeshAgent>();
         if (agent != null) {
             if (PriorityGenerator.link != null) {
                 // Each agent gets an avoidance priority from the shared generator according to its

@@ -98,7 +98,7 @@ public class BasicAI : MonoBehaviour, IUnitAI {
     }
 
     private void OnDestroy() {
-        if(myAttackers.Length != 0) {
+        if(myAttackers != null && myAttackers.Length != 0) {
             for (int i = 0; i < myAttackers.Length; i++) {
                 myAttackers[i].TargetInRange -= WhenICanAttackTarget;
                 myAttackers[i].ReadyToFireEvent -= WhenMyAttackerReadyToAttack;
@@ -228,14 +228,12 @@ public class BasicAI : MonoBehaviour, IUnitAI {
         Collider[] targets = Physics.OverlapSphere(transform.position, range*transform.lossyScale.x,512, QueryTriggerInteraction.Ignore); //512 = 1<<LayerMask.NameToLayer("Unit")
         if (targets != null) {
             // Starting just above the range means the first valid enemy is always taken.
-            // minDistance then holds a squared distance, and the comparison squares it again, so
-            // later candidates are checked against that value squared.
             float minDistance = range + 1;
             for (int i = 0; i < targets.Length; i++) {
                 ITarget target = targets[i].GetComponent<ITarget>();
                 if (target != null && target.Side != Side && target.HP > 0 && !targets[i].isTrigger) {
                     if(minDistance * minDistance  > (target.LocalPosition-transform.localPosition).sqrMagnitude) {
-                        minDistance = (target.LocalPosition-transform.localPosition).sqrMagnitude;
+                        minDistance = (target.LocalPosition-transform.localPosition).magnitude;
                         currentTarget = target;
                     }
                 }
@@ -253,8 +251,8 @@ public class BasicAI : MonoBehaviour, IUnitAI {
     }
 
     /// <summary>
-    /// Turning off also removes the death subscription on the current target and stops movement and
-    /// spawning. Turning on resets the state but keeps currTarget as it is.
+    /// Turning off also drops the current target with its death subscription and stops movement and
+    /// spawning, so a unit turned on again takes a new target.
     /// </summary>
     public void SetTurnedOn(bool turned) {
         enabled = turned;
@@ -274,6 +272,7 @@ public class BasicAI : MonoBehaviour, IUnitAI {
             if (currTarget != null) {
                 currTarget.DieStartEvent -= CurrTargetDie;
             }
+            currTarget = null;
             if (myMovement != null) {
                 myMovement.StopMovement();
             }

@@ -112,10 +112,9 @@ public class EnemyWatcher : MonoBehaviour
         {
             return;
         }
-        // This branch does not set gameEnd, so it can broadcast again on every later soul lost or
-        // death after the last wave.
         if (MaxSoul <= SoulCollect)
         {
+            gameEnd = true;
             Messenger<int, int>.Broadcast("end_game_event", MaxSoul, 0,MessengerMode.DONT_REQUIRE_LISTENER);
         }
         else if (unitsSpawnCoun <= 0 && waveComplite)

@@ -489,10 +489,9 @@ public class FSMAI : MonoBehaviour, IUnitAI
     protected void SomeoneLeaveAttackRange(IAttacker attacker, ITarget target)
     {
 
-        // Unlike the other handlers, an exit from attack range during an animation is dropped, not
-        // queued.
         if (IsWaitingForAnimationEnd)
         {
+            UnlockSequence.Add(() => SomeoneLeaveAttackRange(attacker, target));
             return;
         }
         SwitchState(CurrentState.SomeoneLeaveAttackRange(attacker, target, this));

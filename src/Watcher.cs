@@ -74,6 +74,10 @@ public class Watcher : MonoBehaviour
         if (controller.MyObjectType == ObjectType.UNIT)
         {
             units.Add(controller);
+            if (controller.Side == 1)
+                units1Side.Add(controller);
+            else
+                units0Side.Add(controller);
 
             if (UnitsUpdated != null)
                 UnitsUpdated(this);
