@@ -28,8 +28,8 @@ public class AOEBurnVisual : MonoBehaviour
     }
 
     /// <summary>
-    /// Clears the watcher first so units left over from a previous pooled use are not damaged. The
-    /// UnitPassed handler is added on each activation, so repeated use adds more handlers.
+    /// Clears the watcher first so units left over from a previous pooled use are not damaged; the
+    /// clear also drops the previous activation's UnitPassed handler.
     /// </summary>
     internal void Activate(float actualDuration, Action<ITarget> onDPS)
     {

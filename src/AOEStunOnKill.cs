@@ -56,11 +56,9 @@ public class AOEStunOnKill : AOEOnKillModule
             }
             if (module.GetType() == typeof(StunOnHit))
             {
-                durationDesc += ":" + StunOnHitBonus[module.level - 1] + "|" + modules[i].GetType();
-                actualDuration += StunOnHitBonus[module.level - 1];
-                // This entry records the relation under typeof(SlowOnHit), even though this branch
-                // handles StunOnHit.
-                modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(SlowOnHit), true));
+                durationDesc += ":" + Duration * StunOnHitBonus[module.level - 1] + "|" + modules[i].GetType();
+                actualDuration += Duration * StunOnHitBonus[module.level - 1];
+                modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(StunOnHit), true));
             }
             if (module is PercentDamage || module is Fear || module is SlowOnHit || module is StunOnHit)
                 descModifiers += (!string.IsNullOrEmpty(descModifiers) ? "\n" : string.Empty) + "|AOEStunOnKill|" + module.GetType().ToString();

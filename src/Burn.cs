@@ -61,13 +61,13 @@ public class Burn : OnHitBuffModule
             {
                 damageDesc += SEP + DamageHeatUpBonus[t.level - 1] + MOD + modules[i].GetType();
                 actualDPSPercentage += DamageHeatUpBonus[t.level - 1];
-                modRelationships.Add(new MTrine<Type, Type, bool>(t.GetType(), typeof(DamageHeatUp), true));
+                modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(DamageHeatUp), true));
             }
             if (t is DamageUp)
             {
                 damageDesc += SEP + DamageUpBonus[t.level - 1] + MOD + modules[i].GetType();
                 actualDPSPercentage += DamageUpBonus[t.level - 1];
-                modRelationships.Add(new MTrine<Type, Type, bool>(t.GetType(), typeof(DamageUp), true));
+                modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(DamageUp), true));
             }
             if (t is Burn)
             {

@@ -165,8 +165,8 @@ public class ChainAttack : AddAttacksModule
 				if(onHit != null)
 					onHit(tB, BestTarget, damage, modifier * OnHitModifier);
 				(BestTarget as UnitTarget).TakeDamage(damage, DamageType.NORMAL, tB.MyElement, null);
-				// Kill effects run only when HP falls strictly below zero.
-				if(BestTarget.HP < 0)
+				// Kill effects run when HP falls to zero or below.
+				if(BestTarget.HP <= 0)
 				{
 					if(onKill != null)
 						onKill(tB, BestTarget, modifier * OnKillModifier);

@@ -66,13 +66,13 @@ public class DamageFromEnergy : BaseBonusModule
             {
                 t1 += ":" + DamageHeatUpBonus[tempMod.level - 1] + "|" + modules[i].GetType();
                 actualDPSPercentage += DamageHeatUpBonus[tempMod.level - 1];
-                modRelationships.Add(new MTrine<System.Type, System.Type, bool>(tempMod.GetType(), typeof(DamageHeatUp), true));
+                modRelationships.Add(new MTrine<System.Type, System.Type, bool>(GetType(), typeof(DamageHeatUp), true));
             }
             if (tempMod is DamageUp)
             {
                 t1 += ":" + DamageUpBonus[tempMod.level - 1] + "|" + modules[i].GetType();
                 actualDPSPercentage += DamageUpBonus[tempMod.level - 1];
-                modRelationships.Add(new MTrine<System.Type, System.Type, bool>(tempMod.GetType(), typeof(DamageUp), true));
+                modRelationships.Add(new MTrine<System.Type, System.Type, bool>(GetType(), typeof(DamageUp), true));
             }
             // A copy of this module adds SelfStackPercent of its own percentage.
             if (tempMod is DamageFromEnergy) // в случае, если бонусы могут быть и положительными и отрицательными

@@ -67,13 +67,13 @@ public class EnergyOnKill : OnKillModule
             {
                 energyPerKillstring += ":" + (mode as Overkill).EnergyIncrease.ToString() + "|" + modules[i].GetType();
                 actualEnergyIncrease += (mode as Overkill).EnergyIncrease;
-                modRelationships.Add(new MTrine<Type, Type, bool>(mode.GetType(), typeof(Overkill), true));
+                modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(Overkill), true));
             }
             if (mode.GetType() == typeof(EnergyOnHit))
             {
                 energyPerKillstring += ":" + EnergyOnHitBonus[mode.level - 1].ToString() + "|" + modules[i].GetType();
                 actualEnergyIncrease += EnergyOnHitBonus[mode.level - 1];
-                modRelationships.Add(new MTrine<Type, Type, bool>(mode.GetType(), typeof(EnergyOnHit), true));
+                modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(EnergyOnHit), true));
             }
             LevelUp.MakeDescStringForMe(mode, ref levelsToLevelUp, ref levelupDesc);
         }

@@ -113,8 +113,8 @@ public abstract class ModulePrototype : ScriptableObject {
 
         foreach (ModulePrototype md in mods)
         {
-            // Only modules of this exact type are summed; this loop does not skip null slots.
-            if (md.GetType() == GetType())
+            // Only modules of this exact type are summed; empty slots are null and skipped.
+            if (md != null && md.GetType() == GetType())
             {
                 dmgBonus += md.TowerDamageBonus;
                 rangeBonus += md.TowerRangeBonus;
@@ -162,7 +162,7 @@ public abstract class ModulePrototype : ScriptableObject {
                     m = modules[id];
                 }
             }
-            if(m.GetType() == GetType())
+            if(m != null && m.GetType() == GetType())
             {
                 addPer += m.AddOnCost;
             }

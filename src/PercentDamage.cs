@@ -59,9 +59,7 @@ public class PercentDamage : OnHitModule
             {
                 percentDesc += SEP + DamageUpBonus[t.level - 1] + MOD + modules[i].GetType();
                 actualPercent += DamageUpBonus[t.level - 1];
-                // The relationship uses t's own type as the source, unlike AOEBurn, which uses
-                // GetType().
-                modRelationships.Add(new MTrine<Type, Type, bool>(t.GetType(), typeof(DamageUp), true));
+                modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(DamageUp), true));
             }
             if (t.GetType() == typeof(PercentDamage))
             {

@@ -39,11 +39,12 @@ public class RocketDisabler : MonoBehaviour {
         if (mBuff != null) {
 
             tB.MyAI.SetTurnedOn(false);
-            // A level-up destroys the buff. The handler is added on every successful AddBuff and
-            // is never removed.
-            tB.OnLevelUpEvent += (TowerBase _) => { Destroy(mBuff); };
+            // A level-up destroys the buff. The handler is removed when the buff ends.
+            System.Action<TowerBase> levelUp = (TowerBase _) => { Destroy(mBuff); };
+            tB.OnLevelUpEvent += levelUp;
 
             mBuff.OnEnd += () => {
+                tB.OnLevelUpEvent -= levelUp;
                 tB.MyAI.SetTurnedOn(true);
 
                 EffectsVisualManager.Link.RemoveRocketDisableVisual(this, tB);

@@ -129,12 +129,14 @@ public class SelfDestruct : BaseBonusModule
                         };//делаем так, чтобы не успел включится
 
                         // A level-up removes the buff early.
-                        tB.OnLevelUpEvent += delegate
+                        System.Action<TowerBase> levelUp = delegate
                         {
                             Destroy(myBuff);
                         };//делаем так, чтобы не успел включится после левелапа
+                        tB.OnLevelUpEvent += levelUp;
 
                         myBuff.OnEnd += delegate {
+                            tB.OnLevelUpEvent -= levelUp;
                             FSMAI f = tB.MyAI as FSMAI;
                             tB.MyAI.SetTurnedOn(true);
                         };

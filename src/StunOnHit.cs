@@ -43,10 +43,10 @@ public class StunOnHit : OnHitBuffModule
             }
             if (mode.GetType() == typeof(AOEStunOnKill))
             {
-                durationstring += ":" + AOEStunOnKillBonus[mode.level - 1].ToString()+"|" + modules[i].GetType();
-                // The AOEStunOnKill bonus is added in seconds, not scaled by Duration.
-                actualDuration += AOEStunOnKillBonus[mode.level - 1];
-                modRelationships.Add(new MTrine<Type, Type, bool>(mode.GetType(), typeof(AOEStunOnKill), true));
+                durationstring += ":" + (Duration * AOEStunOnKillBonus[mode.level - 1]).ToString()+"|" + modules[i].GetType();
+                // The AOEStunOnKill bonus is a share of Duration.
+                actualDuration += Duration * AOEStunOnKillBonus[mode.level - 1];
+                modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(AOEStunOnKill), true));
             }
             if (mode.GetType() == typeof(StunOnHit))
             {

@@ -58,13 +58,15 @@ public class TowerDisableOnKill : MonoBehaviour
             EffectsVisualManager.Link.ShowShortDisable(this.AttackPoint.position, tB.GlobalPosition);
             tB.MyAI.SetTurnedOn(false);
             // A level-up ends the disable early by destroying the buff, which should fire OnEnd
-            // and turn the AI back on.
-            tB.OnLevelUpEvent += (arg_) =>
+            // and turn the AI back on; OnEnd removes the level-up handler.
+            System.Action<TowerBase> levelUp = (arg_) =>
             {
                 Destroy(mBuff);
             };
+            tB.OnLevelUpEvent += levelUp;
             mBuff.OnEnd += () =>
             {
+                tB.OnLevelUpEvent -= levelUp;
                 tB.MyAI.SetTurnedOn(true);
             };
         }
