@@ -136,9 +136,8 @@ public class AOEDamageOnKill : AOEOnKillModule
             float damage = kT.MaxHP * actualDamagePercentage * mod;
             (t as UnitTarget).TakeDamage(damage, DamageType.NORMAL, tB.MyElement, null);
             EnergyOnHitAction?.Invoke(tB, t, damage, EnergyOnHitModifier);
-            // On-kill follow-ups run only if this blast drops HP below zero. Exactly zero does not
-            // count.
-            if (t.HP < 0)
+            // On-kill follow-ups run if this blast drops HP to zero or below.
+            if (t.HP <= 0)
             {
                 EnergyOnKillAction?.Invoke(tB, t, mod * EnergyOnKillModifier);
                 LivesUpOnKillAction?.Invoke(tB, t, mod * LivesUpOnKillModifier);

@@ -57,13 +57,13 @@ public class DesolatorOnHit : OnHitBuffModule
                 // throws.
                 DamagePercentagestring += ":" + DamageHeatUpBonus[mode.level - 1].ToString() + "|" + modules[i].GetType();
                 actualDPSPercentage += DamageHeatUpBonus[mode.level - 1];
-                modRelationships.Add(new MTrine<Type, Type, bool>(mode.GetType(), typeof(DamageHeatUp), true));
+                modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(DamageHeatUp), true));
             }
             if (mode is DamageUp)
             {
                 DamagePercentagestring += ":" + DamageUpBonus[mode.level - 1].ToString()+"|"+ modules[i].GetType();
                 actualDPSPercentage += DamageUpBonus[mode.level - 1];
-                modRelationships.Add(new MTrine<Type, Type, bool>(mode.GetType(), typeof(DamageUp), true));
+                modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(DamageUp), true));
             }
             if (mode is DesolatorOnHit)
             {

@@ -58,13 +58,13 @@ public class Overkill : OnKillModule
             {
                 energyPerKillstring += ":" + (mode as EnergyOnKill).EnergyIncrease.ToString() + "|" + modules[i].GetType();
                 actualEnergyIncrease += (mode as EnergyOnKill).EnergyIncrease;
-                modRelationships.Add(new MTrine<Type, Type, bool>(mode.GetType(), typeof(EnergyOnKill), true));
+                modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(EnergyOnKill), true));
             }
             if (mode.GetType() == typeof(EnergyOnHit))
             {
                 energyPerKillstring += ":" + EnergyOnHitBonus[mode.level - 1].ToString() + "|" + modules[i].GetType();
                 actualEnergyIncrease += EnergyOnHitBonus[mode.level - 1];
-                modRelationships.Add(new MTrine<Type, Type, bool>(mode.GetType(), typeof(EnergyOnHit), true));
+                modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(EnergyOnHit), true));
             }
             LevelUp.MakeDescStringForMe(mode, ref levelsToLevelUp, ref levelupDesc);
         }

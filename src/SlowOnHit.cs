@@ -45,7 +45,7 @@ public class SlowOnHit : OnHitBuffModule
                 slowstring += ":" + AOESlowOnKillBonus[mode.level - 1].ToString()+"|" + modules[i].GetType();
                 // A bonus of 0.1 on a 0.3 slow gives 0.4, which scales speed to 0.6.
                 actualSlow += AOESlowOnKillBonus[mode.level - 1];
-                modRelationships.Add(new MTrine<Type, Type, bool>(mode.GetType(), typeof(AOESlowOnKill), true));
+                modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(AOESlowOnKill), true));
             }
             // Extra copies lengthen the duration but leave the slow strength as it is.
             if (mode.GetType() == typeof(SlowOnHit))
