@@ -14,8 +14,8 @@ public class Assembler {
         GameObject newChild = null;
 
         if (myObject.MyPrefab != null) {
-            // A configured prefab is used as is; none of the component steps below run for it.
-            newChild = myObject.MyPrefab;
+            // A configured prefab is cloned as is; none of the component steps below run for it.
+            newChild = Object.Instantiate(myObject.MyPrefab);
         } else {
             newChild = new GameObject(myObject.ObjectId);
             newChild.layer = 9;
@@ -103,7 +103,7 @@ public class Assembler {
                 }
                 catch
                 {
-                    Debug.LogError("error in model creation. id: "+ myObject.ObjectId + " Original string: " + myObject.MyUnitVisual.Stats.VisualObject);
+                    Debug.LogError("error in model creation. id: "+ myObject.ObjectId + " Original string: " + (myObject.MyUnitVisual.Stats == null ? null : myObject.MyUnitVisual.Stats.VisualObject));
 
                 }
             } else {

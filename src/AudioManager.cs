@@ -240,8 +240,8 @@ public class AudioManager : MonoBehaviour {
 	}
     void PlayLoopSomeSound(string name, float volume, bool start)
     {
-        if (!SoundEnable) return;
-        // Passing false stops the named loop instead of starting it.
+        // Passing false stops the named loop instead of starting it, even with sound off.
+        if (!SoundEnable && start) return;
         if (!start)
             StopLoopSaound(name);
         else

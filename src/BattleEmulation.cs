@@ -381,9 +381,9 @@ public class BattleEmulation
 
         int Limiter = 0;
         newArray = new List<string>(TowerNames);
-        // r cycles through tower names round-robin; at most 12 extra towers, and the loop stops
-        // once every name has run out of free spots.
-        for (int i = 0, r = 0; i < Damages.Length - 3 && r < 12 && newArray.Count > 0; i++)
+        // r cycles through tower names round-robin; i counts the placed towers, at most 12 extra
+        // towers, and the loop stops once every name has run out of free spots.
+        for (int i = 0, r = 0; i < Damages.Length - 3 && i < 12 && newArray.Count > 0; i++)
         {
             if (r >= newArray.Count)
             {
@@ -402,8 +402,10 @@ public class BattleEmulation
                 {
                     throw new Exception();
                 }
-                // Cancels the i++ so a dropped name does not use up a placement slot.
+                // Cancels the i++ and r++ so a dropped name does not use up a placement slot and the
+                // next name, now at r, is tried for it.
                 i -= 1;
+                r -= 1;
             }
             else
             {

@@ -131,6 +131,8 @@ public class DataHolder : MonoBehaviour
                 if (clearStart && !startAtScene)
                 {
                     SaveAllPrototype(false);
+                    // The saves now hold this start's prototypes, so a later reload reads them.
+                    clearStart = false;
                 }
             } else {
 
@@ -301,8 +303,8 @@ public class DataHolder : MonoBehaviour
         yield return new WaitForEndOfFrame();
         for (int i = 0; i < 9; i++)
         {
-            // An empty or missing slot leaves data as the previous slot's value, so that slot
-            // receives the earlier prototype's data.
+            // An empty or missing slot leaves its prototype as it is; data still holds the previous
+            // slot's value.
             data_strign = clearStart?string.Empty:PlayerPrefs.GetString(Prototype_key + "_" + i);
             if (data_strign.Length > 0)
             {
@@ -313,7 +315,7 @@ public class DataHolder : MonoBehaviour
             }
             // Once true, OldPlayer stays true for all later slots and sessions.
             OldPlayer=OldPlayer|| CheckIfOldPlayer(data);
-            if (prototypes != null && prototypes[i] != null)
+            if (data_strign.Length > 0 && prototypes != null && prototypes[i] != null)
             {
                 prototypes[i].Data = data;
 

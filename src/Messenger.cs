@@ -84,6 +84,8 @@ public static class Messenger
         MessengerInternal.OnBroadcasting(eventType, mode);
 
         var list = MessengerInternal.GetInvocationList<Func<TReturn>>(eventType);
+        // If no handler is registered for this event, nothing happens.
+        if(list == null) return;
         // Select is lazy. Each handler is invoked only when enumerated, and returnCall gets its
         // result before the next handler runs.
         var results = list.Select(del => del.Invoke()).Cast<TReturn>();

@@ -160,11 +160,12 @@ public class MissionManager : MonoBehaviour
             Messenger<int, ResourceOrigin>.Broadcast("add_gold_event", gold, ResourceOrigin.Earned, MessengerMode.DONT_REQUIRE_LISTENER);
         }
 
-        // Any exception from the completion listeners is swallowed so the game-end flow is not
-        // interrupted.
+        // Any exception from the completion listeners is logged and swallowed so the game-end flow
+        // is not interrupted.
         try{
             Messenger<int, int, int>.Broadcast("level_complite", countStart, gold, crystal, MessengerMode.DONT_REQUIRE_LISTENER);
-        }catch {
+        }catch (Exception e) {
+            Debug.LogError(e);
         }
     }
     private int minGold = 30;
@@ -195,8 +196,8 @@ public class MissionManager : MonoBehaviour
         {
             if (lastLevel > 0)
             {
-                // Can be below minGold, or negative, when dopLevel is at or below lastLevel.
-                return (minGold + ((int)(6 * (Mathf.Pow(dopLevel + 1, 1.45f)))) - ((int)(6 * (Mathf.Pow(lastLevel + 1, 1.45f)))));
+                // Never below minGold, which a run ending at or below lastLevel gets.
+                return Mathf.Max(minGold, minGold + ((int)(6 * (Mathf.Pow(dopLevel + 1, 1.45f)))) - ((int)(6 * (Mathf.Pow(lastLevel + 1, 1.45f)))));
             }
             else
             {

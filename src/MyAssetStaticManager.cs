@@ -181,11 +181,10 @@ public class MyAssetStaticManager : MonoBehaviour
 		
 		if (UT != null && UT.list.Count > level)
 		{
-			result = UT.list[level].list;
+			result = new List<Upgrade>(UT.list[level].list);
 		}
 		
-		// The swap writes into the tree's own list, so once an old player has called this, the
-		// stored tree holds the high variants for later calls too.
+		// The swap writes into a copy, so the stored tree keeps its own variants for later calls.
 		if (DataHolder.OldPlayer)
 		{
 			for (int i = 0; i < result.Count; i++)

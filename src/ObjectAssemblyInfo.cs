@@ -76,7 +76,7 @@ public class ObjectAssemblyInfo : ICloneable {
 
 	public object Clone()
 	{
-		return new ObjectAssemblyInfo (MyObjectType ,  ObjectId , MyAI ,  CloneAttackers() , MyBase == null ? null : MyBaseS.Clone() as BaseAssemblyInfo , MyMovement == null ? null : MyMovementS.Clone() as MovementAssemblyInfo , MySpawner == null ? null : MySpawnerS.Clone() as SpawnerAssemblyInfo , MyTarget == null ? null : MyTargetS.Clone() as TargetAssemblyInfo , MyUnitVisualS);
+		return new ObjectAssemblyInfo (MyObjectType ,  ObjectId , MyAI ,  CloneAttackers() , MyBase == null ? null : MyBaseS.Clone() as BaseAssemblyInfo , MyMovement == null ? null : MyMovementS.Clone() as MovementAssemblyInfo , MySpawner == null ? null : MySpawnerS.Clone() as SpawnerAssemblyInfo , MyTarget == null ? null : MyTargetS.Clone() as TargetAssemblyInfo , MyUnitVisualS) { MyPrefab = MyPrefab };
 	}
 
 	AttackAssemblyInfo[] CloneAttackers()

@@ -328,8 +328,9 @@ public class PlayGamesScript : MonoBehaviour
         link.CheckAllAchivements();
         Social.ShowAchievementsUI();
     }
-    public static void AddScoreToLeaderboard(string leaderboardId,  long score) {
+    public static void AddScoreToLeaderboard(string leaderboardId,  long score, System.Action onSent = null) {
         Social.ReportScore(score, leaderboardId, (bool success) => {
+            if (success && onSent != null) onSent();
         });
     }
 
@@ -457,15 +458,14 @@ public class PlayGamesScript : MonoBehaviour
 
     /// <summary>
     /// Sends a score only when the best level differs from the last one sent. The saved value is
-    /// set before the report, so a failed report is not retried until the best level changes again.
+    /// set once the report succeeds, so a failed report is sent again at the next check.
     /// </summary>
     private void TrySendRecord()
     {
         int myBestLevel = PlayerPrefs.GetInt(INFINITY_TAG,0);
         if (myBestLevel != PlayerPrefs.GetInt(INFINITY_SAVE_TAG,0))
         {
-            PlayerPrefs.SetInt(INFINITY_SAVE_TAG,myBestLevel);
-            AddScoreToLeaderboard(leaderBordId,myBestLevel);
+            AddScoreToLeaderboard(leaderBordId,myBestLevel, () => PlayerPrefs.SetInt(INFINITY_SAVE_TAG,myBestLevel));
         }
 
         // Endless tiers: a best level of 50 or more, then 100 or more, then 150 or more.
