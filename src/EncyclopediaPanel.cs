@@ -173,7 +173,7 @@ public class EncyclopediaPanel : MonoBehaviour
                 mainSprite.atlas = e.atlas;
                 mainSprite.spriteName = e.sprite_name;
                 mainSprite.transform.localScale = e.scale;
-                mainSprite.height = mainTexture.width;
+                mainSprite.height = mainSprite.width;
             }
             else if (e.encyclopediaTexture != null)
             {

@@ -76,13 +76,14 @@ public class FirstGameTutorial : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Listeners are removed even if the steps never completed, so the messenger holds no destroyed
-	/// object; the ShowEvent handler is not.
+	/// Listeners are removed even if the steps never completed, so neither the messenger nor the
+	/// tower view holds a destroyed object.
 	/// </summary>
 	private void OnDestroy()
 	{
 		Messenger<DropArea>.RemoveListener("drop_area_click", OnDropZoneSelected);
 		Messenger.RemoveListener("build_tower_on_path", OnTowerBuild);
+		TowerView.ShowEvent -= OnTowerShow;
 
 	}
 }

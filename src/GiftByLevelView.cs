@@ -178,10 +178,8 @@ public class GiftByLevelView : PanelView
 		{
 			MissionManager.Link.SetFirstMission ();
 			StatisticsManager.Link.GAMES_PLAYED++;
-			// The coroutine and the direct LoadScene both start; the synchronous load replaces the
-			// scene right away.
+			// The scene is loaded once, by the coroutine, behind the loading screen.
 			StartCoroutine (LoadLevelWithProgress (FirstSceneName));
-			SceneManager.LoadScene (FirstSceneName);
 		}
 	}
 
@@ -373,10 +371,13 @@ public class GiftByLevelView : PanelView
 			listElements.Remove (listElements [0]);
 		} else if (listBasis.Count > 0) 
 		{
-			// A null first basis is never removed, so each later call stops on it again.
+			// A null basis is dropped and the next screen is shown in its place.
 			if (listBasis [0] != null) {
 				SetBasis (listBasis [0]);
 				listBasis.Remove (listBasis [0]);
+			} else {
+				listBasis.RemoveAt (0);
+				CheckGifts ();
 			}
 		} else if (showhelpMessage) 
 		{

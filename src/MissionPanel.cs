@@ -186,15 +186,16 @@ public class MissionPanel : PanelView
             bgTexture.transform.localPosition = new Vector3(startBgPosition.x - lastPosition * stepPerPack, 0, 0);
         }
 
-        packs[prevPosition].Show();
-        packs[lastPosition].Show();
-        packs[prevPosition].transform.localPosition = (prevPosition == lastPosition) ? invisiblePosition1 : Vector3.zero;
-        packs[lastPosition].transform.localPosition = (prevPosition > lastPosition) ? invisiblePosition2 : ((prevPosition == lastPosition)) ? Vector3.zero : invisiblePosition1;
-        // Kill(true) completes running tweens, so a fast second swipe starts from final positions.
+        // Kill(true) completes running tweens, so a fast second swipe starts from final positions;
+        // it runs before the packs are shown, so a completed slide hides only the pack it left.
         foreach (var item in tweeners)
         {
             item.Kill(true);
         }
+        packs[prevPosition].Show();
+        packs[lastPosition].Show();
+        packs[prevPosition].transform.localPosition = (prevPosition == lastPosition) ? invisiblePosition1 : Vector3.zero;
+        packs[lastPosition].transform.localPosition = (prevPosition > lastPosition) ? invisiblePosition2 : ((prevPosition == lastPosition)) ? Vector3.zero : invisiblePosition1;
         if (lastPosition != prevPosition)
         {
             packs[prevPosition].transform.localPosition = Vector3.zero;

@@ -23,10 +23,14 @@ public class ModuleIteractionLabelData : MonoBehaviour
     private double fl;
     private string[] dopData;
     /// <summary>
-    /// Matches plain decimals such as "-0.5" or "15"; "0,03" fails, so comma values are shown as
-    /// raw text.
+    /// Matches plain decimals written with the device's decimal separator, the one the stats are
+    /// written and read with, such as "-0.5" or "15" where it is a dot; there "0,03" fails, so
+    /// values with the other separator are shown as raw text.
     /// </summary>
-    private const string decimalRegEx = @"-?(([1-9]\d*)|0)(.0*[1-9](0*[1-9])*)?";
+    private static string decimalRegEx
+    {
+        get { return @"-?(([1-9]\d*)|0)(" + Regex.Escape(System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator) + @"0*[1-9](0*[1-9])*)?"; }
+    }
     /// <summary>
     /// Cleared by Init and set back by the owning window; a row with IsFree false is not reused by
     /// GetFreeModStats.
@@ -205,7 +209,7 @@ public class ModuleIteractionLabelData : MonoBehaviour
             
             try
             {
-                fl = System.Convert.ToDouble(dopData[0]);
+                fl = double.Parse(dopData[0], System.Globalization.NumberStyles.Float);
                 if (isPercent(data[0]))
                 {
                     fl *= 100;

@@ -169,10 +169,10 @@ public class ModuleShopPanel : PanelView
         }
 
         shopModulePanel.SetActive(true);
-        // A locked module shows the blocked text with no buy button, and saveModule is left
-        // unchanged.
+        // A locked module shows the blocked text with no buy button, and saveModule is cleared.
         if (!MyAssetStaticManager.CheckModuleActivation(module))
         {
+            saveModule = null;
             titleLabel.text = ScriptLocalization.Get("modules/module_block_title");
             descriptionLabel.text = ScriptLocalization.Get("modules/module_block_description");
             additionalDescriptionLabel.text = string.Empty;
@@ -182,8 +182,8 @@ public class ModuleShopPanel : PanelView
         else
         {
             buyButton.gameObject.SetActive(true);
-            // saveModule is set only here, for unlocked modules; the buy button is shown only in
-            // this branch, so BuyModuleClick and ConfirmeAction have a module.
+            // saveModule is set to a module only here, for unlocked ones; the buy button is shown
+            // only in this branch, so BuyModuleClick and ConfirmeAction have a module.
             saveModule = module;
             titleLabel.text = ScriptLocalization.Get("modules/module_title_" + module.SpriteName);
             descriptionLabel.text = ScriptLocalization.Get("modules/module_description_" + module.SpriteName);

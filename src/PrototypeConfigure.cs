@@ -68,7 +68,7 @@ public class PrototypeConfigure : MonoBehaviour
 
     /// <summary>
     /// Index into listModules of the selected slot, or -1 when none is selected. InfoClick does
-    /// nothing while it is -1.
+    /// nothing while it is -1 or the slot is empty.
     /// </summary>
     private int tempIndex = -1;
 
@@ -220,13 +220,13 @@ public class PrototypeConfigure : MonoBehaviour
 
     /// <summary>
     /// Ignores prototypes with no basis, which are the blocked slots, so the panel stays closed for
-    /// them.
+    /// them and keeps the prototype it shows.
     /// </summary>
     private void ShowPrototypePanel(Prototype prototype, int index)
     {
-        this.prototype = prototype;
         if (prototype.MyBasis != null)
         {
+            this.prototype = prototype;
             basisNameLabel.text = MyAssetStaticManager.GetTitleBasis(prototype.MyBasis);
             base.gameObject.SetActive(true);
             for (int i = 0; i < listModules.Count; i++)
@@ -340,7 +340,7 @@ public class PrototypeConfigure : MonoBehaviour
     /// </summary>
     public void InfoClick()
     {
-        if (tempIndex != -1)
+        if (tempIndex != -1 && listModules[tempIndex].module != null)
         {
             prototypes.Clear();
             foreach (ModuleItemView listModule in listModules)

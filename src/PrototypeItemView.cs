@@ -54,17 +54,16 @@ public class PrototypeItemView : MonoBehaviour
     {
         prototypeScene = scene;
         this.index = index;
-        // A null argument keeps the serialized prototype. The calls below read prototype and
-        // prototype.MyBasis from the argument, so they need a non-null one.
+        // A null argument keeps the serialized prototype, which the calls below read.
         if (prototype != null)
         {
             this.prototype = prototype;
         }
-        baseSprite.spriteName = MyAssetStaticManager.GetSpriteName(prototype);
+        baseSprite.spriteName = MyAssetStaticManager.GetSpriteName(this.prototype);
         titleLabel.text = string.Empty;
         UpdateElement();
         SetModules();
-        titleLabel.text = MyAssetStaticManager.GetTitleBasis(prototype.MyBasis);
+        titleLabel.text = MyAssetStaticManager.GetTitleBasis(this.prototype.MyBasis);
     }
 
     public void DeSelectModules()

@@ -129,9 +129,12 @@ public class StatusPanelView : MonoBehaviour {
 			}
 		}
 		// Drains coroutines queued by ad callbacks so they start from Update on the main thread.
-		while (ExecuteOnMainThread.Count > 0)
+		lock (ExecuteOnMainThread)
 		{
-			StartCoroutine(ExecuteOnMainThread.Dequeue());
+			while (ExecuteOnMainThread.Count > 0)
+			{
+				StartCoroutine(ExecuteOnMainThread.Dequeue());
+			}
 		}
 	}
 
@@ -238,22 +241,27 @@ public class StatusPanelView : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Static, so it is shared by every StatusPanelView and outlives a destroyed panel.
+	/// Static, so it is shared by every StatusPanelView and outlives a destroyed panel. Locked
+	/// while used, as ad callbacks may come on another thread.
 	/// </summary>
 	public static readonly Queue<IEnumerator> ExecuteOnMainThread = new Queue<IEnumerator>();
 
 	public void OnAdRewarded(object sender, EventArgs args)
 	{
-		ExecuteOnMainThread.Enqueue(enumer());
+		lock (ExecuteOnMainThread)
+		{
+			ExecuteOnMainThread.Enqueue(enumer());
+		}
 	}
 
 	/// <summary>
-	/// Grants temp, the amount shown on the button, half a second after the reward, and marks the
-	/// ad as used.
+	/// Grants temp, the amount shown on the button, half a second after the reward, marks the ad
+	/// as used and requests the next one.
 	/// </summary>
 	private IEnumerator enumer () {
 		yield return new WaitForSeconds(0.5f);
 		isloading = false;
+		LoadReward();
 		Messenger<int, ResourceOrigin>.Broadcast("add_gold_event", temp, ResourceOrigin.Advertised, MessengerMode.DONT_REQUIRE_LISTENER);
 	}
 }

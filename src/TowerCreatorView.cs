@@ -113,7 +113,9 @@ public class TowerCreatorView : MonoBehaviour
 
     public void Show()
     {
-        // Alpha is reset to 0 before the fade-in, so Show always starts from invisible.
+        // Alpha is reset to 0 before the fade-in, so Show always starts from invisible; a fade-out
+        // still running is stopped, or its end would hide the panel again.
+        hideTween.Kill();
         towerCreatorPanel.alpha = 0;
         gameObject.SetActive(true);
         DOTween.To(() => { return towerCreatorPanel.alpha; }, x => { towerCreatorPanel.alpha = x; }, 1, timeToAnimate).SetUpdate(true).OnComplete(() =>
@@ -127,7 +129,7 @@ public class TowerCreatorView : MonoBehaviour
     public void Hide()
     {
         // The object is deactivated only after the fade, and the fade runs on unscaled time.
-        DOTween.To(() => { return towerCreatorPanel.alpha; }, x => { towerCreatorPanel.alpha = x; }, 0, timeToAnimate).SetUpdate(true).OnComplete(() =>
+        hideTween = DOTween.To(() => { return towerCreatorPanel.alpha; }, x => { towerCreatorPanel.alpha = x; }, 0, timeToAnimate).SetUpdate(true).OnComplete(() =>
         {
             gameObject.SetActive(false);
             if (ShowEvent != null)
@@ -142,5 +144,6 @@ public class TowerCreatorView : MonoBehaviour
     [SerializeField]
     List<TowerProtatypeView> towersViews = new List<TowerProtatypeView>();
     float timeToAnimate = 0.3f;
+    Tweener hideTween;
     #endregion
 }

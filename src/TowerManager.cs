@@ -10,6 +10,7 @@ public class TowerManager : MonoBehaviour {
 	private float delta = 1;
 	private float timeToAnimate = 0.3f;
 	private float sellTime = 45;
+	private Tweener hideTween;
 
 	private void Awake()
 	{
@@ -45,8 +46,9 @@ public class TowerManager : MonoBehaviour {
 	{
 		if (towerBase != null)
 		{
-			// Clicking the selected tower again refreshes the panel instead of reopening it.
-			if (saveTower == towerBase)
+			// Clicking the selected tower again refreshes the panel instead of reopening it, unless
+			// the panel is fading out.
+			if (saveTower == towerBase && !hideTween.IsActive())
 			{
 				view.Init(towerBase);
 				saveTower.SelectTower(true);
@@ -98,6 +100,8 @@ public class TowerManager : MonoBehaviour {
 	{
 		if (saveTower != null)
 		{
+			// A fade-out still running would hide the panel again when it ends.
+			hideTween.Kill();
 			myWidget.alpha = 0;
 			view.Init(saveTower);
 			gameObject.SetActive(true);
@@ -127,7 +131,7 @@ public class TowerManager : MonoBehaviour {
 		
 		// saveTower is cleared only after the fade ends, so a click during the fade still sees the
 		// old tower.
-		DOTween.To(() => myWidget.alpha, x => myWidget.alpha = x, 0, timeToAnimate).SetUpdate(true).OnComplete(() =>
+		hideTween = DOTween.To(() => myWidget.alpha, x => myWidget.alpha = x, 0, timeToAnimate).SetUpdate(true).OnComplete(() =>
 		{
 			view.Hide();
 			saveTower = null;

@@ -125,7 +125,7 @@ public class UpgradePanel : PanelView
             Messenger<int>.Broadcast("spend_gold_event", cost, MessengerMode.DONT_REQUIRE_LISTENER);
             UpdateUpgrades(prototype);
         }
-        else if (!InventoryHolder.Link.CanSpendGold(cost))
+        else if (select_index != -1 && !InventoryHolder.Link.CanSpendGold(cost))
         {
             Messenger<Action, string>.Broadcast("show_confirm_window", ShowRealShop, ScriptLocalization.Get("you_do_not_have_money"), MessengerMode.DONT_REQUIRE_LISTENER);
         }
