@@ -128,7 +128,9 @@ public class TowerCreatorView : MonoBehaviour
 
     public void Hide()
     {
-        // The object is deactivated only after the fade, and the fade runs on unscaled time.
+        // The object is deactivated only after the fade, and the fade runs on unscaled time. An
+        // earlier fade-out gives way to this one, so Show has one to stop.
+        hideTween.Kill();
         hideTween = DOTween.To(() => { return towerCreatorPanel.alpha; }, x => { towerCreatorPanel.alpha = x; }, 0, timeToAnimate).SetUpdate(true).OnComplete(() =>
         {
             gameObject.SetActive(false);

@@ -130,7 +130,8 @@ public class TowerManager : MonoBehaviour {
 			saveTower.SelectTower(false);
 		
 		// saveTower is cleared only after the fade ends, so a click during the fade still sees the
-		// old tower.
+		// old tower. An earlier fade-out gives way to this one, so Show has one to stop.
+		hideTween.Kill();
 		hideTween = DOTween.To(() => myWidget.alpha, x => myWidget.alpha = x, 0, timeToAnimate).SetUpdate(true).OnComplete(() =>
 		{
 			view.Hide();
