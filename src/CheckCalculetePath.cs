@@ -36,10 +36,6 @@ public class CheckCalculetePath : MonoBehaviour
     /// </summary>
     bool CalculetePath(int i, int j)
     {
-        // The last-row test comes before the bounds test, so a step into that row counts as
-        // reached without checking the cell.
-        if (i == dropAreas.GetLength(0) - 1)
-            return true;//reached
         if (i < 0 || i >= dropAreas.GetLength(0) || j < 0 || j >= dropAreas.GetLength(1))
             return false;
 
@@ -48,6 +44,9 @@ public class CheckCalculetePath : MonoBehaviour
         if (!curArea.Availiable || curArea.IsBusy || curArea.IsVisited)
             return false;
         curArea.IsVisited = true;
+        // A free cell of the last row is reached.
+        if (i == dropAreas.GetLength(0) - 1)
+            return true;//reached
         bool reached = CalculetePath(i + 1, j) || CalculetePath(i - 1, j) || CalculetePath(i, j - 1) || CalculetePath(i, j + 1);
         return reached;
     }

@@ -192,8 +192,8 @@ public class Movement : MonoBehaviour, IMovement
         yield return new WaitForEndOfFrame();
         if (agent.enabled)
         {
-            // Area mask -1 allows every area, unlike FollowPath, which uses NavMesh.AllAreas.
-            NavMesh.CalculatePath(transform.position, (MoveToExit) ? ExitPosotion.position : CorePosition.position, -1, path);
+            // The agent's own area mask, so ground units keep off the fliers' area 3.
+            NavMesh.CalculatePath(transform.position, (MoveToExit) ? ExitPosotion.position : CorePosition.position, agent.areaMask, path);
             agent.SetPath(path);
             agent.isStopped = false;
         }
@@ -270,13 +270,15 @@ public class Movement : MonoBehaviour, IMovement
         // MoveToExit decides the goal: the exit instead of the core.
         if (MoveToExit)
         {
-            NavMesh.CalculatePath(transform.position, ExitPosotion.position, NavMesh.AllAreas, path);
+            NavMesh.CalculatePath(transform.position, ExitPosotion.position, agent.areaMask, path);
         }
         else
         {
-            NavMesh.CalculatePath(transform.position, CorePosition.position, NavMesh.AllAreas, path);
+            NavMesh.CalculatePath(transform.position, CorePosition.position, agent.areaMask, path);
         }
         agent.SetPath(path);
+        // A new path does not undo StopMovement's isStopped.
+        agent.isStopped = false;
     }
 
     /// <summary>
@@ -294,7 +296,7 @@ public class Movement : MonoBehaviour, IMovement
         if (agent.isActiveAndEnabled && agent.isOnNavMesh)
         {
             agent.ResetPath();
-            NavMesh.CalculatePath(transform.position, SpawnPoint, NavMesh.AllAreas, path);
+            NavMesh.CalculatePath(transform.position, SpawnPoint, agent.areaMask, path);
             agent.SetPath(path);
         }
     }
@@ -304,7 +306,7 @@ public class Movement : MonoBehaviour, IMovement
         if (agent.isActiveAndEnabled && agent.isOnNavMesh)
         {
             agent.ResetPath();
-            NavMesh.CalculatePath(transform.position, CorePosition.position, NavMesh.AllAreas, path);
+            NavMesh.CalculatePath(transform.position, CorePosition.position, agent.areaMask, path);
             agent.SetPath(path);
         }
     }

@@ -66,8 +66,8 @@ public class PathShower : MonoBehaviour
 			yield return new WaitForEndOfFrame();
 			if (agent.enabled)
 			{
-				// Area mask -1 allows every area.
-				NavMesh.CalculatePath(base.transform.position, showExit ? exitPosition.position : corePosition.position, -1, path);
+				// On to the leg it is on now, over the agent's own areas.
+				NavMesh.CalculatePath(base.transform.position, toPosition.position, agent.areaMask, path);
 				agent.SetPath(path);
 				agent.isStopped = false;
 				if (path.status != NavMeshPathStatus.PathComplete)

@@ -21,7 +21,8 @@ public class SpeedBlock : MonoBehaviour {
         IMovement mov = other.GetComponent<IMovement>();
         IBaseControl bC = other.GetComponent<IBaseControl>();
 
-        if (mov != null) {
+        // A mover already inside (a second collider of it) is slowed once.
+        if (mov != null && !baseSpeed.ContainsKey(mov)) {
             if (baseSpeed.Count == 0) {
                 sbve.Activate(true);
             }
@@ -29,8 +30,7 @@ public class SpeedBlock : MonoBehaviour {
                 bC.DieStartEvent += OnTargetDie;
             }
 
-            // Add throws if the same mover enters twice without leaving. The stored value is not
-            // read back.
+            // The stored value is not read back.
             baseSpeed.Add(mov, mov.MoveSpeed*speedChangePercent);
             mov.MoveSpeed *= 1 + speedChangePercent;
         }

@@ -16,9 +16,10 @@ public class TestNavigationCharacter : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-		// Turns back at either end unless the path is partial, so the agent keeps walking between
-		// start and end.
-		if (agent.remainingDistance <=
+		// Turns back at either end unless the path is partial or still being made (its remaining
+		// distance is stale then), so the agent keeps walking between start and end.
+		if (!agent.pathPending &&
+				agent.remainingDistance <=
 				agent.stoppingDistance &&
 				agent.pathStatus !=
 				NavMeshPathStatus.PathPartial)

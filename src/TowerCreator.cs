@@ -251,10 +251,10 @@ public class TowerCreator : MonoBehaviour, ITowerCreator
                 if (findBasePoint == true)
                 {
                     Debug.LogError("too many base points");
-                    // A duplicate special point is downgraded to NONE, and the loop stops, so any
-                    // later points are never added to allPoints.
+                    // A duplicate special point is downgraded to NONE; the later points are still
+                    // read.
                     item.Type = PathPointType.NONE;
-                    break;
+                    continue;
                 }
                 basePathPoint = item;
                 findBasePoint = true;
@@ -265,7 +265,7 @@ public class TowerCreator : MonoBehaviour, ITowerCreator
                 {
                     Debug.LogError("too many start points");
                     item.Type = PathPointType.NONE;
-                    break;
+                    continue;
                 }
                 startPathPoint = item;
                 findStartPoint = true;
@@ -277,7 +277,7 @@ public class TowerCreator : MonoBehaviour, ITowerCreator
 
                     Debug.LogError("too many finish points");
                     item.Type = PathPointType.NONE;
-                    break;
+                    continue;
                 }
                 findFinishPoint = true;
             }

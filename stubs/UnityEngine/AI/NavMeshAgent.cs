@@ -17,6 +17,7 @@ namespace UnityEngine.AI
         public float radius { get; set; } = 0.5f;
         public float stoppingDistance { get; set; }
         public bool isStopped { get; set; }
+        public bool pathPending => false;   // paths are made at once
         public Vector3 velocity { get; private set; }
         public NavMeshPathStatus pathStatus { get; private set; } = NavMeshPathStatus.PathComplete;
 
@@ -64,10 +65,9 @@ namespace UnityEngine.AI
         public bool CalculatePath(Vector3 targetPosition, NavMeshPath path) =>
             NavMesh.CalculatePath(transform.position, targetPosition, areaMask, path);
 
-        // A new path sets the agent going again, which is what the game's Movement relies on after StopMovement.
+        // As in Unity, a new path leaves isStopped as it was.
         public bool SetPath(NavMeshPath path)
         {
-            isStopped = false;
             corners = (Vector3[])path.corners.Clone();
             next = corners.Length > 1 ? 1 : 0;
             pathStatus = path.status;
