@@ -1,5 +1,8 @@
 // The rules of paths: units walk the path they are sent on, the path preview keeps its leg over a
-// reload, and the build grid's search ends only on a free cell of its last row.
+// reload, a speed zone slows a unit with two colliders once, and the build grid's search ends only
+// on a free cell of its last row.
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -25,6 +28,32 @@ public sealed partial class BattleTests
         Build();
         world.Wait(1);
         Assert.True(preview.position.z < z);
+    }
+
+    [Fact]
+    public void AUnitWithTwoCollidersIsSlowedOnceByASpeedZone()
+    {
+        Level1();
+        world.Click("ForceButtonClick");
+        Assert.True(Until(() => Units.Length > 0, 2));
+        Movement unit = Units[0].GetComponent<Movement>();
+        float speed = unit.MoveSpeed;
+        // A view trigger on the unit itself, as BasicAI gives it.
+        unit.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+        SpeedBlock zone = SceneTools.Add<SpeedBlock>("SpeedBlock", null);
+        SceneTools.Set(zone, "speedChangePercent", -0.5f);
+        SpeedBlockVisualEffect look = SceneTools.Part<SpeedBlockVisualEffect>(zone, "sbve", zone.transform);
+        SceneTools.Set(look, "spriteList", new SpriteRenderer[0]);
+        SceneTools.Set(look, "glowList", new GameObject[0]);
+        zone.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+        zone.transform.position = unit.transform.position;
+        TextWriter console = Console.Error;
+        StringWriter log = new StringWriter();
+        Console.SetError(log);
+        try { world.Wait(0.1f); }
+        finally { Console.SetError(console); }
+        Assert.DoesNotContain("Exception", log.ToString());
+        Assert.Equal(speed / 2, unit.MoveSpeed);
     }
 
     [Fact]
