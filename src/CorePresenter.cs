@@ -99,6 +99,7 @@ public class CorePresenter : MonoBehaviour
         Soul--;
         // Null when the view has no orbs left.
         var soulAI = view.GetFreeSoul(bas);
-        soulAI.TakeSoul(bas);
+        if (soulAI != null)
+            soulAI.TakeSoul(bas);
     }
 }

@@ -103,7 +103,8 @@ public class CoreView : MonoBehaviour
         soul.transform.position = center + Quaternion.Euler(0, alpha, 0) * Vector3.right * radius + new Vector3(0, height, 0);
     }
     /// <summary>
-    /// Removes and returns the first orb, then redraws the count from the remaining orbs.
+    /// Removes and returns the first orb, then redraws one soul less than the count drawn (more than
+    /// 40 souls still show 40 orbs).
     /// </summary>
     public SoulAI GetFreeSoul(UnitBase bas)
     {
@@ -113,7 +114,7 @@ public class CoreView : MonoBehaviour
             soul = souls[0];
             souls.Remove(soul);
         }
-        UpdateSoul(souls.Count);
+        UpdateSoul(Mathf.Max(SoulCount - 1, 0));
         return soul;
     }
     public void UpdateSoul(int soul)

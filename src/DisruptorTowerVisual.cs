@@ -69,6 +69,7 @@ public class DisruptorTowerVisual : TowerVisual
         // Queued here and dequeued in ShowNewLightShoot, so each attack must enqueue exactly one
         // callback or later shots would fire the wrong one.
         OnAttackConnectedQueue.Enqueue(OnAttackConnected);
+        shootPoint = point;
 
         // Collapses the ball at the base before it regrows, so each shot looks like it spends the
         // charge.
@@ -86,15 +87,15 @@ public class DisruptorTowerVisual : TowerVisual
     /// </summary>
     protected IEnumerator ShowNewLightShoot(IAttacker attacker, ITarget pos)
     {
-        // Kept in a field so Update can follow the target while the beam is active; Update reads
-        // it without a null check.
+        // Kept in a field so Update can follow the target while the beam is active; a shot at a
+        // ground point (no target) ends at that point.
         this.pos = pos;
 
         lightning.SetPosition(0, AttackPoint.position);
-        lightning.SetPosition(1, pos.AttackPoint.position);
+        lightning.SetPosition(1, pos != null ? pos.AttackPoint.position : shootPoint);
         lightning.gameObject.SetActive(true);
 
-        lightningExplosion.transform.position = pos.AttackPoint.position;
+        lightningExplosion.transform.position = lightning.GetPosition(1);
 
         yield return new WaitForEndOfFrame();
 
@@ -194,10 +195,11 @@ public class DisruptorTowerVisual : TowerVisual
         // happen only then.
         if (lightning.gameObject.activeInHierarchy)
         {
-            posN = pos.GlobalPosition;
+            posN = pos != null ? pos.GlobalPosition : lightning.GetPosition(1);
             posN.y = MoveTower.position.y;
             MoveTower.LookAt(posN, Vector3.up);
-            lightning.SetPosition(1, pos.AttackPoint.position);
+            if (pos != null)
+                lightning.SetPosition(1, pos.AttackPoint.position);
 
             // One texture repeat per 3 world units keeps the stripe size steady. A 12-unit beam
             // gives a scale of 4.

@@ -84,7 +84,7 @@ public class EffectsVisualManager : MonoBehaviour
 
     [SerializeField]
     private GameObject PaladinEffect;
-    private Stack<GameObject> FreePaladinEffect;
+    private Stack<GameObject> FreePaladinEffect = new Stack<GameObject>();
 
     private List<LineRenderer> tempLineRenderer = new List<LineRenderer>();
     private List<GameObject> tempEndLasers = new List<GameObject>();
@@ -140,11 +140,10 @@ public class EffectsVisualManager : MonoBehaviour
                         attackEffData.laserLineList[attackEffData.laserLineList.Count - 1].gameObject.SetActive(false);
                         attackEffData.LaserEnd.Add(GetEndLaserObject(element));
                         attackEffData.LaserEnd[attackEffData.LaserEnd.Count - 1].gameObject.SetActive(false);
-
-                        // Expiry is checked in Update against Time.time. It is added to this value
-                        // once per target.
-                        attackEffData.time += Time.time;
                     }
+                    // Expiry is checked in Update against Time.time, so it is added once, whatever
+                    // the number of targets.
+                    attackEffData.time += Time.time;
                     LaserList.Add(attackEffData);
                     // The caller is told the attack is done at once. The laser drawing continues
                     // on its own in Update.
@@ -234,9 +233,9 @@ public class EffectsVisualManager : MonoBehaviour
                         attackEffData.laserLineList.Add(GetLightningLineRenderer(element));
                         attackEffData.laserLineList[attackEffData.laserLineList.Count - 1].gameObject.SetActive(false);
 
-                        // Each target rescales the stored time by its count and adds Time.time
-                        // again. The result sets when Update hides the lightning lines.
-                        attackEffData.time = attackEffData.time * i + Time.time;
+                        // The lines last 0.2 s for each target, counted from Time.time. The result
+                        // sets when Update hides the lightning lines.
+                        attackEffData.time = .2f * i + Time.time;
                     }
                     LaserList.Add(attackEffData);
                     OnComplete();
@@ -710,6 +709,7 @@ public class EffectsVisualManager : MonoBehaviour
         go.transform.parent = unitTransform;
         go.SetActive(true);
         go.transform.position = unitTransform.position + unitTransform.up * 2;
+        StartCoroutine(ReturnPaladinEffect(go));
     }
 
     /// <summary>
@@ -748,21 +748,22 @@ public class EffectsVisualManager : MonoBehaviour
             LightningLineRendererList.Add(Instantiate(LightningBeamPrefab, transform).GetComponent<LineRenderer>());
 
             targetBeam = LightningLineRendererList[LightningLineRendererList.Count - 1];
-
-            // The texture index follows ElementType order: None, Air, Fire, Water, Earth. This is
-            // applied only when a beam is created; a reused beam keeps the texture it already has.
-            switch (element)
-            {
-                case ElementType.None: targetBeam.material.mainTexture = LightningTexture[0]; break;
-                case ElementType.Air: targetBeam.material.mainTexture = LightningTexture[1]; break;
-                case ElementType.Fire: targetBeam.material.mainTexture = LightningTexture[2]; break;
-                case ElementType.Water: targetBeam.material.mainTexture = LightningTexture[3]; break;
-                case ElementType.Earth: targetBeam.material.mainTexture = LightningTexture[4]; break;
-                default: break;
-            }
+            targetBeam.startColor = initLightningColor;
 
             targetBeam.startWidth = targetBeam.startWidth / 2;
             targetBeam.endWidth = targetBeam.endWidth / 2;
+        }
+
+        // The texture index follows ElementType order: None, Air, Fire, Water, Earth. It is set on
+        // every beam handed out, as a reused beam may have drawn another element.
+        switch (element)
+        {
+            case ElementType.None: targetBeam.material.mainTexture = LightningTexture[0]; break;
+            case ElementType.Air: targetBeam.material.mainTexture = LightningTexture[1]; break;
+            case ElementType.Fire: targetBeam.material.mainTexture = LightningTexture[2]; break;
+            case ElementType.Water: targetBeam.material.mainTexture = LightningTexture[3]; break;
+            case ElementType.Earth: targetBeam.material.mainTexture = LightningTexture[4]; break;
+            default: break;
         }
 
         return targetBeam;
@@ -853,9 +854,10 @@ public class EffectsVisualManager : MonoBehaviour
     {
         LineRenderer res = null;
 
-        // Laser lines are taken from the front of a free list. Update returns finished
-        // non-lightning lines to this list, and creates a new one only when the list is empty.
-        if (tempLineRenderer.Count <= 0)
+        // Laser lines of the element's prefab are taken from a free list. Update returns finished
+        // non-lightning lines to this list, and a new one is made only when none of them is free.
+        string clone = LaserRender[(int)element].name + "(Clone)";
+        if (!tempLineRenderer.Exists(l => l.name == clone))
         {
             tempLineRenderer.Add(Instantiate(LaserRender[(int)element], transform).GetComponent<LineRenderer>());
 
@@ -866,7 +868,7 @@ public class EffectsVisualManager : MonoBehaviour
             tempLineRenderer[tempLineRenderer.Count - 1].endWidth = tempLineRenderer[tempLineRenderer.Count - 1].endWidth / 2;
         }
 
-        res = tempLineRenderer[0];
+        res = tempLineRenderer.Find(l => l.name == clone);
         tempLineRenderer.Remove(res);
 
         return res;
@@ -876,14 +878,15 @@ public class EffectsVisualManager : MonoBehaviour
     {
         GameObject endLaser = null;
 
-        if (tempEndLasers.Count <= 0)
+        string clone = LaserDestruction[(int)element].name + "(Clone)";
+        if (!tempEndLasers.Exists(l => l.name == clone))
         {
             tempEndLasers.Add(Instantiate(LaserDestruction[(int)element], transform));
 
             tempEndLasers[tempEndLasers.Count - 1].transform.localScale = tempEndLasers[tempEndLasers.Count - 1].transform.localScale / 2;
         }
 
-        endLaser = tempEndLasers[0];
+        endLaser = tempEndLasers.Find(l => l.name == clone);
         tempEndLasers.Remove(endLaser);
 
         return endLaser;
@@ -939,9 +942,11 @@ public class EffectsVisualManager : MonoBehaviour
                         laserLine.gameObject.SetActive(false);
 
                         // Lightning lines are not put back into tempLineRenderer. They are reused
-                        // through their colour marker instead.
+                        // through their colour marker instead, white again once free.
                         if (!laser.isLightning)
                             tempLineRenderer.Add(laserLine);
+                        else
+                            laserLine.startColor = Color.white;
                     }
                         
 

@@ -215,6 +215,7 @@ public class GatlingTowerVisual : TowerVisual
         for (int i = ActiveExplosion.Count; i < originExplosion.Length; i++)
         {
             ActiveExplosion.Add(Instantiate(ExplosionPrefabs[(int)myElement], transform));
+            ActiveExplosion[i].SetActive(false);
         }
     }
 }

@@ -28,7 +28,9 @@ public class GaussTowerCharge : MonoBehaviour
 
 	public void Charge(float time)
 	{
-		// A charge still in progress is cut short so two tweens never drive the same orbs.
+		// A charge still in progress is cut short, in its waiting third too, so two charges never
+		// drive the same orbs and sparks.
+		StopAllCoroutines();
 		if (o1Tweener != null && !o1Tweener.IsComplete())
 		{
 			o1Tweener.Kill();

@@ -49,6 +49,10 @@ public class RocketTowerVisual : TowerVisual
                 targets.Add(it);
             }
         }
+        // Without an attackable unit in reach (say its collider is off), every rocket flies at the
+        // target the tower chose.
+        if (targets.Count == 0)
+            targets.Add(target);
 
         for (int i = 0; i < rocketNum; i++)
         {

@@ -58,6 +58,13 @@ public class StealthBrigeForHelper : MonoBehaviour
         // Starts closed: the doors scale to 1.5 and the idle loop begins without any caller.
         Block();
     }
+
+    // The idle loop and the gate's own material go with the gate.
+    void OnDestroy()
+    {
+        StopChange();
+        Destroy(matStealth);
+    }
     #endregion
 
     #region Private

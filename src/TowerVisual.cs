@@ -134,6 +134,7 @@ public class TowerVisual : UnitVisual
                 b.sellAction -= SellTower;
                 b.AddEnergy -= AddEnergy;
                 b.SelectTowerAction -= SelectTower;
+                b.AiStateChanged -= OnAiStateChange;
                 b.OnLevelUpEvent -= OnLevelUpEvent;
             }
         }
@@ -270,8 +271,8 @@ public class TowerVisual : UnitVisual
         // SpawnTime.
         spawnTweener = mat.DOFloat(visibleStealth, "_Stealth", SpawnTime);
         mat.EnableKeyword("_Stealth");
-        // Once faded in, the element material replaces the stealth copy, then effects start and
-        // the spawn is reported finished.
+        // Once faded in, the element material replaces the stealth copy, which is destroyed, then
+        // effects start and the spawn is reported finished.
         spawnTweener.onComplete += () =>
         {
             var curMat = SetUPColorNew(myElement);
@@ -279,6 +280,7 @@ public class TowerVisual : UnitVisual
             {
                 myMeshRendersForEmission[i].sharedMaterial = curMat;
             }
+            Destroy(mat);
             SetUpEffects();
             MyBase.SpawnEnd();
         };
@@ -328,6 +330,7 @@ public class TowerVisual : UnitVisual
         {
             LookAt(point, true);
         }
+        shootPoint = point;
         StartCoroutine(ShowShoot(attacker,target, OnAttackConnected));
     }
 

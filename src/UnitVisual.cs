@@ -81,7 +81,7 @@ public class UnitVisual : MonoBehaviour, IUnitVisual {
         // OnLoad may already have created the bar from Awake; this branch only runs when it did
         // not.
         if (HpBar == null) {
-            var go = Resources.Load("Models\\hpBar") as GameObject;
+            var go = Resources.Load("Models/hpBar") as GameObject;
             Debug.LogError(" go " + (go == null));
             go = Instantiate(go);
             go.transform.parent = transform.parent;
@@ -163,7 +163,7 @@ public class UnitVisual : MonoBehaviour, IUnitVisual {
         }
         if (HpBar == null)
         {
-            var go = Resources.Load("Models\\hpBar") as GameObject;
+            var go = Resources.Load("Models/hpBar") as GameObject;
             go = Instantiate(go);
             go.transform.parent = transform.parent;
             go.transform.rotation = Quaternion.identity;
@@ -323,11 +323,14 @@ public class UnitVisual : MonoBehaviour, IUnitVisual {
         } else if ((point - transform.position).magnitude > epsilon) {
             LookAt(point - transform.position, true);
         }
+        shootPoint = point;
         StartCoroutine(ShowShoot(attacker, target, OnAttackConnected));
     }
 
     IAttacker attacker = null;
     protected ITarget mTarget;
+    // The point of the last attack event: a shot at a point (no target) lands there.
+    protected Vector3 shootPoint;
     public bool drawShoot = false;
     [SerializeField]
     protected LineRenderer lineRender;
@@ -340,9 +343,8 @@ public class UnitVisual : MonoBehaviour, IUnitVisual {
         {
             go = GameObject.CreatePrimitive(PrimitiveType.Sphere);
             go.GetComponent<Renderer>().material = AoeMAt;
-            // Dereferences the target even when OnAttackEvent got a point-only attack, so an AOE
-            // shot with a null target throws here.
-            go.transform.position = pos.GlobalPosition;
+            // A point-only attack has no target; its marker stands at the attack's point.
+            go.transform.position = pos != null ? pos.GlobalPosition : shootPoint;
             go.transform.localScale = new Vector3(AOE, 2, AOE);
         }
         this.attacker = attacker;
