@@ -25,6 +25,8 @@ public static class BattleScene
     static AOEOnKillVisualEffect blastPrefab;
     static AOEBurnVisual burnPrefab;
     static GameObject disablePrefab;
+    static GameObject[] laserPrefabs, laserEndPrefabs;
+    static GameObject beamPrefab;
 
     public static void Build(Mission mission)
     {
@@ -47,6 +49,10 @@ public static class BattleScene
         effects.AOEDamageOnKill = blastPrefab;
         effects.AoeBurnPrefab = burnPrefab;
         Set(effects, "TowerDisablePrefab", disablePrefab);
+        Set(effects, "LaserRender", laserPrefabs);
+        Set(effects, "LaserDestruction", laserEndPrefabs);
+        Set(effects, "LightningBeamPrefab", beamPrefab);
+        Set(effects, "LightningTexture", Enum.GetNames(typeof(ElementType)).Select(e => new Texture { name = e }));
 
         // The route: the spawn, a waypoint, the core (its Watcher takes the souls) and the exit (its
         // Watcher counts the souls lost).
@@ -314,6 +320,14 @@ public static class BattleScene
         Trigger<CapsuleCollider>(burnPrefab);
         disablePrefab = Engine.NewPrefab("TowerDisable");
         disablePrefab.AddComponent<LineRenderer>().positionCount = 11;
+        // A laser's line and end of each element (ElementType order); the chain lightning's beam,
+        // with a texture of each element.
+        laserPrefabs = Enum.GetNames(typeof(ElementType)).Select(e => Engine.NewPrefab("Laser" + e)).ToArray();
+        foreach (GameObject laser in laserPrefabs)
+            laser.AddComponent<LineRenderer>();
+        laserEndPrefabs = Enum.GetNames(typeof(ElementType)).Select(e => Engine.NewPrefab("LaserEnd" + e)).ToArray();
+        beamPrefab = Engine.NewPrefab("LightningBeam");
+        beamPrefab.AddComponent<LineRenderer>();
         foreach (string name in TowerPrefabs)
         {
             TowerBase tower = Prefab<TowerBase>(name);
