@@ -76,4 +76,20 @@ public sealed partial class BattleTests
         Assert.Equal(2, Lines(true).Length);
         Assert.All(Lines(), l => Assert.Equal("Water", l.material.mainTexture.name));
     }
+
+    // A mission of 41 souls (as BattlePresenter sends it) shows 40 orbs; 41 units at the core each
+    // take one, the last included.
+    [Fact]
+    public void ACoreOfMoreSoulsThanOrbsGivesEachOfThemAway()
+    {
+        Level1();
+        Messenger<int>.Broadcast("set_max_soul", 41);
+        world.Click("ForceButtonClick");
+        world.Wait(0.5f);
+        for (int n = 0; n < 41; n++)
+            UnitPoolSpawner.Link.SpawnUnitInPosition(SceneTools.Load<UnitStats>("Units/Scout"), null, 0, Vector3.zero, false, 1);
+        world.Wait(1);
+        Assert.Equal(41, Units.Count(u => u.HaveSoul));
+        Assert.Equal(0, Souls);
+    }
 }
