@@ -259,10 +259,11 @@ public class EffectsVisualManager : MonoBehaviour
         {
             BurnEffectsInUse = new Dictionary<ITarget, BurnEffectVisual>();
         }
+        // A target burnt by two sources (a Burn module and the stun skill) keeps the one marker.
+        if (BurnEffectsInUse.ContainsKey(t))
+            return;
         if(FreeBurnEffect != null && FreeBurnEffect.Count > 0)
         {
-            // Dictionary.Add throws if the target already has a burn marker, so each target may be
-            // added only once until it is removed.
             BurnEffectsInUse.Add(t,  FreeBurnEffect.Pop());
 
         }
@@ -474,6 +475,9 @@ public class EffectsVisualManager : MonoBehaviour
         {
             StunEffectsInUse = new Dictionary<ITarget, StunEffectVisual>();
         }
+        // A target stunned by two sources (a stun module and the stun skill) keeps the one marker.
+        if (StunEffectsInUse.ContainsKey(t))
+            return;
         if (FreeStunEffect != null && FreeStunEffect.Count > 0)
         {
             StunEffectsInUse.Add(t, FreeStunEffect.Pop());

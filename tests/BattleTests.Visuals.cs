@@ -1,5 +1,6 @@
 // The battle's visuals: the lines that lasers and chain lightning draw (EffectsVisualManager), and
 // the core's souls.
+using System;
 using System.Linq;
 using StandIn;
 using UnityEngine;
@@ -91,5 +92,20 @@ public sealed partial class BattleTests
         world.Wait(1);
         Assert.Equal(41, Units.Count(u => u.HaveSoul));
         Assert.Equal(0, Souls);
+    }
+
+    // The stun skill burns and stuns every unit, one that a tower's Burn or StunOnHit module burns
+    // or stuns already too.
+    [Theory]
+    [InlineData("Burn", typeof(Burn))]
+    [InlineData("StunOnHit", typeof(StunOnHit))]
+    public void TheStunSkillReachesEveryUnitThoughOneIsBurntOrStunnedAlready(string module, Type buff)
+    {
+        SkillStaticData.SetActivSkill(SkillType.Stun);
+        ModuleTower(module);
+        world.Click("ForceButtonClick");
+        Assert.True(Until(() => Object.FindObjectsOfType<Buff>().Any(b => b.BuffType == buff), 10));
+        world.Click("Activate");
+        Assert.All(Units, u => Assert.Contains(u.GetComponents<Buff>(), b => b.BuffType == typeof(DoubleDamage)));
     }
 }
