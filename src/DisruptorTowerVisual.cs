@@ -38,7 +38,7 @@ public class DisruptorTowerVisual : TowerVisual
 
     /// <summary>
     /// Left empty on purpose so the base aiming does nothing; Update turns MoveTower toward the
-    /// target while the beam is visible.
+    /// target (or the shot's point) while the beam is visible.
     /// </summary>
     protected override void LookAt(Vector3 pointToLook, bool isAttack = false)
     {

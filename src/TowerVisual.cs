@@ -166,14 +166,14 @@ public class TowerVisual : UnitVisual
         mat.SetFloat("_Stealth", visibleStealth);
         // The fade is delayed so it ends exactly at time. For example, time 2 and DeSpawnTime 0.5
         // start it at 1.5 s. Materials are swapped only when the fade starts, so the tower keeps
-        // its look until then.
+        // its look until then; the copy is destroyed with the tower, when the fade ends.
         spawnTweener = mat.DOFloat(invisibleStealth, "_Stealth", DeSpawnTime).SetDelay(time-DeSpawnTime).OnStart(()=>
         {
             for (int i = 0; i < myMeshRendersForEmission.Length; i++)
             {
                 myMeshRendersForEmission[i].sharedMaterial = mat;
             }
-        });
+        }).OnComplete(() => Destroy(mat));
         mat.EnableKeyword("_Stealth");
     }
 
