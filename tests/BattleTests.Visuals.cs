@@ -2,7 +2,6 @@
 // the core's souls.
 using System;
 using System.Linq;
-using StandIn;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -18,7 +17,7 @@ public sealed partial class BattleTests
         return Object.FindObjectsOfType<UnitTarget>().Take(2).ToArray<ITarget>();
     }
 
-    // An added attack of a tower of that basis, drawn from the first unit to the others.
+    // An added attack (ChainAttack's) of a tower of that basis, drawn from the first target to each.
     static void Draw(string basis, ElementType element, params ITarget[] targets)
     {
         Basis b = ScriptableObject.CreateInstance<Basis>();
