@@ -134,6 +134,7 @@ public class TowerVisual : UnitVisual
                 b.sellAction -= SellTower;
                 b.AddEnergy -= AddEnergy;
                 b.SelectTowerAction -= SelectTower;
+                b.AiStateChanged -= OnAiStateChange;
                 b.OnLevelUpEvent -= OnLevelUpEvent;
             }
         }
@@ -165,14 +166,14 @@ public class TowerVisual : UnitVisual
         mat.SetFloat("_Stealth", visibleStealth);
         // The fade is delayed so it ends exactly at time. For example, time 2 and DeSpawnTime 0.5
         // start it at 1.5 s. Materials are swapped only when the fade starts, so the tower keeps
-        // its look until then.
+        // its look until then; the copy is destroyed with the tower, when the fade ends.
         spawnTweener = mat.DOFloat(invisibleStealth, "_Stealth", DeSpawnTime).SetDelay(time-DeSpawnTime).OnStart(()=>
         {
             for (int i = 0; i < myMeshRendersForEmission.Length; i++)
             {
                 myMeshRendersForEmission[i].sharedMaterial = mat;
             }
-        });
+        }).OnComplete(() => Destroy(mat));
         mat.EnableKeyword("_Stealth");
     }
 
@@ -270,8 +271,8 @@ public class TowerVisual : UnitVisual
         // SpawnTime.
         spawnTweener = mat.DOFloat(visibleStealth, "_Stealth", SpawnTime);
         mat.EnableKeyword("_Stealth");
-        // Once faded in, the element material replaces the stealth copy, then effects start and
-        // the spawn is reported finished.
+        // Once faded in, the element material replaces the stealth copy, which is destroyed, then
+        // effects start and the spawn is reported finished.
         spawnTweener.onComplete += () =>
         {
             var curMat = SetUPColorNew(myElement);
@@ -279,6 +280,7 @@ public class TowerVisual : UnitVisual
             {
                 myMeshRendersForEmission[i].sharedMaterial = curMat;
             }
+            Destroy(mat);
             SetUpEffects();
             MyBase.SpawnEnd();
         };
@@ -328,6 +330,7 @@ public class TowerVisual : UnitVisual
         {
             LookAt(point, true);
         }
+        shootPoint = point;
         StartCoroutine(ShowShoot(attacker,target, OnAttackConnected));
     }
 
