@@ -15,14 +15,10 @@ namespace UnityEngine
 
         static string Folder => Path.Combine(AppContext.BaseDirectory, "Resources");
 
-        // src writes some paths with backslashes.
-        static string Normal(string path) => path.Replace('\\', '/');
-
-        internal static void Register(string path, Object asset) => assets[Normal(path)] = asset;
+        internal static void Register(string path, Object asset) => assets[path] = asset;
 
         public static Object Load(string path)
         {
-            path = Normal(path);
             if (assets.TryGetValue(path, out Object found)) return found;
             string file = Path.Combine(Folder, path + ".json");
             if (!File.Exists(file)) return null;
@@ -47,7 +43,7 @@ namespace UnityEngine
         // Every asset of type T in that folder and below.
         public static T[] LoadAll<T>(string path) where T : Object
         {
-            string prefix = Normal(path).TrimEnd('/');
+            string prefix = path.TrimEnd('/');
             string dir = Path.Combine(Folder, prefix);
             if (Directory.Exists(dir))
                 foreach (string file in Directory.GetFiles(dir, "*.json", SearchOption.AllDirectories))
