@@ -1,5 +1,5 @@
 // The menu screens' cases: the intro's load, the gift screens, the map's pages, the prototype
-// configuration, the module stats window, the rewarded video's next offer.
+// configuration and the module stats window.
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
@@ -67,21 +67,5 @@ public sealed partial class MenuTests
         {
             CultureInfo.CurrentCulture = culture;
         }
-    }
-
-    [Fact]
-    public void ARewardedVideoIsOfferedAgainAfterItsDelay()
-    {
-        Returning();
-        world.Win(1);
-        world.SkipGifts();
-        world.Win(2);
-        world.SkipGifts();
-        world.Wait(0.1f);
-        world.Click("ShowAdmob");
-        world.Wait(1);
-        PlayerPrefs.SetString("SAVE_TIME", "0");
-        world.Wait(0.1f);
-        Assert.Contains("ShowAdmob/countReward", world.Screen);
     }
 }

@@ -279,7 +279,7 @@ public sealed partial class MenuTests : IDisposable
     }
 
     [Fact]
-    public void M19_ARewardedVideoPaysTwiceTheLastLevelsGold()
+    public void M19_ARewardedVideoPaysTwiceTheLastLevelsGoldAndComesAgainAfterItsDelay()
     {
         Returning();
         world.Win(1);
@@ -292,6 +292,10 @@ public sealed partial class MenuTests : IDisposable
         world.Wait(1);
         Assert.Equal(550, InventoryHolder.Link.Gold);
         Assert.DoesNotContain("ShowAdmob", world.Screen);
+        // After its delay a new video is offered.
+        PlayerPrefs.SetString("SAVE_TIME", "0");
+        world.Wait(0.1f);
+        Assert.Contains("ShowAdmob/countReward", world.Screen);
     }
 
     [Fact]
