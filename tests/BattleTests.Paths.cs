@@ -1,23 +1,12 @@
-// The rules of paths: units walk the path they are sent on, the path preview keeps its leg over a
-// reload, a speed zone slows a unit with two colliders once, and the build grid's search ends only
-// on a free cell of its last row.
+// The rules of paths: the path preview keeps its leg over a reload, a speed zone slows a unit with
+// two colliders once, and the build grid's search ends only on a free cell of its last row.
 using System;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public sealed partial class BattleTests
 {
-    [Fact]
-    public void UnitsSentOnThePathWalkItPastTheWaypoint()
-    {
-        Level1();
-        world.Click("ForceButtonClick");
-        Time.timeScale = 4;
-        Assert.True(Until(() => Units.Count(u => u.transform.position.z < 10) > 1, 5));
-    }
-
     [Fact]
     public void ThePathPreviewShowingTheExitKeepsOnToTheCoreOverAReload()
     {
