@@ -643,7 +643,7 @@ public class FSMAI : MonoBehaviour, IUnitAI
             {
                 if (fsmAI.bestGun.ReadyToFire)
                 {
-                    ((IAttackerInfo)fsmAI.bestGun).Attack(fsmAI.CurrentTarget);
+                    fsmAI.bestGun.Attack(fsmAI.CurrentTarget);
                 }
                 return AIStatesEnum.None;
             }
@@ -686,7 +686,7 @@ public class FSMAI : MonoBehaviour, IUnitAI
         {
             if (attacker == fsmAI.bestGun)
             {
-                ((IAttackerInfo)attacker).Attack(fsmAI.CurrentTarget);
+                attacker.Attack(fsmAI.CurrentTarget);
             }
             return AIStatesEnum.None;
         }
