@@ -33,7 +33,7 @@ public class SpawnerUnitActivator : MonoBehaviour {
 					}
 					if (isExit && unit.IsExitMove)
 					{
-						AddShield(baseControl as UnitBase);
+						AddShield(unit);
 					}
 					else
 					{

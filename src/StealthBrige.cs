@@ -62,7 +62,7 @@ public class StealthBrige : MonoBehaviour, IBrige
     {
         // A per-instance copy, so tweening "_Stealth" affects this gate only, not every object
         // sharing the asset.
-        matStealth = Instantiate(StealthMaterial) as Material;
+        matStealth = Instantiate(StealthMaterial);
         matStealth.EnableKeyword("_Stealth");
     }
 
