@@ -22,8 +22,8 @@ public class DistanceCalculator : MonoBehaviour
             return;
         }
         NavMeshPath path = new NavMeshPath();
-        // -1 means all NavMesh areas. On failure, Distance keeps its last value.
-        if (NavMesh.CalculatePath(StartPoint.transform.position, EndPoint.transform.position, -1, path))
+        // On failure, Distance keeps its last value.
+        if (NavMesh.CalculatePath(StartPoint.transform.position, EndPoint.transform.position, NavMesh.AllAreas, path))
         {
             // Adds the gaps from each endpoint to the nearest path corner, then the length of
             // every segment between corners.
