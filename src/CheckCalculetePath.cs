@@ -47,8 +47,7 @@ public class CheckCalculetePath : MonoBehaviour
         // A free cell of the last row is reached.
         if (i == dropAreas.GetLength(0) - 1)
             return true;//reached
-        bool reached = CalculetePath(i + 1, j) || CalculetePath(i - 1, j) || CalculetePath(i, j - 1) || CalculetePath(i, j + 1);
-        return reached;
+        return CalculetePath(i + 1, j) || CalculetePath(i - 1, j) || CalculetePath(i, j - 1) || CalculetePath(i, j + 1);
     }
 
     /// <summary>
