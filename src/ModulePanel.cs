@@ -164,7 +164,7 @@ public class ModulePanel : PanelView
             }
             else
             {
-                dataLabel.text = advancedDescription + "\n" + ScriptLocalization.Get("modules/module_title_cost_factor") + " [ff6666]" + ((float)item.module.AddOnCost*100) + "%[-]";
+                dataLabel.text = advancedDescription + "\n" + ScriptLocalization.Get("modules/module_title_cost_factor") + " [ff6666]" + (item.module.AddOnCost*100) + "%[-]";
             }
 
 

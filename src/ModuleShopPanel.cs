@@ -198,7 +198,7 @@ public class ModuleShopPanel : PanelView
             }
             else
             {
-                additionalDescriptionLabel.text = additionalDesc + "\n" + ScriptLocalization.Get("modules/module_title_cost_factor") + " [ff6666]" + ((float)module.AddOnCost * 100) + "%[-]";
+                additionalDescriptionLabel.text = additionalDesc + "\n" + ScriptLocalization.Get("modules/module_title_cost_factor") + " [ff6666]" + (module.AddOnCost * 100) + "%[-]";
             } costLabel.text = MyAssetStaticManager.GetModuleCost(saveModule.SpriteName).ToString();
             buyButton.spriteName = InventoryHolder.Link.CanSpendCrystal(MyAssetStaticManager.GetModuleCost(saveModule.SpriteName)) ? "button_active" : "button_inactive";
             buyCrystalSprite.spriteName = InventoryHolder.Link.CanSpendCrystal(MyAssetStaticManager.GetModuleCost(saveModule.SpriteName)) ? "crystal_icon" : "no_crystal_icon";

@@ -203,7 +203,7 @@ public class TouchCamera : MonoBehaviour
 				}
 				else
 				{
-					delta = Input.mousePosition - (Vector3) lastPosition;
+					delta = Input.mousePosition - lastPosition;
 					lastPosition = Input.mousePosition;
 
 					ConstrainCamera(camera1.transform.position - new Vector3(delta.x * pixelToWorld, 0, delta.y * pixelToWorld));

@@ -42,7 +42,7 @@ public class TutorialPresenter : MonoBehaviour
                 TooltipPanel.gameObject.layer = 5;
             }
             NGUITools.BringForward(TooltipPanel.gameObject);
-            var temp = Instantiate(tooltip, TooltipPanel.transform) as MyTooltip;
+            var temp = Instantiate(tooltip, TooltipPanel.transform);
             temp.gameObject.layer = layer;
             // Layer set on the root and all children so the chosen camera renders the whole
             // bubble.
