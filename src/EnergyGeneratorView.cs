@@ -40,8 +40,7 @@ public class EnergyGeneratorView : MonoBehaviour {
 
 	public void UpdateEnergy(float energy, float delta = 0) {
 		if (label != null) {
-			var text = ((int)energy).ToString();
-			label.text = text;
+			label.text = ((int)energy).ToString();
 		}
 
 		if (delta != 0) {

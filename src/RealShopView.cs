@@ -80,12 +80,11 @@ public class RealShopView : PanelView
     /// </summary>
     private Product GetProductByName(string name)
     {
-        Product[] array = myProductsArray;
-        if (array == null)
+        if (myProductsArray == null)
         {
             return null;
         }
-        foreach (Product product in array)
+        foreach (Product product in myProductsArray)
         {
             if (product.definition.id == name)
             {
