@@ -172,7 +172,7 @@ public class ModuleIteractionLabelData : MonoBehaviour
             }
             else
             {
-                DescritpionLabel.text += ": " + "[55ff55]" + data[1];
+                DescritpionLabel.text += ": " + greenString + data[1];
             }
         }
         
@@ -222,7 +222,7 @@ public class ModuleIteractionLabelData : MonoBehaviour
             }
             catch 
             {
-                countsLabel[i - 2].text = ": " + "[55ff55]" + dopData[0];
+                countsLabel[i - 2].text = ": " + greenString + dopData[0];
                 bgSprite[i - 2].spriteName = dopData[1];
                 countsLabel[i - 2].gameObject.SetActive(true);
                 bgSprite[i - 2].gameObject.SetActive(true);

@@ -83,7 +83,7 @@ public class UpgradePanel : PanelView
         select_index = upIndex;
         for (int i = 0; i < buttons.Count; i++)
         {
-            buttons[i].spriteName = ((i != upIndex) ? "tuw_tower_upgrade_selector_inactive" : "tuw_tower_upgrade_selector_active");
+            buttons[i].spriteName = ((i != upIndex) ? deActivButtonSpriteName : activButtonSpriteName);
             types[i].effectStyle = ((i != upIndex) ? UILabel.Effect.None : UILabel.Effect.Outline8);
         }
 
@@ -104,7 +104,7 @@ public class UpgradePanel : PanelView
             canUpdate = InventoryHolder.Link.CanSpendGold(cost);
         }
 
-        vereficationButton.spriteName = ((!canUpdate) ? "button_inactive" : "button_active");
+        vereficationButton.spriteName = ((!canUpdate) ? vereficationNonActiv : vereficationActiv);
         goldSprite.spriteName = ((!canUpdate) ? "no_money_icon" : "money_icon");
         // The buy button is hidden entirely when no upgrades are offered for the current level,
         // whatever the gold state.
