@@ -71,7 +71,7 @@ public class GiftByLevelView : PanelView
 	[SerializeField]
 	List<PlotItem> plotByLevel = new List<PlotItem>();
 	private List<PlotDataItem> plotResultList = new List<PlotDataItem>();
-	private readonly string up = "updateVersion";
+	private readonly string updateVersionKey = "updateVersion";
 	public string FirstSceneName;
 
 	float minTime  = 1.0f;
@@ -192,7 +192,7 @@ public class GiftByLevelView : PanelView
 
 	public bool checkUpdate()
 	{
-		string upd = PlayerPrefs.GetString (up, "1");
+		string upd = PlayerPrefs.GetString (updateVersionKey, "1");
 		// A first install reads "1" and so never counts as an update.
 		return upd != "1" && upd != updateVersionFild;
 	}
@@ -225,7 +225,7 @@ public class GiftByLevelView : PanelView
 		listElements.Clear ();
 		listBasis.Clear ();
 		plotResultList.Clear ();
-		string upd = PlayerPrefs.GetString (up, "1");
+		string upd = PlayerPrefs.GetString (updateVersionKey, "1");
 		if (upd != "1" && upd != updateVersionFild) 
 		{
 			showUpdateMessage = true;
@@ -234,7 +234,7 @@ public class GiftByLevelView : PanelView
 		// after a change.
 		if (upd != updateVersionFild) 
 		{
-			PlayerPrefs.SetString (up, updateVersionFild);
+			PlayerPrefs.SetString (updateVersionKey, updateVersionFild);
 			PlayerPrefs.Save ();
 		}
 		if (newLevel == 0) 

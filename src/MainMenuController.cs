@@ -16,7 +16,7 @@ public class MainMenuController : MonoBehaviour
     public static WindowType CurrentWindow;
     [SerializeField] GiftByLevelView gifts;
     [SerializeField] PanelView prototypePanel, missionPanel, moduleShop, realShop;
-    PanelView activPanel, lastTmp;
+    PanelView activPanel, previousPanel;
     [SerializeField] int testLevel = 10;
     
     List<PANEL_TYPE> lastActivPanel = new List<PANEL_TYPE>();
@@ -99,8 +99,8 @@ public class MainMenuController : MonoBehaviour
             default:
                 break;
         }
-        if (lastTmp == null) {
-            lastTmp = missionPanel;
+        if (previousPanel == null) {
+            previousPanel = missionPanel;
         }
         CurrentPanel = type;
 
@@ -110,7 +110,7 @@ public class MainMenuController : MonoBehaviour
             lastActivPanel.Add(CurrentPanel);
         }
         
-        lastTmp = activPanel;
+        previousPanel = activPanel;
         switch (CurrentPanel) {
             case PANEL_TYPE.MISSION:
                 activPanel = missionPanel;

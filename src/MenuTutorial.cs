@@ -86,7 +86,7 @@ public class MenuTutorial : MonoBehaviour
 		Messenger<ModulePrototype>.AddListener("add_module_prototype", OnAddPrototype);
 		
 		Messenger<Prototype, Upgrade>.AddListener("add_upgrade_to_prototype", OnUpgradeAdded);
-		Messenger.AddListener("CLOSE_PROTOTYPE", HelperFunc);
+		Messenger.AddListener("CLOSE_PROTOTYPE", OnPrototypeClosed);
 	}
 
 	private void OnUpgradeAdded(Prototype a, Upgrade b)
@@ -110,7 +110,7 @@ public class MenuTutorial : MonoBehaviour
 	/// On closing a prototype, the basis hint reappears while any of element, upgrade or module is
 	/// still unlearned.
 	/// </summary>
-	private void HelperFunc()
+	private void OnPrototypeClosed()
 	{
 		HideAll();
 
@@ -180,7 +180,7 @@ public class MenuTutorial : MonoBehaviour
 			
 			// прототипы 
 			case PANEL_TYPE.PROTOTYPE:
-				// Same condition as HelperFunc; this also records that the prototype panel was
+				// Same condition as OnPrototypeClosed; this also records that the prototype panel was
 				// visited.
 				if (!ShowedElement || !ShowedUpgrade || !ShowedModule)
 				{
@@ -244,6 +244,6 @@ public class MenuTutorial : MonoBehaviour
 		Messenger<ModulePrototype>.RemoveListener("add_module_prototype", OnAddPrototype);
 		
 		Messenger<Prototype, Upgrade>.RemoveListener("add_upgrade_to_prototype", OnUpgradeAdded);
-		Messenger.RemoveListener("CLOSE_PROTOTYPE", HelperFunc);
+		Messenger.RemoveListener("CLOSE_PROTOTYPE", OnPrototypeClosed);
 	}
 }

@@ -20,7 +20,7 @@ public class ModuleIteractionLabelData : MonoBehaviour
     private const string finishString = "[-]";
     private const string redString = "[ff5555]";
 
-    private double fl;
+    private double value;
     private string[] dopData;
     /// <summary>
     /// Matches plain decimals written with the device's decimal separator, the one the stats are
@@ -150,14 +150,14 @@ public class ModuleIteractionLabelData : MonoBehaviour
             // Only well-formed decimals are parsed; any other text is appended in green as it is.
             if (Regex.IsMatch(data[1], "^" + decimalRegEx + "$"))
             {
-                fl = System.Convert.ToDouble(data[1]);
+                value = System.Convert.ToDouble(data[1]);
 
                 if (isPercent(data[0]))
                 {
-                    fl *= 100;
+                    value *= 100;
                 }
 
-                bool isPositive = fl >= 0;
+                bool isPositive = value >= 0;
                 if (isInvert(data[0]))
                 {
                     isPositive = !isPositive;
@@ -165,9 +165,9 @@ public class ModuleIteractionLabelData : MonoBehaviour
 
                 // A zero value is hidden when extra segments follow, but shown when it is the only
                 // value.
-                if (fl != 0 || data.Length == 2)
+                if (value != 0 || data.Length == 2)
                 {
-                    DescritpionLabel.text += ": " + (isPositive ? greenString : redString) + fl + (isPercent(data[0]) ? "%" : " ");
+                    DescritpionLabel.text += ": " + (isPositive ? greenString : redString) + value + (isPercent(data[0]) ? "%" : " ");
                 }
             }
             else
@@ -209,13 +209,13 @@ public class ModuleIteractionLabelData : MonoBehaviour
             
             try
             {
-                fl = double.Parse(dopData[0], System.Globalization.NumberStyles.Float);
+                value = double.Parse(dopData[0], System.Globalization.NumberStyles.Float);
                 if (isPercent(data[0]))
                 {
-                    fl *= 100;
+                    value *= 100;
                 }
 
-                countsLabel[i - 2].text = (fl >= 0 ? "[55ff55]+" : redString) + fl + (isPercent(data[0]) ? "%" : " ");
+                countsLabel[i - 2].text = (value >= 0 ? "[55ff55]+" : redString) + value + (isPercent(data[0]) ? "%" : " ");
                 bgSprite[i - 2].spriteName = dopData[1];
                 countsLabel[i - 2].gameObject.SetActive(true);
                 bgSprite[i - 2].gameObject.SetActive(true);

@@ -12,7 +12,7 @@ public class ModuleIteractionWindow : PanelView
     [SerializeField] private List<UISprite> mods = new List<UISprite>();
     [SerializeField] private List<ModuleIteractionLabelData> list = new List<ModuleIteractionLabelData>();
     public string testString = "AOEBurn\nCreationChance: 0, 03\nDuration: 15\nDamagePercentage: 1:0, 3 | DamageHeatUp:0, 5 | DamageUp:1 | AOEBurn\nPoolAOE: 3";
-    private List<string> save = new List<string>();
+    private List<string> shownLines = new List<string>();
 
 
     private void Awake()
@@ -71,22 +71,22 @@ public class ModuleIteractionWindow : PanelView
 
         // Every row is hidden and released before the rows are filled again, so rows left over
         // from a larger module stay hidden.
-        foreach (var itemList in list)
+        foreach (var row in list)
         {
-            itemList.Hide();
-            itemList.IsFree = true;
+            row.Hide();
+            row.IsFree = true;
         }
 
-        save.Clear();
+        shownLines.Clear();
         for (int i = 1; i < data.Length; i++)
         {
             // Duplicate stat lines are shown only once.
-            if (save.Contains(data[i]))
+            if (shownLines.Contains(data[i]))
             {
                 continue;
             }
 
-            save.Add(data[i]);
+            shownLines.Add(data[i]);
             var label = GetFreeModStats();
             label.Init(data[i]);
         }
@@ -99,11 +99,11 @@ public class ModuleIteractionWindow : PanelView
     /// </summary>
     ModuleIteractionLabelData GetFreeModStats()
     {
-        foreach (var itemList in list)
+        foreach (var row in list)
         {
-            if (itemList.IsFree)
+            if (row.IsFree)
             {
-                return itemList;
+                return row;
             }
         }
 

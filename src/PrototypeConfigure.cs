@@ -62,7 +62,7 @@ public class PrototypeConfigure : MonoBehaviour
     /// Compound pairs for the selected module, taken from GetModuleCompound. Entries are removed as
     /// they are matched, so each pair marks at most one other slot.
     /// </summary>
-    private List<MTrine<Type, Type, bool>> list = new List<MTrine<Type, Type, bool>>();
+    private List<MTrine<Type, Type, bool>> compounds = new List<MTrine<Type, Type, bool>>();
 
     private List<ModulePrototype> prototypes = new List<ModulePrototype>();
 
@@ -70,7 +70,7 @@ public class PrototypeConfigure : MonoBehaviour
     /// Index into listModules of the selected slot, or -1 when none is selected. InfoClick does
     /// nothing while it is -1 or the slot is empty.
     /// </summary>
-    private int tempIndex = -1;
+    private int selectedIndex = -1;
 
     [SerializeField]
     private GameObject SelectElementLine;
@@ -340,7 +340,7 @@ public class PrototypeConfigure : MonoBehaviour
     /// </summary>
     public void InfoClick()
     {
-        if (tempIndex != -1 && listModules[tempIndex].module != null)
+        if (selectedIndex != -1 && listModules[selectedIndex].module != null)
         {
             prototypes.Clear();
             foreach (ModuleItemView listModule in listModules)
@@ -356,9 +356,9 @@ public class PrototypeConfigure : MonoBehaviour
             string modulesDescr = string.Empty;
             for (int i = 0; i < list.Count; i++)
             {
-                if (list[i].SpriteName == listModules[tempIndex].module.SpriteName)
+                if (list[i].SpriteName == listModules[selectedIndex].module.SpriteName)
                 {
-                    modulesDescr = MyAssetStaticManager.Link.GetModuleCompoundString(list[i], list, GetRealIndex(tempIndex));
+                    modulesDescr = MyAssetStaticManager.Link.GetModuleCompoundString(list[i], list, GetRealIndex(selectedIndex));
                     break;
                 }
             }
@@ -366,7 +366,7 @@ public class PrototypeConfigure : MonoBehaviour
             LevelUp.LevelUpModules(ref list);
             int multiplierResonancesCount = 0;
             int multiplierComplexResonancesCount = 0;
-            if (listModules[tempIndex].module.SpriteName == "Mirror")
+            if (listModules[selectedIndex].module.SpriteName == "Mirror")
             {
                 multiplierResonancesCount = 1;
             }
@@ -374,7 +374,7 @@ public class PrototypeConfigure : MonoBehaviour
             {
                 for (int j = 0; j < prototypes.Count; j++)
                 {
-                    if (prototypes[j].SpriteName == listModules[tempIndex].module.SpriteName)
+                    if (prototypes[j].SpriteName == listModules[selectedIndex].module.SpriteName)
                     {
                         multiplierResonancesCount++;
                     }
@@ -383,7 +383,7 @@ public class PrototypeConfigure : MonoBehaviour
                         // GetMirrorValue returns -1 when there is no target, and any other value
                         // is taken as an index into prototypes.
                         int mirrorValue = ((Mirror)prototypes[j]).GetMirrorValue(prototypes.ToArray(), j);
-                        if (mirrorValue != -1 && prototypes[mirrorValue].SpriteName == listModules[tempIndex].module.SpriteName)
+                        if (mirrorValue != -1 && prototypes[mirrorValue].SpriteName == listModules[selectedIndex].module.SpriteName)
                         {
                             multiplierComplexResonancesCount++;
                         }
@@ -417,9 +417,9 @@ public class PrototypeConfigure : MonoBehaviour
         {
             selectModuleLine.SetActive(false);
         }
-        list.Clear();
+        compounds.Clear();
         prototypes.Clear();
-        tempIndex = i;
+        selectedIndex = i;
         if (i != -1)
         {
             selectModuleLines[i].gameObject.SetActive(true);
@@ -432,7 +432,7 @@ public class PrototypeConfigure : MonoBehaviour
             }
             if (listModules[i].module != null)
             {
-                list = new List<MTrine<Type, Type, bool>>(MyAssetStaticManager.Link.GetModuleCompound(listModules[i].module, prototypes));
+                compounds = new List<MTrine<Type, Type, bool>>(MyAssetStaticManager.Link.GetModuleCompound(listModules[i].module, prototypes));
             }
         }
         for (int j = 0; j < listModules.Count; j++)
@@ -445,14 +445,14 @@ public class PrototypeConfigure : MonoBehaviour
                 {
                     continue;
                 }
-                foreach (MTrine<Type, Type, bool> item in list)
+                foreach (MTrine<Type, Type, bool> item in compounds)
                 {
                     // Matches on exact runtime type, so each pair marks only the first matching
                     // slot.
                     if (listModules[j].module.GetType() == item.Second)
                     {
                         listModules[j].SetCompound(item.Third);
-                        list.Remove(item);
+                        compounds.Remove(item);
                         break;
                     }
                 }

@@ -123,22 +123,22 @@ public class PrototypeItemView : MonoBehaviour
 
     private void SetModules()
     {
-        int num = 0;
-        // Reads MyModes[num] for each view, so MyModes must have at least as many entries as
+        int slot = 0;
+        // Reads MyModes[slot] for each view, so MyModes must have at least as many entries as
         // modolesView.
         foreach (ModuleItemView item in modolesView)
         {
-            if (prototype != null && prototype.MyModes[num] != null)
+            if (prototype != null && prototype.MyModes[slot] != null)
             {
-                item.InitModule(prototype.MyModes[num], num, index);
+                item.InitModule(prototype.MyModes[slot], slot, index);
             }
             else
             {
-                item.InitModule(null, num, index);
+                item.InitModule(null, slot, index);
             }
             // An item is shown as selected only when its slot holds a module.
-            item.Select = (prototype != null && prototype.MyModes[num] != null);
-            num++;
+            item.Select = (prototype != null && prototype.MyModes[slot] != null);
+            slot++;
         }
     }
 
