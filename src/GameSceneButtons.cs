@@ -82,9 +82,9 @@ public class GameSceneButtons : MonoBehaviour
 		Time.timeScale = float.IsNegativeInfinity(scale) ? timeScale : scale;
 	}
 
-	void SetNumbersOfWave(int num)
+	void SetNumbersOfWave(int count)
 	{
-		wavesCount = num;
+		wavesCount = count;
 	}
 
 	void ShowEndGameWindow(int stars, int gold, int crystal)

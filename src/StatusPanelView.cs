@@ -20,7 +20,7 @@ public class StatusPanelView : MonoBehaviour {
 	private GameObject AdButton;
 	[SerializeField]
 	private UILabel countReward;
-	private bool isloading = false;
+	private bool isLoaded = false;
 
 	private string MainKeyReward = "ca-app-pub-0000000000000000~0000000000";
 	private string DopKeyReward = "ca-app-pub-0000000000000000/0000000000";
@@ -35,7 +35,7 @@ public class StatusPanelView : MonoBehaviour {
 	/// </summary>
 	private const long AdDelay = 3 * 3000000000L;
 
-	private int temp ;
+	private int rewardGold ;
 
 	void Awake()
 	{
@@ -80,7 +80,7 @@ public class StatusPanelView : MonoBehaviour {
 	{
 		get
 		{
-			return isloading;
+			return isLoaded;
 		}
 	}
 
@@ -112,8 +112,8 @@ public class StatusPanelView : MonoBehaviour {
 
 			// The reward is fixed when the button appears: last mission's gold times rewardFactor,
 			// e.g. 150 gold gives +300.
-			temp   = (int)(rewardFactor * MissionManager.Link.GetGoldOnLastMissionComlite());
-			countReward.text = "+" + temp;
+			rewardGold   = (int)(rewardFactor * MissionManager.Link.GetGoldOnLastMissionComlite());
+			countReward.text = "+" + rewardGold;
 			// Clearing first keeps repeated offers from stacking several ShowAdmob handlers on the
 			// button.
 			AdButton.GetComponent<SimpleButton>().onClick.Clear();
@@ -219,7 +219,7 @@ public class StatusPanelView : MonoBehaviour {
 		
 		AdButton.SetActive(false);
 		
-		if (isloading  && rewardBasedVideoAd.IsLoaded())
+		if (isLoaded  && rewardBasedVideoAd.IsLoaded())
 		{
 			rewardBasedVideoAd.Show();
 			PlayerPrefs.SetInt("show_reward_video", PlayerPrefs.GetInt("show_reward_video", 0) + 1);
@@ -237,7 +237,7 @@ public class StatusPanelView : MonoBehaviour {
 	public void OnAdLoaded(object sender, EventArgs args)
 	{
 		Debug.Log("OnAdLoaded");
-		isloading = true;
+		isLoaded = true;
 	}
 
 	/// <summary>
@@ -250,18 +250,18 @@ public class StatusPanelView : MonoBehaviour {
 	{
 		lock (ExecuteOnMainThread)
 		{
-			ExecuteOnMainThread.Enqueue(enumer());
+			ExecuteOnMainThread.Enqueue(RewardEnumerator());
 		}
 	}
 
 	/// <summary>
-	/// Grants temp, the amount shown on the button, half a second after the reward, marks the ad
+	/// Grants rewardGold, the amount shown on the button, half a second after the reward, marks the ad
 	/// as used and requests the next one.
 	/// </summary>
-	private IEnumerator enumer () {
+	private IEnumerator RewardEnumerator () {
 		yield return new WaitForSeconds(0.5f);
-		isloading = false;
+		isLoaded = false;
 		LoadReward();
-		Messenger<int, ResourceOrigin>.Broadcast("add_gold_event", temp, ResourceOrigin.Advertised, MessengerMode.DONT_REQUIRE_LISTENER);
+		Messenger<int, ResourceOrigin>.Broadcast("add_gold_event", rewardGold, ResourceOrigin.Advertised, MessengerMode.DONT_REQUIRE_LISTENER);
 	}
 }

@@ -116,7 +116,7 @@ public class TouchCamera : MonoBehaviour
 		}
 	}
 
-	Vector3 deltaTmp;
+	Vector3 hitPoint;
 	Ray ray;
 	RaycastHit hit;
 	Vector3 origin;
@@ -145,19 +145,19 @@ public class TouchCamera : MonoBehaviour
 			return;
 		}
 
-		deltaTmp = Vector3.zero;
+		hitPoint = Vector3.zero;
 
-		if(Input.GetMouseButton(0)) { deltaTmp = GetHitPoint(Input.mousePosition); }
-		if(Input.touches.Length > 0) { deltaTmp = GetHitPoint(Input.GetTouch(0).position); }
+		if(Input.GetMouseButton(0)) { hitPoint = GetHitPoint(Input.mousePosition); }
+		if(Input.touches.Length > 0) { hitPoint = GetHitPoint(Input.GetTouch(0).position); }
 
 		// A zero hit point, meaning no input this frame, ends the drag.
-		if(deltaTmp == Vector3.zero && lastPosition != Vector3.zero)
+		if(hitPoint == Vector3.zero && lastPosition != Vector3.zero)
 		{
 			OnDragEnd();
 		}
 		else
 		{
-			OnDrag(new Vector3(deltaTmp.x, deltaTmp.y));
+			OnDrag(new Vector3(hitPoint.x, hitPoint.y));
 		}
 	}
 	/// <summary>

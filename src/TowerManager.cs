@@ -4,7 +4,7 @@ using UnityEngine;
 public class TowerManager : MonoBehaviour {
 
 	[SerializeField] TowerManagerView view;
-	private float tempTime = 0;
+	private float lastRefreshTime = 0;
 	private TowerBase saveTower;
 	private UIWidget myWidget;
 	private float delta = 1;
@@ -22,9 +22,9 @@ public class TowerManager : MonoBehaviour {
 	private void Update()
 	{
 		// Refreshes the panel once per delta seconds while a tower is selected.
-		if (saveTower != null && Time.time > tempTime + delta)
+		if (saveTower != null && Time.time > lastRefreshTime + delta)
 		{
-			tempTime = Time.time;
+			lastRefreshTime = Time.time;
 			view.Init(saveTower);
 		}
 	}

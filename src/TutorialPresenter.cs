@@ -42,13 +42,13 @@ public class TutorialPresenter : MonoBehaviour
                 TooltipPanel.gameObject.layer = 5;
             }
             NGUITools.BringForward(TooltipPanel.gameObject);
-            var temp = Instantiate(tooltip, TooltipPanel.transform);
-            temp.gameObject.layer = layer;
+            var newTooltip = Instantiate(tooltip, TooltipPanel.transform);
+            newTooltip.gameObject.layer = layer;
             // Layer set on the root and all children so the chosen camera renders the whole
             // bubble.
-            NGUITools.SetChildLayer(temp.transform, layer);
-            temp.SetText(pivot, obj, str, characterSize,AlwaysVisible);
-            return temp.Hide;
+            NGUITools.SetChildLayer(newTooltip.transform, layer);
+            newTooltip.SetText(pivot, obj, str, characterSize,AlwaysVisible);
+            return newTooltip.Hide;
         }
         catch(Exception e)
         {
