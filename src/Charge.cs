@@ -37,13 +37,13 @@ public class Charge : BaseBonusModule
         desc = new List<string>();
         desc.Add("Charge\n");
         desc[0] += GetBasicStatsString(modules);
-        string t1 = "MaxStacks:" + MaxStacks; //описание, не проверяем не бонусы к мод-бонусу начесленные от других модулей
-        string t2 = "MaxDamage:" + MaxDamage; //эффективное значение, проверяет все бонусы начесленные от других модулей
+        string stackDesc = "MaxStacks:" + MaxStacks; //описание, не проверяем не бонусы к мод-бонусу начесленные от других модулей
+        string maxDamageDesc = "MaxDamage:" + MaxDamage; //эффективное значение, проверяет все бонусы начесленные от других модулей
         float actualMaxDamage = MaxDamage;//эффективное значение, проверяет все бонусы начесленные от других модулей
 
-        string t3 = String.Empty;
-        string t4 = String.Empty;
-        int t5 = 0;
+        string descModifiers = String.Empty;
+        string levelupDesc = String.Empty;
+        int levelsToLevelUp = 0;
 
         for (int i = 0; i < modules.Length; i++)
         {
@@ -67,7 +67,7 @@ public class Charge : BaseBonusModule
             {
                 // Bonus arrays are indexed by level - 1, so a level of 0 or above the array length
                 // throws.
-                t2 += ":" + DamageHeatUpBonus[tempMod.level - 1] + "|" + modules[i].GetType();
+                maxDamageDesc += ":" + DamageHeatUpBonus[tempMod.level - 1] + "|" + modules[i].GetType();
                 actualMaxDamage += DamageHeatUpBonus[tempMod.level - 1];
                 modRelationships.Add(new MTrine<System.Type, System.Type, bool>(this.GetType(), typeof(DamageHeatUp), true));
             }
@@ -75,22 +75,22 @@ public class Charge : BaseBonusModule
             {
                 // A second Charge adds only SelfStackPercent of its own MaxDamage, e.g. 0.5 at a
                 // fraction of 0.5 adds 0.25.
-                t2 += ":" + (tempMod as Charge).MaxDamage * SelfStackPercent + "|" + modules[i].GetType();
+                maxDamageDesc += ":" + (tempMod as Charge).MaxDamage * SelfStackPercent + "|" + modules[i].GetType();
                 actualMaxDamage += (tempMod as Charge).MaxDamage * SelfStackPercent;
                 modRelationships.Add(new MTrine<System.Type, System.Type, bool>(this.GetType(), typeof(Charge), false));
             }
             if (tempMod.GetType() == typeof(DamageUp))
             {
-                t2 += ":" + DamageUpBonus[tempMod.level - 1] + "|" + modules[i].GetType();
+                maxDamageDesc += ":" + DamageUpBonus[tempMod.level - 1] + "|" + modules[i].GetType();
                 actualMaxDamage += DamageUpBonus[tempMod.level - 1];
                 modRelationships.Add(new MTrine<System.Type, System.Type, bool>(this.GetType(), typeof(DamageUp), true));
             }
 
-            LevelUp.MakeDescStringForMe(tempMod, ref t5, ref t4);
+            LevelUp.MakeDescStringForMe(tempMod, ref levelsToLevelUp, ref levelupDesc);
 		}
-        if (t5 > 1) t4 += ":x" + t5;
+        if (levelsToLevelUp > 1) levelupDesc += ":x" + levelsToLevelUp;
 
-        desc[0] += t1 + "\n" + t2 + "\n" + t4 + "\n" + t3 + "\n" + GetCostString(modules);
+        desc[0] += stackDesc + "\n" + maxDamageDesc + "\n" + levelupDesc + "\n" + descModifiers + "\n" + GetCostString(modules);
 
         return (tB =>
         {

@@ -30,12 +30,12 @@ public class DamageFromEnergy : BaseBonusModule
         desc[0] += GetBasicStatsString(modules);
 
 
-        string t1 = "DamageFromEnergyPercentage:" + DamageFromEnergyPercentage; //описание, не проверяем не бонусы к мод-бонусу начесленные от других модулей
-        string t2 = "DamageCost:" + DamageCost;
+        string percentageDesc = "DamageFromEnergyPercentage:" + DamageFromEnergyPercentage; //описание, не проверяем не бонусы к мод-бонусу начесленные от других модулей
+        string costDesc = "DamageCost:" + DamageCost;
 
-        string t3 = null;
-        string t4 = string.Empty;
-        int t5 = 0;
+        string descModifiers = null;
+        string levelupDesc = string.Empty;
+        int levelsToLevelUp = 0;
 
 
 
@@ -64,28 +64,28 @@ public class DamageFromEnergy : BaseBonusModule
             //values bonuses
             if (tempMod is DamageHeatUp)
             {
-                t1 += ":" + DamageHeatUpBonus[tempMod.level - 1] + "|" + modules[i].GetType();
+                percentageDesc += ":" + DamageHeatUpBonus[tempMod.level - 1] + "|" + modules[i].GetType();
                 actualDPSPercentage += DamageHeatUpBonus[tempMod.level - 1];
                 modRelationships.Add(new MTrine<System.Type, System.Type, bool>(GetType(), typeof(DamageHeatUp), true));
             }
             if (tempMod is DamageUp)
             {
-                t1 += ":" + DamageUpBonus[tempMod.level - 1] + "|" + modules[i].GetType();
+                percentageDesc += ":" + DamageUpBonus[tempMod.level - 1] + "|" + modules[i].GetType();
                 actualDPSPercentage += DamageUpBonus[tempMod.level - 1];
                 modRelationships.Add(new MTrine<System.Type, System.Type, bool>(GetType(), typeof(DamageUp), true));
             }
             // A copy of this module adds SelfStackPercent of its own percentage.
             if (tempMod is DamageFromEnergy) // в случае, если бонусы могут быть и положительными и отрицательными
             {
-                t1 += ":" + (tempMod as DamageFromEnergy).DamageFromEnergyPercentage * SelfStackPercent + "|" + modules[i].GetType();
+                percentageDesc += ":" + (tempMod as DamageFromEnergy).DamageFromEnergyPercentage * SelfStackPercent + "|" + modules[i].GetType();
                 actualDPSPercentage += (tempMod as DamageFromEnergy).DamageFromEnergyPercentage * SelfStackPercent;
                 modRelationships.Add(new MTrine<System.Type, System.Type, bool>(tempMod.GetType(), typeof(DamageFromEnergy), false));
             }
-            LevelUp.MakeDescStringForMe(tempMod, ref t5, ref t4);
+            LevelUp.MakeDescStringForMe(tempMod, ref levelsToLevelUp, ref levelupDesc);
         }
-        if (t5 > 1) t4 += ":x" + t5;
+        if (levelsToLevelUp > 1) levelupDesc += ":x" + levelsToLevelUp;
 
-        desc[0] += t1 + "\n" + t2 + "\n" + t4 + "\n" + t3 + "\n" + GetCostString(modules);
+        desc[0] += percentageDesc + "\n" + costDesc + "\n" + levelupDesc + "\n" + descModifiers + "\n" + GetCostString(modules);
 
         return (tB => {
             Buff myBuff = Buff.AddBuff(tB, tB, GetType(), float.PositiveInfinity, 0, BuffTag.None, true, true);

@@ -28,15 +28,15 @@ public class DamageHeatUp : BaseBonusModule
         desc = new List<string>();
         desc.Add("DamageHeatUp\n");
         desc[0] += GetBasicStatsString(modules);
-        string t1 = "Duration:" + Duration; //описание, не проверяем не бонусы к мод-бонусу начесленные от других модулей
-        string t2 = "MaxStacks:" + MaxStacks;
-        string t3 = "DamagePercentBonusPerBuff:" + DamagePercentBonusPerBuff;
+        string durationDesc = "Duration:" + Duration; //описание, не проверяем не бонусы к мод-бонусу начесленные от других модулей
+        string stackDesc = "MaxStacks:" + MaxStacks;
+        string damageBonusDesc = "DamagePercentBonusPerBuff:" + DamagePercentBonusPerBuff;
         float actualDamagePercentBonusPerBuff = DamagePercentBonusPerBuff;
         int actualMaxStacks = MaxStacks;
 
-        string t4 = String.Empty;
-        string t5 = String.Empty;
-        int t6 = 0;
+        string descModifiers = String.Empty;
+        string levelupDesc = String.Empty;
+        int levelsToLevelUp = 0;
 
         for (int i = 0; i < modules.Length; i++)
         {
@@ -57,19 +57,19 @@ public class DamageHeatUp : BaseBonusModule
             if (tempMod.GetType() == typeof(DamageHeatUp))
             {
                 // Truncated to int, so a copy with MaxStacks 3 and fraction 0.5 adds 1 stack.
-                t2 += ":" + (int)((tempMod as DamageHeatUp).MaxStacks * SelfStackPercent) + "|" + modules[i].GetType();
+                stackDesc += ":" + (int)((tempMod as DamageHeatUp).MaxStacks * SelfStackPercent) + "|" + modules[i].GetType();
                 actualMaxStacks += (int)((tempMod as DamageHeatUp).MaxStacks * SelfStackPercent);
             }
             if (tempMod.GetType() == typeof(DamageUp))
             {
-                t3 += ":" + DamageUpBonus[tempMod.level - 1] + "|" + modules[i].GetType();
+                damageBonusDesc += ":" + DamageUpBonus[tempMod.level - 1] + "|" + modules[i].GetType();
                 actualDamagePercentBonusPerBuff += DamageUpBonus[tempMod.level - 1];
                 modRelationships.Add(new MTrine<System.Type, System.Type, bool>(this.GetType(), typeof(DamageUp), true));
             }
-            LevelUp.MakeDescStringForMe(tempMod, ref t6, ref t5);
+            LevelUp.MakeDescStringForMe(tempMod, ref levelsToLevelUp, ref levelupDesc);
         }
-        if (t6 > 1) t5 += ":x" + t6;
-        desc[0] += t2 + "\n" + t1 + "\n" + t3 + "\n" + t5 + "\n" + t4 + "\n" + GetCostString(modules);
+        if (levelsToLevelUp > 1) levelupDesc += ":x" + levelsToLevelUp;
+        desc[0] += stackDesc + "\n" + durationDesc + "\n" + damageBonusDesc + "\n" + levelupDesc + "\n" + descModifiers + "\n" + GetCostString(modules);
 
 
         return (tB => {

@@ -35,11 +35,11 @@ public class Income : BaseBonusModule
         desc = new List<string>();
         desc.Add("Income\n");
         desc[0] += GetBasicStatsString(modules);
-        string t1 = "IncomeVal:" + IncomeVal; //описание, не проверяем не бонусы к мод-бонусу начесленные от других модулей
+        string incomeDesc = "IncomeVal:" + IncomeVal; //описание, не проверяем не бонусы к мод-бонусу начесленные от других модулей
         float actualIncome = IncomeVal;
-        string t2 = String.Empty;
-        string t3 = String.Empty;
-        int t4 = 0;
+        string descModifiers = String.Empty;
+        string levelupDesc = String.Empty;
+        int levelsToLevelUp = 0;
 
         for (int i = 0; i < modules.Length; i++)
         {
@@ -59,13 +59,13 @@ public class Income : BaseBonusModule
             //values bonuses
             if(tempMod is Income)
             {
-                t1 += ":" + (tempMod as Income).IncomeVal * SelfStackPercent + "|" + modules[i].GetType();
+                incomeDesc += ":" + (tempMod as Income).IncomeVal * SelfStackPercent + "|" + modules[i].GetType();
                 actualIncome += (tempMod as Income).IncomeVal * SelfStackPercent;
             }
-            LevelUp.MakeDescStringForMe(tempMod, ref t4, ref t3);
+            LevelUp.MakeDescStringForMe(tempMod, ref levelsToLevelUp, ref levelupDesc);
         }
-        if (t4 > 1) t3 += ":x" + t4;
-        desc[0] += t1 + "\n" + t3 + "\n" + t2 + "\n" + GetCostString(modules);
+        if (levelsToLevelUp > 1) levelupDesc += ":x" + levelsToLevelUp;
+        desc[0] += incomeDesc + "\n" + levelupDesc + "\n" + descModifiers + "\n" + GetCostString(modules);
 
         return (tB => {
 

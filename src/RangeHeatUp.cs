@@ -27,15 +27,15 @@ public class RangeHeatUp : BaseBonusModule
         desc = new List<string>();
         desc.Add("RangeHeatUp\n");
         desc[0] += GetBasicStatsString(modules);
-        string t1 = "Duration:" + Duration; //описание, не проверяем не бонусы к мод-бонусу начесленные от других модулей
-        string t2 = "MaxStacks:" + MaxStacks;
-        string t3 = String.Empty;
-        int t4 = 0;
-        string t5 = "RangePercentBonusPerBuff:" + RangePercentBonusPerBuff;
+        string durationDesc = "Duration:" + Duration; //описание, не проверяем не бонусы к мод-бонусу начесленные от других модулей
+        string stackDesc = "MaxStacks:" + MaxStacks;
+        string levelupDesc = String.Empty;
+        int levelsToLevelUp = 0;
+        string rangeBonusDesc = "RangePercentBonusPerBuff:" + RangePercentBonusPerBuff;
         float actualRangePercentBonusPerBuff = RangePercentBonusPerBuff;
         int actualMaxStacks = MaxStacks;
 
-        string t6 = String.Empty;
+        string descModifiers = String.Empty;
 
         for (int i = 0; i < modules.Length; i++)
         {
@@ -55,27 +55,27 @@ public class RangeHeatUp : BaseBonusModule
             }
             if (tempMod.GetType() == typeof(RangeHeatUp))
             {
-                t2 += ":" + (int)((tempMod as RangeHeatUp).MaxStacks * SelfStackPercent) + "|" + modules[i].GetType();
+                stackDesc += ":" + (int)((tempMod as RangeHeatUp).MaxStacks * SelfStackPercent) + "|" + modules[i].GetType();
                 actualMaxStacks += (int)((tempMod as RangeHeatUp).MaxStacks * SelfStackPercent);
             }
             if (tempMod.GetType() == typeof(AOEUp))
             {
                 // AOEUp gives half the bonus RangeUp gives at the same level.
-                t5 += ":" + RangeUpBonus[tempMod.level - 1]/2 + "|" + modules[i].GetType();
+                rangeBonusDesc += ":" + RangeUpBonus[tempMod.level - 1]/2 + "|" + modules[i].GetType();
                 actualRangePercentBonusPerBuff += RangeUpBonus[tempMod.level - 1]/2;
                 modRelationships.Add(new MTrine<System.Type, System.Type, bool>(this.GetType(), typeof(AOEUp), true));
             }
             if (tempMod.GetType() == typeof(RangeUp))
             {
-                t5 += ":" + RangeUpBonus[tempMod.level - 1] + "|" + modules[i].GetType();
+                rangeBonusDesc += ":" + RangeUpBonus[tempMod.level - 1] + "|" + modules[i].GetType();
                 actualRangePercentBonusPerBuff += RangeUpBonus[tempMod.level - 1];
                 modRelationships.Add(new MTrine<System.Type, System.Type, bool>(this.GetType(), typeof(RangeUp), true));
             }
-            LevelUp.MakeDescStringForMe(tempMod, ref t4, ref t3);
+            LevelUp.MakeDescStringForMe(tempMod, ref levelsToLevelUp, ref levelupDesc);
         }
-        if (t4 > 1) t3 += ":x" + t4;
+        if (levelsToLevelUp > 1) levelupDesc += ":x" + levelsToLevelUp;
 
-        desc[0] += t1 + "\n" + t2 + "\n" + t5 + "\n" + t3 + "\n" + t6 + "\n" + GetCostString(modules);
+        desc[0] += durationDesc + "\n" + stackDesc + "\n" + rangeBonusDesc + "\n" + levelupDesc + "\n" + descModifiers + "\n" + GetCostString(modules);
 
 
         return (tB => {

@@ -33,13 +33,13 @@ public class SelfDestruct : BaseBonusModule
         desc.Add("SelfDestruct\n");
 
 
-        string t1 = "TowerDamageBonus:" + TowerDamageBonus;
-		string t2 = "DisableDurationK:" + DisableDurationK;
-		string t3 = "DisableChance:" + DisableChance;
-		string t4 = string.Empty;
-		string t5 = null;
-        string t6 = string.Empty;
-        int t7 = 0;
+        string damageBonusDesc = "TowerDamageBonus:" + TowerDamageBonus;
+		string durationDesc = "DisableDurationK:" + DisableDurationK;
+		string chanceDesc = "DisableChance:" + DisableChance;
+		string energyOnKillDesc = string.Empty;
+		string descModifiers = null;
+        string levelupDesc = string.Empty;
+        int levelsToLevelUp = 0;
         float actualTowerDamageBonus = TowerDamageBonus;
         float actualDisableDurationK = DisableDurationK;
 
@@ -65,30 +65,30 @@ public class SelfDestruct : BaseBonusModule
             }
             if (tempMod is SelfDestruct)
             {
-                t1 += ":" + (tempMod as SelfDestruct).TowerDamageBonus + "|" + modules[i].GetType();
+                damageBonusDesc += ":" + (tempMod as SelfDestruct).TowerDamageBonus + "|" + modules[i].GetType();
                 actualTowerDamageBonus += (tempMod as SelfDestruct).TowerDamageBonus;
                 // Picks the new duration factor so chance*duration stays in proportion to the
                 // damage bonus, keeping the design's rate of trade constant.
                 float tempDisableDurationBonus = (actualTowerDamageBonus - TowerDamageBonus + DisableChance * DisableDurationK * (1 + actualTowerDamageBonus)) / (DisableChance * (1 + TowerDamageBonus)) - actualDisableDurationK;
                 actualDisableDurationK += tempDisableDurationBonus;
-                t2 += ":" + tempDisableDurationBonus + "|SelfDestruct";
+                durationDesc += ":" + tempDisableDurationBonus + "|SelfDestruct";
             }
             if (tempMod is EnergyOnKill)
             {
                 // The EnergyOnKill bonus is summed per module level, and the LivesUpOnKill count
                 // adds one soul per module on each trigger.
                 ActualEnergyOnKillBonus += EnergyOnKillBonus[tempMod.level-1];
-                t4 += string.IsNullOrEmpty(t4) ? "EnergyOnKillBonus:" + EnergyOnKillBonus[tempMod.level - 1] + "|EnergyOnKill" : ":" + EnergyOnKillBonus[tempMod.level - 1] + "|EnergyOnKill";
+                energyOnKillDesc += string.IsNullOrEmpty(energyOnKillDesc) ? "EnergyOnKillBonus:" + EnergyOnKillBonus[tempMod.level - 1] + "|EnergyOnKill" : ":" + EnergyOnKillBonus[tempMod.level - 1] + "|EnergyOnKill";
             }
             if (tempMod is LivesUpOnKill)
             {
                 LivesUpOnKillCount++;
-                t5 += (string.IsNullOrEmpty(t5) ? string.Empty : "\n") + "|SelfDestruct|LivesUpOnKillCount";
+                descModifiers += (string.IsNullOrEmpty(descModifiers) ? string.Empty : "\n") + "|SelfDestruct|LivesUpOnKillCount";
             }
-            LevelUp.MakeDescStringForMe(tempMod, ref t7, ref t6);
+            LevelUp.MakeDescStringForMe(tempMod, ref levelsToLevelUp, ref levelupDesc);
         }
-        if (t7 > 1) t6 += ":x" + t7;
-        desc[0] += t1 + "\n" + t2 + "\n" + t3 + "\n" + t4 + "\n" + t6 + "\n" + t5 + "\n" + GetCostString(modules);
+        if (levelsToLevelUp > 1) levelupDesc += ":x" + levelsToLevelUp;
+        desc[0] += damageBonusDesc + "\n" + durationDesc + "\n" + chanceDesc + "\n" + energyOnKillDesc + "\n" + levelupDesc + "\n" + descModifiers + "\n" + GetCostString(modules);
         return (tB => {
 
             tB.OnAttackTower += delegate (TowerBase myTB, ITarget myT) {
