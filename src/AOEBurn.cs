@@ -47,9 +47,9 @@ public class AOEBurn : OnHitModule
         string damageDesc = "DamagePercentage:" + DamagePercentage;
         string aoeDesc = "PoolAOE:" + PoolAOE;
 
-        string mel = null;
-        string s = string.Empty;
-        int levelsMax = 0;
+        string descModifiers = null;
+        string levelupDesc = string.Empty;
+        int levelsToLevelUp = 0;
         modRelationships = new List<MTrine<Type, Type, bool>>();
         
         float actualCreationChance = CreationChance;
@@ -74,78 +74,78 @@ public class AOEBurn : OnHitModule
                 continue;
             }
             
-            var t = modules[i];
+            var module = modules[i];
             if (modules[i] is Mirror)
             {
                 int index = (modules[i] as Mirror).GetMirrorValue(modules, i);
                 if (index != -1)
                 {
-                    t = modules[index];
+                    module = modules[index];
                 }
             }
             
             //Увелечения урона DPS и радиуса взрыва у AOEBurn
-            if (t is AOEBurn)
+            if (module is AOEBurn)
             {
                 // The tooltip names the slot's own type, so a Mirror shows as Mirror even when it
                 // copies another module.
-                damageDesc += SEP + (t as AOEBurn).DamagePercentage * SelfStackPercent + MOD + modules[i].GetType();
-                actualDPSPercentage += (t as AOEBurn).DamagePercentage * SelfStackPercent;
+                damageDesc += SEP + (module as AOEBurn).DamagePercentage * SelfStackPercent + MOD + modules[i].GetType();
+                actualDPSPercentage += (module as AOEBurn).DamagePercentage * SelfStackPercent;
             }
-            if (t is AOEUp)
+            if (module is AOEUp)
             {
                 // Bonus arrays are indexed by level - 1, so module levels start at 1 and each
                 // array needs an entry for every level.
-                aoeDesc += SEP + AOEUpBonus[t.level - 1] + MOD + modules[i].GetType();
-                actualPoolAOE += AOEUpBonus[t.level - 1];
+                aoeDesc += SEP + AOEUpBonus[module.level - 1] + MOD + modules[i].GetType();
+                actualPoolAOE += AOEUpBonus[module.level - 1];
                 modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(AOEUp), true));
             }
-            if(t is DamageHeatUp)
+            if(module is DamageHeatUp)
             {
-                damageDesc += SEP + DamageHeatUpBonus[t.level - 1] + MOD + modules[i].GetType();
-                actualDPSPercentage += DamageHeatUpBonus[t.level - 1];
+                damageDesc += SEP + DamageHeatUpBonus[module.level - 1] + MOD + modules[i].GetType();
+                actualDPSPercentage += DamageHeatUpBonus[module.level - 1];
                 modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(DamageHeatUp), true));
             }
-            if(t is DamageUp)
+            if(module is DamageUp)
             {
-                damageDesc += SEP + DamageUpBonus[t.level - 1] + MOD + modules[i].GetType();
-                actualDPSPercentage += DamageUpBonus[t.level - 1];
+                damageDesc += SEP + DamageUpBonus[module.level - 1] + MOD + modules[i].GetType();
+                actualDPSPercentage += DamageUpBonus[module.level - 1];
                 modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(DamageUp), true));
             }
-            if(t is EnergyOnHit)
+            if(module is EnergyOnHit)
             {
                 // Only the first EnergyOnHit or PercentDamage is built into a chained action;
                 // duplicates do not run twice.
                 if (EnergyOnHitAction == null)
                 {
-                    mel += (!string.IsNullOrEmpty(mel) ? NL : string.Empty) + MOD + nameof(AOEBurn) + MOD + nameof(EnergyOnHit);
+                    descModifiers += (!string.IsNullOrEmpty(descModifiers) ? NL : string.Empty) + MOD + nameof(AOEBurn) + MOD + nameof(EnergyOnHit);
                     // Tooltip and relationship outputs of the nested call are thrown away.
-                    EnergyOnHitAction = (t as EnergyOnHit).CalculateEffects(modules, out List<string> desc1, out List<MTrine<Type, Type, bool>> modRels);
+                    EnergyOnHitAction = (module as EnergyOnHit).CalculateEffects(modules, out List<string> desc1, out List<MTrine<Type, Type, bool>> modRels);
                     modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(EnergyOnHit), true));
                 }
             }  
-            if (t is PercentDamage)
+            if (module is PercentDamage)
             {
                 if (PercentAction == null)
                 {
-                    mel += (!string.IsNullOrEmpty(mel) ? NL : string.Empty) + MOD + nameof(AOEBurn) + MOD + nameof(PercentDamage);
-                    PercentAction = (t as PercentDamage).CalculateEffects(modules, out List<string> desc1, out List<MTrine<Type, Type, bool>> modRels);
+                    descModifiers += (!string.IsNullOrEmpty(descModifiers) ? NL : string.Empty) + MOD + nameof(AOEBurn) + MOD + nameof(PercentDamage);
+                    PercentAction = (module as PercentDamage).CalculateEffects(modules, out List<string> desc1, out List<MTrine<Type, Type, bool>> modRels);
                     modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(PercentDamage), true));
                 }
             }
             // These effects are already gathered by SumEffects above; this only adds tooltip
             // lines.
-            if (t is OnHitBuffModule || t is OnKillModule || t is AOEOnKillModule)
+            if (module is OnHitBuffModule || module is OnKillModule || module is AOEOnKillModule)
             {
-                mel += (!string.IsNullOrEmpty(mel) ? NL : string.Empty) + MOD + nameof(AOEBurn) + MOD + t.GetType().ToString();
+                descModifiers += (!string.IsNullOrEmpty(descModifiers) ? NL : string.Empty) + MOD + nameof(AOEBurn) + MOD + module.GetType().ToString();
             }
-            LevelUp.MakeDescStringForMe(t, ref levelsMax, ref s);
+            LevelUp.MakeDescStringForMe(module, ref levelsToLevelUp, ref levelupDesc);
         }
-        if (levelsMax > 1)
-            s += SEP + "x" + levelsMax;
+        if (levelsToLevelUp > 1)
+            levelupDesc += SEP + "x" + levelsToLevelUp;
         // Module level markers collected by MakeDescStringForMe are joined with an "x" count when
         // more than one level was found.
-        desc[0] += chanceDesc + NL + durationDesc + NL + damageDesc + NL + aoeDesc + NL + s + NL + mel + NL + GetCostString(modules);
+        desc[0] += chanceDesc + NL + durationDesc + NL + damageDesc + NL + aoeDesc + NL + levelupDesc + NL + descModifiers + NL + GetCostString(modules);
 
         // действие для вышки
         return (TowerBase tB, ITarget t, float dmg, float modifier) =>

@@ -30,10 +30,10 @@ public class Burn : OnHitBuffModule
         desc[0] += GetBasicStatsString(modules);
         string damageDesc = "DamagePercentage:" + DamagePercentage;
 
-        string mel = null;
-        string s = string.Empty;
+        string descModifiers = null;
+        string levelupDesc = string.Empty;
 
-        int levelsMax = 0;
+        int levelsToLevelUp = 0;
 
         float actualDPSPercentage = DamagePercentage;
 
@@ -47,42 +47,42 @@ public class Burn : OnHitBuffModule
                 continue;
             }
 
-            var t = modules[i];
+            var module = modules[i];
             if (modules[i] is Mirror)
             {
                 int index = (modules[i] as Mirror).GetMirrorValue(modules, i);
                 if (index != -1)
                 {
-                    t = modules[index];
+                    module = modules[index];
                 }
             }
 
-            if (t is DamageHeatUp)
+            if (module is DamageHeatUp)
             {
-                damageDesc += SEP + DamageHeatUpBonus[t.level - 1] + MOD + modules[i].GetType();
-                actualDPSPercentage += DamageHeatUpBonus[t.level - 1];
+                damageDesc += SEP + DamageHeatUpBonus[module.level - 1] + MOD + modules[i].GetType();
+                actualDPSPercentage += DamageHeatUpBonus[module.level - 1];
                 modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(DamageHeatUp), true));
             }
-            if (t is DamageUp)
+            if (module is DamageUp)
             {
-                damageDesc += SEP + DamageUpBonus[t.level - 1] + MOD + modules[i].GetType();
-                actualDPSPercentage += DamageUpBonus[t.level - 1];
+                damageDesc += SEP + DamageUpBonus[module.level - 1] + MOD + modules[i].GetType();
+                actualDPSPercentage += DamageUpBonus[module.level - 1];
                 modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(DamageUp), true));
             }
-            if (t is Burn)
+            if (module is Burn)
             {
-                damageDesc += SEP + (t as Burn).DamagePercentage * SelfStackPercent + MOD + modules[i].GetType();
-                actualDPSPercentage += (t as Burn).DamagePercentage * SelfStackPercent;
-                modRelationships.Add(new MTrine<Type, Type, bool>(t.GetType(), typeof(Burn), false));
+                damageDesc += SEP + (module as Burn).DamagePercentage * SelfStackPercent + MOD + modules[i].GetType();
+                actualDPSPercentage += (module as Burn).DamagePercentage * SelfStackPercent;
+                modRelationships.Add(new MTrine<Type, Type, bool>(module.GetType(), typeof(Burn), false));
             }
-            if (t is OnKillModule)
+            if (module is OnKillModule)
             {
-                mel += (!string.IsNullOrEmpty(mel) ? NL : string.Empty) + MOD + nameof(Burn) + MOD + t.GetType().ToString();
+                descModifiers += (!string.IsNullOrEmpty(descModifiers) ? NL : string.Empty) + MOD + nameof(Burn) + MOD + module.GetType().ToString();
             }
-            LevelUp.MakeDescStringForMe(t, ref levelsMax, ref s);
+            LevelUp.MakeDescStringForMe(module, ref levelsToLevelUp, ref levelupDesc);
         }
-        if (levelsMax > 1) s += SEP + "x" + levelsMax;
-        desc[0] += damageDesc + NL + s + NL + mel + NL + GetCostString(modules);
+        if (levelsToLevelUp > 1) levelupDesc += SEP + "x" + levelsToLevelUp;
+        desc[0] += damageDesc + NL + levelupDesc + NL + descModifiers + NL + GetCostString(modules);
 
         // действие для вышки
         return (TowerBase tB, ITarget t, float modifier) =>

@@ -34,12 +34,12 @@ public class EnergyOnHit : OnHitModule
         desc[0] += GetBasicStatsString(modules);
         string energyDesc = "EnergyIncrease:" + EnergyIncrease;
 
-        string s = string.Empty;
-        int levelsMax = 0;
+        string levelupDesc = string.Empty;
+        int levelsToLevelUp = 0;
         modRelationships = new List<MTrine<Type, Type, bool>>();
 
         float actualEnergyIncrease = EnergyIncrease;
-        string mel = string.Empty;
+        string descModifiers = string.Empty;
 
         for (int i = 0; i < modules.Length; i++)
         {
@@ -51,41 +51,41 @@ public class EnergyOnHit : OnHitModule
                 continue;
             }
 
-            var t = modules[i];
+            var module = modules[i];
             if (modules[i] is Mirror)
             {
                 int index = (modules[i] as Mirror).GetMirrorValue(modules, i);
                 if (index != -1)
                 {
-                    t = modules[index];
+                    module = modules[index];
                 }
             }
 
             //Увелечения урона EnergyIncrease у EnergyOnHit
-            if (t is EnergyOnKill)
+            if (module is EnergyOnKill)
             {
-                energyDesc += SEP + EnergyOnKillBonus[t.level - 1] + MOD + modules[i].GetType();
-                actualEnergyIncrease += EnergyOnKillBonus[t.level - 1];
+                energyDesc += SEP + EnergyOnKillBonus[module.level - 1] + MOD + modules[i].GetType();
+                actualEnergyIncrease += EnergyOnKillBonus[module.level - 1];
                 modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(EnergyOnKill), true));
             }
             // Overkill uses the EnergyOnKillBonus table as well.
-            if(t is Overkill)
+            if(module is Overkill)
             {
-                energyDesc += SEP + EnergyOnKillBonus[t.level - 1] + MOD + modules[i].GetType();
-                actualEnergyIncrease += EnergyOnKillBonus[t.level - 1];
+                energyDesc += SEP + EnergyOnKillBonus[module.level - 1] + MOD + modules[i].GetType();
+                actualEnergyIncrease += EnergyOnKillBonus[module.level - 1];
                 modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(Overkill), true));
             }
-            if (t is EnergyOnHit)
+            if (module is EnergyOnHit)
             {
-                energyDesc += SEP + (t as EnergyOnHit).EnergyIncrease * SelfStackPercent + MOD + modules[i].GetType();
-                actualEnergyIncrease += (t as EnergyOnHit).EnergyIncrease * SelfStackPercent;
+                energyDesc += SEP + (module as EnergyOnHit).EnergyIncrease * SelfStackPercent + MOD + modules[i].GetType();
+                actualEnergyIncrease += (module as EnergyOnHit).EnergyIncrease * SelfStackPercent;
                 modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(EnergyOnHit), false));
             }
 
-            LevelUp.MakeDescStringForMe(t, ref levelsMax, ref s);
+            LevelUp.MakeDescStringForMe(module, ref levelsToLevelUp, ref levelupDesc);
         }
-        if (levelsMax > 1) s += SEP + "x" + levelsMax;
-        desc[0] += energyDesc + NL + s + NL + mel + NL + GetCostString(modules);
+        if (levelsToLevelUp > 1) levelupDesc += SEP + "x" + levelsToLevelUp;
+        desc[0] += energyDesc + NL + levelupDesc + NL + descModifiers + NL + GetCostString(modules);
 
         return (TowerBase tB, ITarget t, float dmg, float modifier) =>
         {

@@ -28,9 +28,9 @@ public class PercentDamage : OnHitModule
         desc = new List<string>() { "PercentDamage\n" };
         desc[0] += GetBasicStatsString(modules);
         string percentDesc = "BasePercent:" + BasePercent;
-        string mel = null;
-        string s = string.Empty;
-        int levelsMax = 0;
+        string descModifiers = null;
+        string levelupDesc = string.Empty;
+        int levelsToLevelUp = 0;
         modRelationships = new List<MTrine<Type, Type, bool>>();
 
         float actualPercent = BasePercent;
@@ -45,48 +45,48 @@ public class PercentDamage : OnHitModule
                 continue;
             }
 
-            var t = modules[i];
+            var module = modules[i];
             if (modules[i] is Mirror)
             {
                 int index = (modules[i] as Mirror).GetMirrorValue(modules, i);
                 if (index != -1)
                 {
-                    t = modules[index];
+                    module = modules[index];
                 }
             }
 
-            if (t.GetType() == typeof(DamageUp))
+            if (module.GetType() == typeof(DamageUp))
             {
-                percentDesc += SEP + DamageUpBonus[t.level - 1] + MOD + modules[i].GetType();
-                actualPercent += DamageUpBonus[t.level - 1];
+                percentDesc += SEP + DamageUpBonus[module.level - 1] + MOD + modules[i].GetType();
+                actualPercent += DamageUpBonus[module.level - 1];
                 modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(DamageUp), true));
             }
-            if (t.GetType() == typeof(PercentDamage))
+            if (module.GetType() == typeof(PercentDamage))
             {
                 if(ending < 1)
                 {
-                    mel += (!string.IsNullOrEmpty(mel) ? NL : string.Empty) + MOD + nameof(PercentDamage) + MOD + nameof(PercentDamage);
+                    descModifiers += (!string.IsNullOrEmpty(descModifiers) ? NL : string.Empty) + MOD + nameof(PercentDamage) + MOD + nameof(PercentDamage);
                     FromMaxHp = true;
-                    modRelationships.Add(new MTrine<Type, Type, bool>(t.GetType(), typeof(PercentDamage), true));
+                    modRelationships.Add(new MTrine<Type, Type, bool>(module.GetType(), typeof(PercentDamage), true));
                 }
                 else
                 {
-                    modRelationships.Add(new MTrine<Type, Type, bool>(t.GetType(), typeof(PercentDamage), false));
+                    modRelationships.Add(new MTrine<Type, Type, bool>(module.GetType(), typeof(PercentDamage), false));
                 }
                 ending++;
             }
-            if (t.GetType() == typeof(EnergyOnHit))
+            if (module.GetType() == typeof(EnergyOnHit))
             {
                 if(EnAction == null)
                 {
-                    mel += (!string.IsNullOrEmpty(mel) ? NL : string.Empty) + MOD + nameof(PercentDamage) + MOD + nameof(EnergyOnHit);
-                    EnAction = (t as EnergyOnHit).CalculateEffects(modules, out List<string> desc1, out List<MTrine<Type, Type, bool>> modRels);
+                    descModifiers += (!string.IsNullOrEmpty(descModifiers) ? NL : string.Empty) + MOD + nameof(PercentDamage) + MOD + nameof(EnergyOnHit);
+                    EnAction = (module as EnergyOnHit).CalculateEffects(modules, out List<string> desc1, out List<MTrine<Type, Type, bool>> modRels);
                 }
             }
-            LevelUp.MakeDescStringForMe(t, ref levelsMax, ref s);
+            LevelUp.MakeDescStringForMe(module, ref levelsToLevelUp, ref levelupDesc);
         }
-        if (levelsMax > 1) s += SEP + "x" + levelsMax;
-        desc[0] += percentDesc + NL + s + NL + mel + NL + GetCostString(modules);
+        if (levelsToLevelUp > 1) levelupDesc += SEP + "x" + levelsToLevelUp;
+        desc[0] += percentDesc + NL + levelupDesc + NL + descModifiers + NL + GetCostString(modules);
 
         return (TowerBase tB, ITarget t, float dmg, float modifier) =>
         {
