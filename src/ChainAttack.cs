@@ -39,8 +39,8 @@ public class ChainAttack : AddAttacksModule
 		string countDesc = "TargetsCount:" + TargetsCount;
 		string damagePassedDesc = "DamagePassed:" + DamagePassed;
 		string distanceMaxDesc = "DistanceMax:" + DistanceMax;
-		string cooldownDesc = string.Empty;
-		int countCooldown = 0;
+		string levelupDesc = string.Empty;
+		int levelsToLevelUp = 0;
 
 		float actualDamagePassed = DamagePassed;
 		float actualDistanceMax = DistanceMax;
@@ -97,15 +97,15 @@ public class ChainAttack : AddAttacksModule
 				
 			}
 
-			LevelUp.MakeDescStringForMe(module, ref countCooldown, ref cooldownDesc);
+			LevelUp.MakeDescStringForMe(module, ref levelsToLevelUp, ref levelupDesc);
 		}
 
-		if(countCooldown > 1)
-			cooldownDesc += ":x" + countCooldown;
+		if(levelsToLevelUp > 1)
+			levelupDesc += ":x" + levelsToLevelUp;
 		desc[0] += countDesc + "\n" +
 			damagePassedDesc + "\n" +
 			distanceMaxDesc + "\n" +
-			cooldownDesc + "\n" +
+			levelupDesc + "\n" +
 			otherDesc + "\n" + GetCostString(modules);
 
 		return (tB, target, damage, delay, modifier) =>
@@ -138,16 +138,16 @@ public class ChainAttack : AddAttacksModule
 		float dist;
 		foreach(var col in cols)
 		{
-			var btest = col.GetComponent<ITarget>();
-			if(btest != null && btest.HP > 0 && !affectedTargets.Contains(btest))
+			var candidate = col.GetComponent<ITarget>();
+			if(candidate != null && candidate.HP > 0 && !affectedTargets.Contains(candidate))
 			{
 				// Picks the enemy whose distance is closest to half the jump range, not the
 				// nearest one.
-				dist = Mathf.Abs(Vector3.Distance(target.GlobalPosition, btest.GlobalPosition) - actualDistMax / 2);
+				dist = Mathf.Abs(Vector3.Distance(target.GlobalPosition, candidate.GlobalPosition) - actualDistMax / 2);
 				if(mindist > dist)
 				{
 					mindist = dist;
-					BestTarget = btest;
+					BestTarget = candidate;
 				}
 			}
 		}

@@ -41,7 +41,7 @@ public class DamageFromEnergy : BaseBonusModule
 
         float actualDPSPercentage = DamageFromEnergyPercentage;
         float costDamage = DamageCost;
-        var fakeSpeedMod = OnKillModule.SumEffects(modules);
+        var onKillEffects = OnKillModule.SumEffects(modules);
 
 
 

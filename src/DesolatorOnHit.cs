@@ -32,7 +32,7 @@ public class DesolatorOnHit : OnHitBuffModule
         int levelsToLevelUp = 0;
         float actualDPSPercentage = DamagePercentage;
         // The on-kill sum is built here but never read afterwards in this method.
-        Action<TowerBase, ITarget, float> EnergyIncrease = OnKillModule.SumEffects(modules);
+        Action<TowerBase, ITarget, float> onKillEffects = OnKillModule.SumEffects(modules);
         for (int i = 0; i < modules.Length; i++)
         {
             if (!isSelfFound && modules[i].GetType() == this.GetType())

@@ -36,8 +36,8 @@ public class PercentDamage : OnHitModule
         float actualPercent = BasePercent;
         bool FromMaxHp = false;
         Action<TowerBase, ITarget, float, float> EnAction = null;
-        // ending counts the extra PercentDamage copies; only the first switches damage to max HP.
-        for (int i = 0, ending = 0; i < modules.Length; i++)
+        // extraCopies counts the extra PercentDamage copies; only the first switches damage to max HP.
+        for (int i = 0, extraCopies = 0; i < modules.Length; i++)
         {
             if (firstOccurrence == false && modules[i].GetType() == GetType())
             {
@@ -63,7 +63,7 @@ public class PercentDamage : OnHitModule
             }
             if (module.GetType() == typeof(PercentDamage))
             {
-                if(ending < 1)
+                if(extraCopies < 1)
                 {
                     descModifiers += (!string.IsNullOrEmpty(descModifiers) ? NL : string.Empty) + MOD + nameof(PercentDamage) + MOD + nameof(PercentDamage);
                     FromMaxHp = true;
@@ -73,7 +73,7 @@ public class PercentDamage : OnHitModule
                 {
                     modRelationships.Add(new MTrine<Type, Type, bool>(module.GetType(), typeof(PercentDamage), false));
                 }
-                ending++;
+                extraCopies++;
             }
             if (module.GetType() == typeof(EnergyOnHit))
             {

@@ -60,7 +60,7 @@ public class SlowOnHit : OnHitBuffModule
             levelupDesc += ":x" + levelsToLevelUp;
         }
         desc[0] += durationstring + "\n" + slowstring + "\n" + levelupDesc + "\n" + levelupstring + "\n" + GetCostString(modules);
-        System.Action<TowerBase, ITarget, float> towerDMGBuff = delegate (TowerBase towerBase, ITarget target, float modifier)
+        System.Action<TowerBase, ITarget, float> slowBuff = delegate (TowerBase towerBase, ITarget target, float modifier)
         {
             Buff mBuff = Buff.AddBuff(target, towerBase, this.GetType(), actualDuration * modifier, 1, BuffTag.None, false, false);
             if (mBuff != null)
@@ -76,6 +76,6 @@ public class SlowOnHit : OnHitBuffModule
                 };
             }
         };
-        return towerDMGBuff;
+        return slowBuff;
     }
 }
