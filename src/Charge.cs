@@ -106,16 +106,16 @@ public class Charge : BaseBonusModule
                 float summDamage = 0; //урон, на который сейчас увеличен наш модуль
                 int count = MaxStacks; //количество стаков до максимума
                 float delay = tB.MyAttackers[0].AttackDelay; //время задержки атаки
-                float t = 0;
+                float nextStackTime = 0;
                 // Adds at most one stack per attack delay until count reaches zero.
                 myBuff.OnFixedTimeUpdate += () => {
-                    if (count > 0 && t < Time.time)
+                    if (count > 0 && nextStackTime < Time.time)
                     {
                         summDamage += bonusDamage;
                         tB.MyAttackers[0].Damage += bonusDamage;
                         count--;
                         EffectsVisualManager.Link.SetChargeValue(tB, 100f - 100f * ((float)count / MaxStacks));
-                        t = Time.time + delay;
+                        nextStackTime = Time.time + delay;
                     }
                 };
 

@@ -24,11 +24,11 @@ public class CoalFactory : ICoalFactory
         CoalPerSecond = coalPerSecond;
     }
 
-    private void AddCoal(int arg1, float arg2)
+    private void AddCoal(int toSide, float amount)
     {
         // "AddCoal" is sent to every factory, so amounts meant for the other side are ignored.
-        if (arg1 != side) return;
-        Coal += arg2;
+        if (toSide != side) return;
+        Coal += amount;
     }
     private void OnGameStart()
     {

@@ -41,8 +41,8 @@ public class EnergyGenerator : MonoBehaviour {
     /// <summary>
     /// Energy from the "add_energy" message always has the factor applied.
     /// </summary>
-    private void AddEnergy(float fl) {
-		AddEnergy(fl, true);
+    private void AddEnergy(float energy) {
+		AddEnergy(energy, true);
 	}
 
 	private void SetStartEnergy(int energy) {

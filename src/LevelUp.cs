@@ -44,23 +44,23 @@ public class LevelUp:ModulePrototype
     public static void LevelUpModules(ref List<ModulePrototype> list)
     {
         int levels = 0;
-        LevelUp luu = null;
+        LevelUp levelUp = null;
         foreach (ModulePrototype module in list)
         {
             if (module is LevelUp)
             {
-                luu = module as LevelUp;
+                levelUp = module as LevelUp;
                 levels += (module as LevelUp).LevelUpVal;
             }
         }
-        // Returning early also keeps luu from being used when it is null.
+        // Returning early also keeps levelUp from being used when it is null.
         if (levels == 0)
         {
             return;
         }
         for (int i = 0; i < list.Count; ++i)
         {
-            list[i] = luu.LevelUpMod(list[i], levels);
+            list[i] = levelUp.LevelUpMod(list[i], levels);
         }
     }
     private ModulePrototype LevelUpMod(ModulePrototype module, int levels)

@@ -77,10 +77,10 @@ public class Overkill : OnKillModule
         {
             // After a kill HP may be negative; its absolute value is the overkill amount.
             float count = (t.HP < 0 ? -1 * t.HP : t.HP);
-            var ph = (t as UnitTarget).GetComponent<UnitBase>().EnergyCollect;
+            var energyCollect = (t as UnitTarget).GetComponent<UnitBase>().EnergyCollect;
             // Example: 50 overkill on 200 max HP with increase 2 and EnergyCollect 10 gives 10 × 2
             // × 0.25 = 5.
-            count = ph * (actualEnergyIncrease * count / t.MaxHP);
+            count = energyCollect * (actualEnergyIncrease * count / t.MaxHP);
             // Like EnergyOnKill, the result is at least 1 and otherwise rounded up.
             count = (count < 1 ? 1 : Mathf.Ceil(count));
             tB.Energy += count;
