@@ -78,7 +78,7 @@ public class Fear : OnHitBuffModule
                     EffectsVisualManager.Link.RemoveFearVisual(target);
                     // Passes true where the first AddBuff passes false, for 2 × duration ×
                     // modifier; e.g. 3 s with modifier 1 gives 6 s.
-                    Buff addedBuff = Buff.AddBuff(target, towerBase, GetType(), 2 * actualDuration * modifier, 0, BuffTag.Control, true, false);
+                    Buff.AddBuff(target, towerBase, GetType(), 2 * actualDuration * modifier, 0, BuffTag.Control, true, false);
                 };
             }
         };

@@ -137,7 +137,6 @@ public class SelfDestruct : BaseBonusModule
 
                         myBuff.OnEnd += delegate {
                             tB.OnLevelUpEvent -= levelUp;
-                            FSMAI f = tB.MyAI as FSMAI;
                             tB.MyAI.SetTurnedOn(true);
                         };
                     }

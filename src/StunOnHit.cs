@@ -74,7 +74,7 @@ public class StunOnHit : OnHitBuffModule
                     mBuff.MyMovement.MoveSpeed /= SlowPercentage;
                     // After a stun ends, another buff of the same length is added with true where
                     // the first passes false.
-                    Buff addedBuff = Buff.AddBuff(target, towerBase, GetType(), actualDuration * modifier, 0, BuffTag.Control, true, false);
+                    Buff.AddBuff(target, towerBase, GetType(), actualDuration * modifier, 0, BuffTag.Control, true, false);
                 };
             }
         };
