@@ -101,9 +101,9 @@ public class DoubleDamage : MonoBehaviour {
                         
                         // The speed is scaled down instead of set to zero, so dividing by the same
                         // factor in OnEnd restores it exactly.
-                        mBuff.MyMovement.MoveSpeed *= 0.0001f;
+                        mBuff.MyMovement.MoveSpeed *= StunOnHit.SlowPercentage;
                         mBuff.OnEnd += () => {
-                            mBuff.MyMovement.MoveSpeed /= 0.0001f;
+                            mBuff.MyMovement.MoveSpeed /= StunOnHit.SlowPercentage;
 
                             EffectsVisualManager.Link.RemoveBurn(ub.myTarget);
                             EffectsVisualManager.Link.RemoveStunVisual(ub.myTarget);
