@@ -99,10 +99,10 @@ public class BattleEmulation
             int x = towers[i].Position;
             string key = towers[i].towerLevelingStats.name;
 
-            var favoriteFruits = allTimes[x];
-            if (favoriteFruits != null && favoriteFruits.ContainsKey(key))
+            var spotTimes = allTimes[x];
+            if (spotTimes != null && spotTimes.ContainsKey(key))
             {
-                towers[i].Range = favoriteFruits[key].ToArray();
+                towers[i].Range = spotTimes[key].ToArray();
             }
             else
             {
