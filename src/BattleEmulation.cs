@@ -74,7 +74,7 @@ public class BattleEmulation
         towers = new TowerEmulator[emulator.towers.Length];
         for (int i = 0; i < towers.Length; i++)
         {
-            towers[i] = emulator.towers[i].Clone() as TowerEmulator;
+            towers[i] = emulator.towers[i].Clone();
             towers[i].emulator = this;
         }
 
@@ -94,7 +94,7 @@ public class BattleEmulation
         towers = new TowerEmulator[emulator.towers.Length];
         for (int i = 0; i < towers.Length; i++)
         {
-            towers[i] = emulator.towers[i].Clone() as TowerEmulator;
+            towers[i] = emulator.towers[i].Clone();
             towers[i].emulator = this;
             int x = towers[i].Position;
             string key = towers[i].towerLevelingStats.name;
@@ -171,7 +171,7 @@ public class BattleEmulation
             TowerLevelingStats tempStats = new TowerLevelingStats();
 
             tempStats.DPSPerCost = Aproximate(input, 16);
-            Debug.Log("Dpsper cost: " + tempStats.DPSPerCost + " for " + (Tower as UnityEngine.Object).name);
+            Debug.Log("Dpsper cost: " + tempStats.DPSPerCost + " for " + Tower.name);
             tempStats.AOE = Tower.BaseAOE;
             tempStats.name = Tower.Name;
             
