@@ -340,29 +340,29 @@ public class BattleEmulation
         Debug.LogError("damages Length: " + Damages.Length);
         towers = new TowerEmulator[Mathf.Min(Damages.Length, 13)];
         tName = topTowers[0].Item2;
-		int num = topTowers[0].Item1;
-        Debug.LogError("num: " + num);
+		int place = topTowers[0].Item1;
+        Debug.LogError("num: " + place);
         Debug.LogError(" name  " + tName);
         // A spot may have no time list for this tower yet; an empty one is added so the tower can
         // be built, and it never fires.
-        if (!AllTimes[num].ContainsKey(tName))
+        if (!AllTimes[place].ContainsKey(tName))
         {
-            AllTimes[num].Add(tName, new List<float>());
+            AllTimes[place].Add(tName, new List<float>());
         }
-        tempTowers.Add(new TowerEmulator(TStats[tName], AllTimes[num][tName], Energy * 0.4f, this, num));
+        tempTowers.Add(new TowerEmulator(TStats[tName], AllTimes[place][tName], Energy * 0.4f, this, place));
         List<string> newArray = new List<string>(TowerNames);
         newArray.Remove(topTowers[0].Item2);
         FormTopTowersArray(topTowers, newArray.ToArray(), usedPlaces);
         usedPlaces.Add(topTowers[0].Item1);
         tName = topTowers[0].Item2;
-        num = topTowers[0].Item1;
-        Debug.LogError("num: " + num);
+        place = topTowers[0].Item1;
+        Debug.LogError("num: " + place);
         Debug.LogError(" name  " + tName);
-        if (!AllTimes[num].ContainsKey(tName))
+        if (!AllTimes[place].ContainsKey(tName))
         {
-            AllTimes[num].Add(tName, new List<float>());
+            AllTimes[place].Add(tName, new List<float>());
         }
-        tempTowers.Add(new TowerEmulator(TStats[tName], AllTimes[num][tName], Energy * 0.3f, this, num));
+        tempTowers.Add(new TowerEmulator(TStats[tName], AllTimes[place][tName], Energy * 0.3f, this, place));
         newArray.Remove(topTowers[0].Item2);
         // topTowers is rebuilt by FormTopTowersArray right after, so this removal has no effect on
         // the pick.
@@ -370,14 +370,14 @@ public class BattleEmulation
         FormTopTowersArray(topTowers, newArray.ToArray(), usedPlaces);
         usedPlaces.Add(topTowers[0].Item1);
         tName = topTowers[0].Item2;
-        num = topTowers[0].Item1;
-        Debug.LogError("num: " + num);
+        place = topTowers[0].Item1;
+        Debug.LogError("num: " + place);
         Debug.LogError(" name  " + tName);
-        if (!AllTimes[num].ContainsKey(tName))
+        if (!AllTimes[place].ContainsKey(tName))
         {
-            AllTimes[num].Add(tName, new List<float>());
+            AllTimes[place].Add(tName, new List<float>());
         }
-        tempTowers.Add(new TowerEmulator(TStats[tName], AllTimes[num][tName], Energy * 0.2f, this, num));
+        tempTowers.Add(new TowerEmulator(TStats[tName], AllTimes[place][tName], Energy * 0.2f, this, place));
 
         int Limiter = 0;
         newArray = new List<string>(TowerNames);
@@ -390,11 +390,11 @@ public class BattleEmulation
                 r = 0;
             }
 
-            num = FindBestTowerPlacement(newArray[r], usedPlaces);
+            place = FindBestTowerPlacement(newArray[r], usedPlaces);
 
             // This tower has no free spot with a score left: drop the name and retry this slot
             // with the next name without counting it.
-            if (num == -1)
+            if (place == -1)
             {
                 newArray.RemoveAt(r);
                 Limiter++;
@@ -409,12 +409,12 @@ public class BattleEmulation
             }
             else
             {
-                if (!AllTimes[num].ContainsKey(newArray[r]))
+                if (!AllTimes[place].ContainsKey(newArray[r]))
                 {
-                    AllTimes[num].Add(newArray[r], new List<float>());
+                    AllTimes[place].Add(newArray[r], new List<float>());
                 }
-                tempTowers.Add(new TowerEmulator(TStats[newArray[r]], AllTimes[num][newArray[r]], Energy * 0.1f / (Damages.Length - 3), this, num));
-                usedPlaces.Add(num);
+                tempTowers.Add(new TowerEmulator(TStats[newArray[r]], AllTimes[place][newArray[r]], Energy * 0.1f / (Damages.Length - 3), this, place));
+                usedPlaces.Add(place);
             }            
             r++;
         }
@@ -471,16 +471,16 @@ public class BattleEmulation
     {
         int ret = -1;
 
-        float tempF = float.MinValue;
+        float bestDamage = float.MinValue;
         for (int i = 0; i < Damages.Length; i++)
         {
             if (UsedUpPlacements.Contains(i) || !Damages[i].ContainsKey(TowerName))
             {
                 continue;
             }
-            if (Damages[i][TowerName] > tempF)
+            if (Damages[i][TowerName] > bestDamage)
             {
-                tempF = Damages[i][TowerName];
+                bestDamage = Damages[i][TowerName];
                 ret = i;
             }
         }
@@ -664,9 +664,9 @@ public class BattleEmulation
                 if (Regulator[i] * CurrentUnit - UsedUpRegulator[i] >= 1)
                 {
                     UsedUpRegulator[i]++;
-                    float tempF = CalculateHp(waveItem.SpawnItems[i]);
-                    OriginalHp += tempF;
-                    MyUnits.Add(new UnitEmulator(tempF, tempPos, this));
+                    float hp = CalculateHp(waveItem.SpawnItems[i]);
+                    OriginalHp += hp;
+                    MyUnits.Add(new UnitEmulator(hp, tempPos, this));
                     tempPos -= TimeBetweenUnits;
                 }
             }
@@ -919,14 +919,14 @@ public class BattleEmulation
         /// </summary>
         public void DoDamage(List<UnitEmulator> units, float time)
         {
-            float tempF = DPS * time * emulator.DamageModifier(towerLevelingStats.name);
-            float tempF2;
+            float damageLeft = DPS * time * emulator.DamageModifier(towerLevelingStats.name);
+            float hit;
             foreach (UnitEmulator u in units)
             {
                 if (u.HP > 0 && InRange(u))
                 {
-                    tempF2 = Mathf.Min(tempF, u.HP);
-                    DamageDone += tempF2;
+                    hit = Mathf.Min(damageLeft, u.HP);
+                    DamageDone += hit;
                     if (AOE > 0)
                     {
                         Vector2 uPos = u.RealPos;
@@ -934,15 +934,15 @@ public class BattleEmulation
                         {
                             if (Vector2.Distance(uPos, aoeTarget.RealPos) < AOE && aoeTarget != u && aoeTarget.HP > 0)
                             {
-                                aoeTarget.HP -= tempF2;
+                                aoeTarget.HP -= hit;
                             }
                         }
                     }
-                    u.HP -= tempF2;
-                    tempF -= tempF2;
+                    u.HP -= hit;
+                    damageLeft -= hit;
                 }
                 // Stops once the budget is nearly used up, so tiny leftovers are not shared out.
-                if (tempF <= 0.01f)
+                if (damageLeft <= 0.01f)
                 {
                     return;
                 }
