@@ -230,12 +230,12 @@ public class MissionManager : MonoBehaviour
             MissionItem[] temp 
                 = new MissionItem[ScriptableObjectDatabase.Link.MyMissions.Length];
 
-            for (int iii = 0; iii < temp.Length; iii++)
+            for (int i = 0; i < temp.Length; i++)
             {
-                temp[iii] = LoadMission(iii + 1);
-                if (temp[iii].Stars == 0)
+                temp[i] = LoadMission(i + 1);
+                if (temp[i].Stars == 0)
                 {
-                    return iii;
+                    return i;
                 }
             }
             return temp.Length;

@@ -269,9 +269,9 @@ public class MyAssetStaticManager : MonoBehaviour
 		}
 		foreach (Prototype p in DataHolder.Link.prototypes)
 		{
-			foreach (ModulePrototype mod2 in p.MyModes)
+			foreach (ModulePrototype mod in p.MyModes)
 			{
-				if (mod2 != null && mod2.SpriteName == name)
+				if (mod != null && mod.SpriteName == name)
 				{
 					count++;
 				}
