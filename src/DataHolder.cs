@@ -382,7 +382,6 @@ public class DataHolder : MonoBehaviour
 
     public Basis GetBasis(string name)
     {
-        Basis _basis = null;
         foreach (Basis b in allBasis)
         {
             if (b.name == name)
@@ -392,7 +391,7 @@ public class DataHolder : MonoBehaviour
         
         
         }
-        return _basis;
+        return null;
     }
 
     private void SaveAllPrototype(bool isClear=false)

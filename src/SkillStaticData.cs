@@ -16,8 +16,7 @@ public static class SkillStaticData
     public static SkillType GetActivSkill()
     {
         // With nothing saved, this returns the enum member with value 0.
-        SkillType value = (SkillType)PlayerPrefs.GetInt(ActivSkill, 0);
-        return value;
+        return (SkillType)PlayerPrefs.GetInt(ActivSkill, 0);
     }
 
     public static void SetActivSkill(SkillType type)
