@@ -301,7 +301,7 @@ public class DataHolder : MonoBehaviour
     IEnumerator LoadAllPrototypeCorotinue()
     {
         yield return new WaitForEndOfFrame();
-        for (int i = 0; i < 9; i++)
+        for (int i = 0; i < MAX_COUN_PROTOTYPE; i++)
         {
             // An empty or missing slot leaves its prototype as it is; data still holds the previous
             // slot's value.
