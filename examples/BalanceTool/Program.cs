@@ -1,4 +1,4 @@
-// The balance tool (job T1): what the game's missing editor script did. It gives BattleEmulation the
+// The balance tool: what the game's missing editor script did. It gives BattleEmulation the
 // tower bases and a level's timing data (WaveDiffcultyAppriser, AppriserLevelData), both from
 // Resources, and the waves the level's battle scene gives its SpawnManager (BattleScene.Waves), and
 // prints how hard each wave is for those towers.
