@@ -350,9 +350,9 @@ public class BattleEmulation
             AllTimes[place].Add(tName, new List<float>());
         }
         tempTowers.Add(new TowerEmulator(TStats[tName], AllTimes[place][tName], Energy * 0.4f, this, place));
-        List<string> newArray = new List<string>(TowerNames);
-        newArray.Remove(topTowers[0].Item2);
-        FormTopTowersArray(topTowers, newArray.ToArray(), usedPlaces);
+        List<string> namesLeft = new List<string>(TowerNames);
+        namesLeft.Remove(topTowers[0].Item2);
+        FormTopTowersArray(topTowers, namesLeft.ToArray(), usedPlaces);
         usedPlaces.Add(topTowers[0].Item1);
         tName = topTowers[0].Item2;
         place = topTowers[0].Item1;
@@ -363,11 +363,11 @@ public class BattleEmulation
             AllTimes[place].Add(tName, new List<float>());
         }
         tempTowers.Add(new TowerEmulator(TStats[tName], AllTimes[place][tName], Energy * 0.3f, this, place));
-        newArray.Remove(topTowers[0].Item2);
+        namesLeft.Remove(topTowers[0].Item2);
         // topTowers is rebuilt by FormTopTowersArray right after, so this removal has no effect on
         // the pick.
         topTowers.Remove(topTowers[0]);
-        FormTopTowersArray(topTowers, newArray.ToArray(), usedPlaces);
+        FormTopTowersArray(topTowers, namesLeft.ToArray(), usedPlaces);
         usedPlaces.Add(topTowers[0].Item1);
         tName = topTowers[0].Item2;
         place = topTowers[0].Item1;
@@ -380,23 +380,23 @@ public class BattleEmulation
         tempTowers.Add(new TowerEmulator(TStats[tName], AllTimes[place][tName], Energy * 0.2f, this, place));
 
         int Limiter = 0;
-        newArray = new List<string>(TowerNames);
+        namesLeft = new List<string>(TowerNames);
         // r cycles through tower names round-robin; i counts the placed towers, at most 12 extra
         // towers, and the loop stops once every name has run out of free spots.
-        for (int i = 0, r = 0; i < Damages.Length - 3 && i < 12 && newArray.Count > 0; i++)
+        for (int i = 0, r = 0; i < Damages.Length - 3 && i < 12 && namesLeft.Count > 0; i++)
         {
-            if (r >= newArray.Count)
+            if (r >= namesLeft.Count)
             {
                 r = 0;
             }
 
-            place = FindBestTowerPlacement(newArray[r], usedPlaces);
+            place = FindBestTowerPlacement(namesLeft[r], usedPlaces);
 
             // This tower has no free spot with a score left: drop the name and retry this slot
             // with the next name without counting it.
             if (place == -1)
             {
-                newArray.RemoveAt(r);
+                namesLeft.RemoveAt(r);
                 Limiter++;
                 if (Limiter > 1000)
                 {
@@ -409,11 +409,11 @@ public class BattleEmulation
             }
             else
             {
-                if (!AllTimes[place].ContainsKey(newArray[r]))
+                if (!AllTimes[place].ContainsKey(namesLeft[r]))
                 {
-                    AllTimes[place].Add(newArray[r], new List<float>());
+                    AllTimes[place].Add(namesLeft[r], new List<float>());
                 }
-                tempTowers.Add(new TowerEmulator(TStats[newArray[r]], AllTimes[place][newArray[r]], Energy * 0.1f / (Damages.Length - 3), this, place));
+                tempTowers.Add(new TowerEmulator(TStats[namesLeft[r]], AllTimes[place][namesLeft[r]], Energy * 0.1f / (Damages.Length - 3), this, place));
                 usedPlaces.Add(place);
             }            
             r++;
