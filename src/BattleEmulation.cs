@@ -74,7 +74,7 @@ public class BattleEmulation
         towers = new TowerEmulator[emulator.towers.Length];
         for (int i = 0; i < towers.Length; i++)
         {
-            towers[i] = emulator.towers[i].Clone() as TowerEmulator;
+            towers[i] = emulator.towers[i].Clone();
             towers[i].emulator = this;
         }
 
@@ -94,15 +94,15 @@ public class BattleEmulation
         towers = new TowerEmulator[emulator.towers.Length];
         for (int i = 0; i < towers.Length; i++)
         {
-            towers[i] = emulator.towers[i].Clone() as TowerEmulator;
+            towers[i] = emulator.towers[i].Clone();
             towers[i].emulator = this;
             int x = towers[i].Position;
             string key = towers[i].towerLevelingStats.name;
 
-            var favoriteFruits = allTimes[x];
-            if (favoriteFruits != null && favoriteFruits.ContainsKey(key))
+            var spotTimes = allTimes[x];
+            if (spotTimes != null && spotTimes.ContainsKey(key))
             {
-                towers[i].Range = favoriteFruits[key].ToArray();
+                towers[i].Range = spotTimes[key].ToArray();
             }
             else
             {
@@ -171,7 +171,7 @@ public class BattleEmulation
             TowerLevelingStats tempStats = new TowerLevelingStats();
 
             tempStats.DPSPerCost = Aproximate(input, 16);
-            Debug.Log("Dpsper cost: " + tempStats.DPSPerCost + " for " + (Tower as UnityEngine.Object).name);
+            Debug.Log("Dpsper cost: " + tempStats.DPSPerCost + " for " + Tower.name);
             tempStats.AOE = Tower.BaseAOE;
             tempStats.name = Tower.Name;
             
@@ -340,63 +340,63 @@ public class BattleEmulation
         Debug.LogError("damages Length: " + Damages.Length);
         towers = new TowerEmulator[Mathf.Min(Damages.Length, 13)];
         tName = topTowers[0].Item2;
-		int num = topTowers[0].Item1;
-        Debug.LogError("num: " + num);
+		int place = topTowers[0].Item1;
+        Debug.LogError("num: " + place);
         Debug.LogError(" name  " + tName);
         // A spot may have no time list for this tower yet; an empty one is added so the tower can
         // be built, and it never fires.
-        if (!AllTimes[num].ContainsKey(tName))
+        if (!AllTimes[place].ContainsKey(tName))
         {
-            AllTimes[num].Add(tName, new List<float>());
+            AllTimes[place].Add(tName, new List<float>());
         }
-        tempTowers.Add(new TowerEmulator(TStats[tName], AllTimes[num][tName], Energy * 0.4f, this, num));
-        List<string> newArray = new List<string>(TowerNames);
-        newArray.Remove(topTowers[0].Item2);
-        FormTopTowersArray(topTowers, newArray.ToArray(), usedPlaces);
+        tempTowers.Add(new TowerEmulator(TStats[tName], AllTimes[place][tName], Energy * 0.4f, this, place));
+        List<string> namesLeft = new List<string>(TowerNames);
+        namesLeft.Remove(topTowers[0].Item2);
+        FormTopTowersArray(topTowers, namesLeft.ToArray(), usedPlaces);
         usedPlaces.Add(topTowers[0].Item1);
         tName = topTowers[0].Item2;
-        num = topTowers[0].Item1;
-        Debug.LogError("num: " + num);
+        place = topTowers[0].Item1;
+        Debug.LogError("num: " + place);
         Debug.LogError(" name  " + tName);
-        if (!AllTimes[num].ContainsKey(tName))
+        if (!AllTimes[place].ContainsKey(tName))
         {
-            AllTimes[num].Add(tName, new List<float>());
+            AllTimes[place].Add(tName, new List<float>());
         }
-        tempTowers.Add(new TowerEmulator(TStats[tName], AllTimes[num][tName], Energy * 0.3f, this, num));
-        newArray.Remove(topTowers[0].Item2);
+        tempTowers.Add(new TowerEmulator(TStats[tName], AllTimes[place][tName], Energy * 0.3f, this, place));
+        namesLeft.Remove(topTowers[0].Item2);
         // topTowers is rebuilt by FormTopTowersArray right after, so this removal has no effect on
         // the pick.
         topTowers.Remove(topTowers[0]);
-        FormTopTowersArray(topTowers, newArray.ToArray(), usedPlaces);
+        FormTopTowersArray(topTowers, namesLeft.ToArray(), usedPlaces);
         usedPlaces.Add(topTowers[0].Item1);
         tName = topTowers[0].Item2;
-        num = topTowers[0].Item1;
-        Debug.LogError("num: " + num);
+        place = topTowers[0].Item1;
+        Debug.LogError("num: " + place);
         Debug.LogError(" name  " + tName);
-        if (!AllTimes[num].ContainsKey(tName))
+        if (!AllTimes[place].ContainsKey(tName))
         {
-            AllTimes[num].Add(tName, new List<float>());
+            AllTimes[place].Add(tName, new List<float>());
         }
-        tempTowers.Add(new TowerEmulator(TStats[tName], AllTimes[num][tName], Energy * 0.2f, this, num));
+        tempTowers.Add(new TowerEmulator(TStats[tName], AllTimes[place][tName], Energy * 0.2f, this, place));
 
         int Limiter = 0;
-        newArray = new List<string>(TowerNames);
+        namesLeft = new List<string>(TowerNames);
         // r cycles through tower names round-robin; i counts the placed towers, at most 12 extra
         // towers, and the loop stops once every name has run out of free spots.
-        for (int i = 0, r = 0; i < Damages.Length - 3 && i < 12 && newArray.Count > 0; i++)
+        for (int i = 0, r = 0; i < Damages.Length - 3 && i < 12 && namesLeft.Count > 0; i++)
         {
-            if (r >= newArray.Count)
+            if (r >= namesLeft.Count)
             {
                 r = 0;
             }
 
-            num = FindBestTowerPlacement(newArray[r], usedPlaces);
+            place = FindBestTowerPlacement(namesLeft[r], usedPlaces);
 
             // This tower has no free spot with a score left: drop the name and retry this slot
             // with the next name without counting it.
-            if (num == -1)
+            if (place == -1)
             {
-                newArray.RemoveAt(r);
+                namesLeft.RemoveAt(r);
                 Limiter++;
                 if (Limiter > 1000)
                 {
@@ -409,12 +409,12 @@ public class BattleEmulation
             }
             else
             {
-                if (!AllTimes[num].ContainsKey(newArray[r]))
+                if (!AllTimes[place].ContainsKey(namesLeft[r]))
                 {
-                    AllTimes[num].Add(newArray[r], new List<float>());
+                    AllTimes[place].Add(namesLeft[r], new List<float>());
                 }
-                tempTowers.Add(new TowerEmulator(TStats[newArray[r]], AllTimes[num][newArray[r]], Energy * 0.1f / (Damages.Length - 3), this, num));
-                usedPlaces.Add(num);
+                tempTowers.Add(new TowerEmulator(TStats[namesLeft[r]], AllTimes[place][namesLeft[r]], Energy * 0.1f / (Damages.Length - 3), this, place));
+                usedPlaces.Add(place);
             }            
             r++;
         }
@@ -471,16 +471,16 @@ public class BattleEmulation
     {
         int ret = -1;
 
-        float tempF = float.MinValue;
+        float bestDamage = float.MinValue;
         for (int i = 0; i < Damages.Length; i++)
         {
             if (UsedUpPlacements.Contains(i) || !Damages[i].ContainsKey(TowerName))
             {
                 continue;
             }
-            if (Damages[i][TowerName] > tempF)
+            if (Damages[i][TowerName] > bestDamage)
             {
-                tempF = Damages[i][TowerName];
+                bestDamage = Damages[i][TowerName];
                 ret = i;
             }
         }
@@ -664,9 +664,9 @@ public class BattleEmulation
                 if (Regulator[i] * CurrentUnit - UsedUpRegulator[i] >= 1)
                 {
                     UsedUpRegulator[i]++;
-                    float tempF = CalculateHp(waveItem.SpawnItems[i]);
-                    OriginalHp += tempF;
-                    MyUnits.Add(new UnitEmulator(tempF, tempPos, this));
+                    float hp = CalculateHp(waveItem.SpawnItems[i]);
+                    OriginalHp += hp;
+                    MyUnits.Add(new UnitEmulator(hp, tempPos, this));
                     tempPos -= TimeBetweenUnits;
                 }
             }
@@ -919,14 +919,14 @@ public class BattleEmulation
         /// </summary>
         public void DoDamage(List<UnitEmulator> units, float time)
         {
-            float tempF = DPS * time * emulator.DamageModifier(towerLevelingStats.name);
-            float tempF2;
+            float damageLeft = DPS * time * emulator.DamageModifier(towerLevelingStats.name);
+            float hit;
             foreach (UnitEmulator u in units)
             {
                 if (u.HP > 0 && InRange(u))
                 {
-                    tempF2 = Mathf.Min(tempF, u.HP);
-                    DamageDone += tempF2;
+                    hit = Mathf.Min(damageLeft, u.HP);
+                    DamageDone += hit;
                     if (AOE > 0)
                     {
                         Vector2 uPos = u.RealPos;
@@ -934,15 +934,15 @@ public class BattleEmulation
                         {
                             if (Vector2.Distance(uPos, aoeTarget.RealPos) < AOE && aoeTarget != u && aoeTarget.HP > 0)
                             {
-                                aoeTarget.HP -= tempF2;
+                                aoeTarget.HP -= hit;
                             }
                         }
                     }
-                    u.HP -= tempF2;
-                    tempF -= tempF2;
+                    u.HP -= hit;
+                    damageLeft -= hit;
                 }
                 // Stops once the budget is nearly used up, so tiny leftovers are not shared out.
-                if (tempF <= 0.01f)
+                if (damageLeft <= 0.01f)
                 {
                     return;
                 }
