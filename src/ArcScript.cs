@@ -20,13 +20,13 @@ public class ArcScript : MonoBehaviour
         // Control point: the midpoint of start and finish, raised by height.
         Vector3 v = new Vector3((startPosition.x + finishPosition.x) / 2f, (startPosition.y + finishPosition.y) / 2f + height, (startPosition.z + finishPosition.z) / 2f);
         lr.positionCount = 4;
-        int num = 0;
+        int index = 0;
         // t = 0, 0.3, 0.6, 0.9 gives exactly 4 points for a quadratic Bezier. The curve ends at t
         // = 0.9, not at finishPosition. A smaller step would index past positionCount.
-        for (float num2 = 0f; num2 <= 1.00001f; num2 += 0.3f)
+        for (float t = 0f; t <= 1.00001f; t += 0.3f)
         {
-            lr.SetPosition(num, (1f - num2) * (1f - num2) * startPosition + 2f * num2 * (1f - num2) * v + num2 * num2 * finishPosition);
-            num++;
+            lr.SetPosition(index, (1f - t) * (1f - t) * startPosition + 2f * t * (1f - t) * v + t * t * finishPosition);
+            index++;
         }
 
         // Tiles the texture once per 0.3 units of straight-line distance, e.g. 3 units gives 10
