@@ -8,8 +8,7 @@ public class SlowEffectVisual : MonoBehaviour
 	{
 		// Requires a UnitVisual on the parent with at least one mesh renderer.
 		MeshRenderer meshRenderer = base.transform.parent.GetComponent<UnitVisual>().MeshRendererList[0];
-		ParticleSystem[] array = mPs;
-		foreach (ParticleSystem particleSystem in array)
+		foreach (ParticleSystem particleSystem in mPs)
 		{
 			ParticleSystem.ShapeModule shape = particleSystem.shape;
 			shape.meshRenderer = meshRenderer;

@@ -29,8 +29,7 @@ public class VisualTowerForButtons : MonoBehaviour
 		mat = meshes[0].material;
 		mat.SetColor("_EmissionColor", emissionColor);
 		mat.EnableKeyword("_EMISSION");
-		MeshRenderer[] array = meshes;
-		foreach (MeshRenderer meshRenderer in array)
+		foreach (MeshRenderer meshRenderer in meshes)
 		{
 			meshRenderer.sharedMaterial = mat;
 		}
@@ -42,8 +41,7 @@ public class VisualTowerForButtons : MonoBehaviour
 		// Disabled towers are darkened to 0.2 grey and lose their glow; enabling restores the
 		// stored emission colour.
 		mat.color = (enable ? Color.white : new Color(0.2f, 0.2f, 0.2f, 1f));
-		MeshRenderer[] array = meshes;
-		foreach (MeshRenderer meshRenderer in array)
+		foreach (MeshRenderer meshRenderer in meshes)
 		{
 			meshRenderer.sharedMaterial = mat;
 			SetEmmisionColor(enable ? emissionColor : Color.clear, false);
