@@ -41,7 +41,7 @@ public class SpeedBlockVisualEffect : MonoBehaviour
 			DOTween.To(() => spriteList[ind].color, delegate(Color x)
 			{
 				spriteList[ind].color = x;
-			}, activate ? (acceleration ? Color.blue : Color.red) : (acceleration ? accelInactive : breakingInactive), 1f).SetDelay(delayStep * (float)ind).OnComplete(delegate
+			}, activate ? (acceleration ? Color.blue : Color.red) : (acceleration ? accelInactive : breakingInactive), 1f).SetDelay(delayStep * ind).OnComplete(delegate
 			{
 				glowList[ind].SetActive(activate);
 			});

@@ -45,7 +45,7 @@ public class StealthBrigeForHelper : MonoBehaviour
     #region MonoBehaviour implementation
     void Awake()
     {
-        matStealth = Instantiate(StealthMaterial) as Material;
+        matStealth = Instantiate(StealthMaterial);
         matStealth.EnableKeyword("_Stealth");
     }
 

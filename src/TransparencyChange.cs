@@ -36,7 +36,7 @@ public class TransparencyChange : MonoBehaviour
 	{
 		// Example: loopTime 2 with 20 to 80 gives 60 steps of about 0.033 s each, so one direction
 		// takes 2 s. Equal min and max divides by zero.
-		timePerTick = loopTime / (float)(maxTransparency - minTransparency);
+		timePerTick = loopTime / (maxTransparency - minTransparency);
 	}
 
 	private void Update()
@@ -49,11 +49,11 @@ public class TransparencyChange : MonoBehaviour
 			{
 				spriteToChange.color = ((!toLow) ? new Color(spriteToChange.color.r, spriteToChange.color.g, spriteToChange.color.b, spriteToChange.color.a + 0.01f) : new Color(spriteToChange.color.r, spriteToChange.color.g, spriteToChange.color.b, spriteToChange.color.a - 0.01f));
 				// The direction flips one percent inside each bound.
-				if (spriteToChange.color.a > (float)(maxTransparency - 1) / 100f)
+				if (spriteToChange.color.a > (maxTransparency - 1) / 100f)
 				{
 					toLow = true;
 				}
-				if (spriteToChange.color.a < (float)(minTransparency + 1) / 100f)
+				if (spriteToChange.color.a < (minTransparency + 1) / 100f)
 				{
 					toLow = false;
 				}
@@ -61,11 +61,11 @@ public class TransparencyChange : MonoBehaviour
 			if (nguiSpriteToChange != null)
 			{
 				nguiSpriteToChange.color = ((!toLow) ? new Color(nguiSpriteToChange.color.r, nguiSpriteToChange.color.g, nguiSpriteToChange.color.b, nguiSpriteToChange.color.a + 0.01f) : new Color(nguiSpriteToChange.color.r, nguiSpriteToChange.color.g, nguiSpriteToChange.color.b, nguiSpriteToChange.color.a - 0.01f));
-				if (nguiSpriteToChange.color.a > (float)(maxTransparency - 1) / 100f)
+				if (nguiSpriteToChange.color.a > (maxTransparency - 1) / 100f)
 				{
 					toLow = true;
 				}
-				if (nguiSpriteToChange.color.a < (float)(minTransparency + 1) / 100f)
+				if (nguiSpriteToChange.color.a < (minTransparency + 1) / 100f)
 				{
 					toLow = false;
 				}
@@ -74,11 +74,11 @@ public class TransparencyChange : MonoBehaviour
 			{
 				nguiPanelToChange.alpha = (toLow ? (nguiPanelToChange.alpha - 0.01f) : (nguiPanelToChange.alpha + 0.01f));
 				// All targets share one direction flag, so they should start at similar alpha.
-				if (nguiPanelToChange.alpha > (float)(maxTransparency - 1) / 100f)
+				if (nguiPanelToChange.alpha > (maxTransparency - 1) / 100f)
 				{
 					toLow = true;
 				}
-				if (nguiPanelToChange.alpha < (float)(minTransparency + 1) / 100f)
+				if (nguiPanelToChange.alpha < (minTransparency + 1) / 100f)
 				{
 					toLow = false;
 				}
