@@ -176,11 +176,11 @@ public class GatlingTowerVisual : TowerVisual
     {
         // True only while the tower has no AOE, so the model swap below runs only on the first
         // level-up that gives AOE.
-        bool wasActive = AOE <= 0;
+        bool hadNoAoe = AOE <= 0;
 
         base.OnLevelUpEvent(towerBase);
 
-        if (AOE > 0 && wasActive)
+        if (AOE > 0 && hadNoAoe)
         {
             SetNewModel(SplashGatling);
             // Fills the impact pool up to ImpactsCount; ShowImpact indexes it.

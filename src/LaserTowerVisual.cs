@@ -142,13 +142,13 @@ public class LaserTowerVisual : TowerVisual
 
     protected override void OnLevelUpEvent(TowerBase towerBase)
     {
-        bool wasActive = AOE <= 0;
+        bool hadNoAoe = AOE <= 0;
 
         base.OnLevelUpEvent(towerBase);
 
         if (AOE > 0)
         {
-            if (wasActive)
+            if (hadNoAoe)
             {
                 // The start effect is moved to the tower root before the model swap so it is not
                 // destroyed with the old model, then parented to the new AttackPoint.

@@ -100,18 +100,18 @@ public class TowerVisual : UnitVisual
 		}
     }
 
-    private void OnAiStateChange(AIStatesEnum arg1, AIStatesEnum arg2)
+    private void OnAiStateChange(AIStatesEnum previousState, AIStatesEnum newState)
     {
         // Repeated reports of the same state are ignored. The sprite toggles only on entering or
         // leaving TurnedOffState.
-        if (arg1 == arg2)
+        if (previousState == newState)
             return;
 
-        if (arg2 == AIStatesEnum.TurnedOffState)
+        if (newState == AIStatesEnum.TurnedOffState)
         {
             TurnedOffSprite.gameObject.SetActive(true);
         }
-        else if (arg1 == AIStatesEnum.TurnedOffState)
+        else if (previousState == AIStatesEnum.TurnedOffState)
         {
             TurnedOffSprite.gameObject.SetActive(false);
         }
