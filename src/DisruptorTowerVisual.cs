@@ -33,7 +33,7 @@ public class DisruptorTowerVisual : TowerVisual
     [SerializeField] private GameObject EarthAoeEffect;
     [SerializeField] private Texture FireLineTexture;
     [SerializeField] private GameObject FireAoeEffect;
-    private ITarget pos;
+    private ITarget beamTarget;
     private Vector3 posN;
 
     /// <summary>
@@ -85,14 +85,14 @@ public class DisruptorTowerVisual : TowerVisual
     /// Runs the shot: draw the beam, wait a frame, report the hit, keep the beam for 0.1 s, then
     /// show the explosion for half the attack delay.
     /// </summary>
-    protected IEnumerator ShowNewLightShoot(IAttacker attacker, ITarget pos)
+    protected IEnumerator ShowNewLightShoot(IAttacker attacker, ITarget target)
     {
         // Kept in a field so Update can follow the target while the beam is active; a shot at a
         // ground point (no target) ends at that point.
-        this.pos = pos;
+        beamTarget = target;
 
         lightning.SetPosition(0, AttackPoint.position);
-        lightning.SetPosition(1, pos != null ? pos.AttackPoint.position : shootPoint);
+        lightning.SetPosition(1, target != null ? target.AttackPoint.position : shootPoint);
         lightning.gameObject.SetActive(true);
 
         lightningExplosion.transform.position = lightning.GetPosition(1);
@@ -103,7 +103,7 @@ public class DisruptorTowerVisual : TowerVisual
         // the scale is 0.5.
         lightningExplosion.transform.localScale = Vector3.one * (AOE > 0 ? AOE * 2 : 1) / 2;
 
-        mTarget = pos;
+        mTarget = target;
         drawShoot = true;
         Messenger<string, float>.Broadcast("Play_sound", AOE > 0 ? "mystic_explosion_lightning" : "LightningImpact1", 0.1f, MessengerMode.DONT_REQUIRE_LISTENER);
 
@@ -195,11 +195,11 @@ public class DisruptorTowerVisual : TowerVisual
         // happen only then.
         if (lightning.gameObject.activeInHierarchy)
         {
-            posN = pos != null ? pos.GlobalPosition : lightning.GetPosition(1);
+            posN = beamTarget != null ? beamTarget.GlobalPosition : lightning.GetPosition(1);
             posN.y = MoveTower.position.y;
             MoveTower.LookAt(posN, Vector3.up);
-            if (pos != null)
-                lightning.SetPosition(1, pos.AttackPoint.position);
+            if (beamTarget != null)
+                lightning.SetPosition(1, beamTarget.AttackPoint.position);
 
             // One texture repeat per 3 world units keeps the stripe size steady. A 12-unit beam
             // gives a scale of 4.

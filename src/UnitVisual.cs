@@ -334,7 +334,7 @@ public class UnitVisual : MonoBehaviour, IUnitVisual {
     public bool drawShoot = false;
     [SerializeField]
     protected LineRenderer lineRender;
-    protected virtual IEnumerator ShowShoot(IAttacker attacker, ITarget pos, Action<float, float, Vector3> OnAttackConnected) {
+    protected virtual IEnumerator ShowShoot(IAttacker attacker, ITarget target, Action<float, float, Vector3> OnAttackConnected) {
 
         // Waiting for frame end lets the facing tween start before the shot is drawn.
         yield return new WaitForEndOfFrame();
@@ -344,11 +344,11 @@ public class UnitVisual : MonoBehaviour, IUnitVisual {
             go = GameObject.CreatePrimitive(PrimitiveType.Sphere);
             go.GetComponent<Renderer>().material = AoeMAt;
             // A point-only attack has no target; its marker stands at the attack's point.
-            go.transform.position = pos != null ? pos.GlobalPosition : shootPoint;
+            go.transform.position = target != null ? target.GlobalPosition : shootPoint;
             go.transform.localScale = new Vector3(AOE, 2, AOE);
         }
         this.attacker = attacker;
-        mTarget = pos;
+        mTarget = target;
         drawShoot = true;
 
         Messenger<string, float>.Broadcast("Play_sound", "plane_red_explo", 0.1f, MessengerMode.DONT_REQUIRE_LISTENER);
