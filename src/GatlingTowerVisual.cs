@@ -101,7 +101,7 @@ public class GatlingTowerVisual : TowerVisual
         // Euler angles come back as 0 to 360. Pitches above 180 are shifted into -180 to 180 so
         // the ±20° clamp works, for example 350 becomes -10.
         rot.x = rot.x > 180f ? rot.x - 360f : rot.x;
-        rot.x = Mathf.Clamp(rot.x, -20 , 20);
+        rot.x = Mathf.Clamp(rot.x, -maxAngle, maxAngle);
 
         foreach (var impact in ImpactExplosion)
         {
