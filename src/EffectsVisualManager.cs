@@ -95,7 +95,7 @@ public class EffectsVisualManager : MonoBehaviour
     private List<RocketTowerProjectile> rocketsList = new List<RocketTowerProjectile>();
     private Color initLightningColor = new Color(.95f, .95f, .95f);
 
-    private List<AOEOnKillVisualEffect> AOEDict = new List<AOEOnKillVisualEffect>();
+    private List<AOEOnKillVisualEffect> AOEOnKillEffects = new List<AOEOnKillVisualEffect>();
 
     Vector3 tmp;
     LineRenderer lineRenderer;
@@ -430,20 +430,20 @@ public class EffectsVisualManager : MonoBehaviour
         {
             FreeAOEBurnEffect = new Stack<AOEBurnVisual>();
         }
-        AOEBurnVisual aOEVisual;
+        AOEBurnVisual aoeBurn;
         if (FreeAOEBurnEffect != null && FreeAOEBurnEffect.Count > 0)
         {
-            aOEVisual = FreeAOEBurnEffect.Pop();
+            aoeBurn = FreeAOEBurnEffect.Pop();
 
         }
         else
         {
-            aOEVisual = Instantiate(AoeBurnPrefab, transform);
+            aoeBurn = Instantiate(AoeBurnPrefab, transform);
         }
-        aOEVisual.transform.position = spawnPos;
+        aoeBurn.transform.position = spawnPos;
         // The scale equals the pool radius value, so the prefab should be sized for a scale of 1.
-        aOEVisual.transform.localScale = Vector3.one * actualPoolAOE;
-        aOEVisual.Activate(actualDuration, onDPS);
+        aoeBurn.transform.localScale = Vector3.one * actualPoolAOE;
+        aoeBurn.Activate(actualDuration, onDPS);
     }
 
     /// <summary>
@@ -995,7 +995,7 @@ public class EffectsVisualManager : MonoBehaviour
     {
         // Any inactive effect is reused, even one created for another module. A new one is created
         // only if the modules include an AOEOnKillModule.
-        foreach (var eff in AOEDict)
+        foreach (var eff in AOEOnKillEffects)
         {
             if (!eff.gameObject.activeInHierarchy)
             {
@@ -1006,8 +1006,8 @@ public class EffectsVisualManager : MonoBehaviour
 
         if (System.Array.Exists(modes, (module) => (module is AOEOnKillModule)))
         {
-            AOEDict.Add((AOEOnKillVisualEffect)Instantiate(AOEDamageOnKill));
-            AOEDict[AOEDict.Count - 1].Show(pos, element, aoe);
+            AOEOnKillEffects.Add((AOEOnKillVisualEffect)Instantiate(AOEDamageOnKill));
+            AOEOnKillEffects[AOEOnKillEffects.Count - 1].Show(pos, element, aoe);
         }
     }
 
