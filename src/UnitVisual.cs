@@ -15,7 +15,7 @@ public class UnitVisual : MonoBehaviour, IUnitVisual {
     public GameObject CurrentModel;
     public Dictionary<string, Material> materialDictionary = new Dictionary<string, Material>();
     private float time1 = 0.05f;
-    private float time3 = 0.1f;
+    private float flashTime = 0.1f;
 
     public float AOE = 0;
     public Material AoeMAt;
@@ -188,7 +188,7 @@ public class UnitVisual : MonoBehaviour, IUnitVisual {
     {
         if (CritLabelGO != null)
         {
-            GameObject labelCrit = NGUITools.AddChild(cameraUI, CritLabelGO);
+            NGUITools.AddChild(cameraUI, CritLabelGO);
         }
         else
             Debug.LogError("Criit label == null");
@@ -238,11 +238,11 @@ public class UnitVisual : MonoBehaviour, IUnitVisual {
     /// </summary>
     protected virtual IEnumerator SetWhite() {
         SetMaterialToWhite();
-        yield return new WaitForSeconds(time3);
+        yield return new WaitForSeconds(flashTime);
         RestoreMaterials();
-        yield return new WaitForSeconds(time3);
+        yield return new WaitForSeconds(flashTime);
         SetMaterialToWhite();
-        yield return new WaitForSeconds(time3);
+        yield return new WaitForSeconds(flashTime);
         RestoreMaterials();
     }
 
