@@ -129,9 +129,9 @@ public class RocketTowerProjectile : MonoBehaviour
 		startTime = Time.time;
 	}
 
-	internal void SetAction(Action v)
+	internal void SetAction(Action onHit)
 	{
-		HitTarget = v;
+		HitTarget = onHit;
 	}
 
 	private void Explode()
