@@ -71,7 +71,7 @@ public class AOEBurnVisual : MonoBehaviour
         gameObject.SetActive(false);
         // The instance is returned to the pool only while the manager still exists, for example
         // not during scene teardown.
-        if (!(EffectsVisualManager.Link == null))
+        if (EffectsVisualManager.Link != null)
         {
             EffectsVisualManager.Link.FreeAoeBurn(this);
         }
