@@ -43,22 +43,22 @@ public class CoreView : MonoBehaviour
 
     private void UpdateSoulsView()
     {
-        var level = souls.Count;
+        var shownCount = souls.Count;
 
         // Extra orbs are destroyed or new ones cloned until the list matches min(count, 40).
         var count = System.Math.Min(SoulCount, maxSoulsToShow);
-        if (level > count)
+        if (shownCount > count)
         {
-            for (int i = count; i < level; i++)
+            for (int i = count; i < shownCount; i++)
             {
                 Destroy(souls[i].gameObject);
 
             }
-            souls.RemoveRange(count, level - count);
+            souls.RemoveRange(count, shownCount - count);
         }
-        else if (level < SoulCount)
+        else if (shownCount < SoulCount)
         {
-            for (int i = 0; i < count - level; i++)
+            for (int i = 0; i < count - shownCount; i++)
             {
                 var s = NGUITools.AddChild(gameObject, soul.gameObject).GetComponent<SoulAI>();
                 s.gameObject.SetActive(true);
