@@ -101,7 +101,7 @@ public class GatlingTowerVisual : TowerVisual
         // Euler angles come back as 0 to 360. Pitches above 180 are shifted into -180 to 180 so
         // the ±20° clamp works, for example 350 becomes -10.
         rot.x = rot.x > 180f ? rot.x - 360f : rot.x;
-        rot.x = Mathf.Clamp(rot.x, -20 , 20);
+        rot.x = Mathf.Clamp(rot.x, -maxAngle, maxAngle);
 
         foreach (var impact in ImpactExplosion)
         {
@@ -176,11 +176,11 @@ public class GatlingTowerVisual : TowerVisual
     {
         // True only while the tower has no AOE, so the model swap below runs only on the first
         // level-up that gives AOE.
-        bool wasActive = AOE <= 0;
+        bool hadNoAoe = AOE <= 0;
 
         base.OnLevelUpEvent(towerBase);
 
-        if (AOE > 0 && wasActive)
+        if (AOE > 0 && hadNoAoe)
         {
             SetNewModel(SplashGatling);
             // Fills the impact pool up to ImpactsCount; ShowImpact indexes it.

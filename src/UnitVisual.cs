@@ -15,7 +15,7 @@ public class UnitVisual : MonoBehaviour, IUnitVisual {
     public GameObject CurrentModel;
     public Dictionary<string, Material> materialDictionary = new Dictionary<string, Material>();
     private float time1 = 0.05f;
-    private float time3 = 0.1f;
+    private float flashTime = 0.1f;
 
     public float AOE = 0;
     public Material AoeMAt;
@@ -188,7 +188,7 @@ public class UnitVisual : MonoBehaviour, IUnitVisual {
     {
         if (CritLabelGO != null)
         {
-            GameObject labelCrit = NGUITools.AddChild(cameraUI, CritLabelGO);
+            NGUITools.AddChild(cameraUI, CritLabelGO);
         }
         else
             Debug.LogError("Criit label == null");
@@ -238,11 +238,11 @@ public class UnitVisual : MonoBehaviour, IUnitVisual {
     /// </summary>
     protected virtual IEnumerator SetWhite() {
         SetMaterialToWhite();
-        yield return new WaitForSeconds(time3);
+        yield return new WaitForSeconds(flashTime);
         RestoreMaterials();
-        yield return new WaitForSeconds(time3);
+        yield return new WaitForSeconds(flashTime);
         SetMaterialToWhite();
-        yield return new WaitForSeconds(time3);
+        yield return new WaitForSeconds(flashTime);
         RestoreMaterials();
     }
 
@@ -334,7 +334,7 @@ public class UnitVisual : MonoBehaviour, IUnitVisual {
     public bool drawShoot = false;
     [SerializeField]
     protected LineRenderer lineRender;
-    protected virtual IEnumerator ShowShoot(IAttacker attacker, ITarget pos, Action<float, float, Vector3> OnAttackConnected) {
+    protected virtual IEnumerator ShowShoot(IAttacker attacker, ITarget target, Action<float, float, Vector3> OnAttackConnected) {
 
         // Waiting for frame end lets the facing tween start before the shot is drawn.
         yield return new WaitForEndOfFrame();
@@ -344,11 +344,11 @@ public class UnitVisual : MonoBehaviour, IUnitVisual {
             go = GameObject.CreatePrimitive(PrimitiveType.Sphere);
             go.GetComponent<Renderer>().material = AoeMAt;
             // A point-only attack has no target; its marker stands at the attack's point.
-            go.transform.position = pos != null ? pos.GlobalPosition : shootPoint;
+            go.transform.position = target != null ? target.GlobalPosition : shootPoint;
             go.transform.localScale = new Vector3(AOE, 2, AOE);
         }
         this.attacker = attacker;
-        mTarget = pos;
+        mTarget = target;
         drawShoot = true;
 
         Messenger<string, float>.Broadcast("Play_sound", "plane_red_explo", 0.1f, MessengerMode.DONT_REQUIRE_LISTENER);
