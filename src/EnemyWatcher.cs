@@ -34,8 +34,8 @@ public class EnemyWatcher : MonoBehaviour
         Messenger<int, bool>.AddListener("new_wave_complite", NewWaveComplite);
         // A death and an unspawn both lower the live count, so every spawned unit must raise
         // exactly one of these two events or the count drifts.
-        Messenger<UnitBase>.AddListener ("Object_Die_End", UnitDieStart);
-        Messenger<UnitBase>.AddListener ("UnspawnEnd", UnitDieStart);
+        Messenger<UnitBase>.AddListener ("Object_Die_End", UnitDieEnd);
+        Messenger<UnitBase>.AddListener ("UnspawnEnd", UnitDieEnd);
 		Messenger<IBaseInfo>.AddListener ("Object_Spawn_End", UnitSpawnEnd);
 	}
 
@@ -54,8 +54,8 @@ public class EnemyWatcher : MonoBehaviour
         Messenger<int>.RemoveListener("set_max_soul", SetMaxSoul);
         Messenger.RemoveListener("add_extra_soul", AddExtraSoul);
         Messenger<int, bool>.RemoveListener("new_wave_complite", NewWaveComplite);
-        Messenger<UnitBase>.RemoveListener("Object_Die_End", UnitDieStart);
-        Messenger<UnitBase>.RemoveListener("UnspawnEnd", UnitDieStart);
+        Messenger<UnitBase>.RemoveListener("Object_Die_End", UnitDieEnd);
+        Messenger<UnitBase>.RemoveListener("UnspawnEnd", UnitDieEnd);
         Messenger<IBaseInfo>.RemoveListener("Object_Spawn_End", UnitSpawnEnd);
     }
 
@@ -80,7 +80,7 @@ public class EnemyWatcher : MonoBehaviour
         }
     }
 
-    private void UnitDieStart(UnitBase unit)
+    private void UnitDieEnd(UnitBase unit)
     {
         if (unit == null)
         {
