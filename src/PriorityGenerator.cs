@@ -54,7 +54,7 @@ public class PriorityGenerator:MonoBehaviour
         if (type == ObjectType.INFANTRY)
         {
             Mix_max_last resultlocal = GeneratePriority[type];
-            float tech = -1;
+            float matchedRadius = -1;
             // Takes the first key not above the radius, so this relies on the keys being
             // enumerated in insertion order, largest first; Dictionary does not promise that
             // order. A negative radius matches no key and falls back to the INFANTRY type band.
@@ -64,7 +64,7 @@ public class PriorityGenerator:MonoBehaviour
                 if (i <= radius)
                 {
                    GeneratePriorityForinfantry.TryGetValue(i,out resultlocal);
-                   tech = i;
+                   matchedRadius = i;
                    break;
                 }
             }
@@ -73,13 +73,13 @@ public class PriorityGenerator:MonoBehaviour
             // dictionary it came from. Example for PANZER: 50, 49 and so on down to 10, then 50
             // again.
             resultlocal.last  = resultlocal.last - 1 < resultlocal.min ? resultlocal.max:resultlocal.last-1;
-            if (tech == -1)
+            if (matchedRadius == -1)
             {
                 GeneratePriority[type] = resultlocal;
             }
             else
             {
-                GeneratePriorityForinfantry[tech] = resultlocal;
+                GeneratePriorityForinfantry[matchedRadius] = resultlocal;
             }
             
         }
